@@ -1,0 +1,126 @@
+using MelveDor.Api.Constants;
+using MelveDor.Client.v1.Model;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace MelveDor.Client.v1
+{
+    /// <summary>
+    /// Class session reads, writes, messaging, cancellation and attendance confirmation.
+    /// </summary>
+    public class Sessions : _Base
+    {
+
+
+        public Sessions(string baseUrl, string partnerKey) : base(baseUrl, partnerKey)
+        {
+        }
+
+        public async Task<Session> GetAsync(string sessionId)
+        {
+            var p = new Dictionary<string, string> { { "session_id", sessionId } };
+            return await GetOneAsync<Session>("v1/sessions/{session_id}", p);
+        }
+
+        public async Task<ListResults<Session>> GetAsync(System.DateTime from, System.DateTime to, long? companyId = null, long? roomId = null, long? instructorId = null)
+        {
+            var p = new Dictionary<string, object>();
+            if (companyId.HasValue)
+                p.Add("company_id", companyId.Value);
+            if (roomId.HasValue)
+                p.Add("room_id", roomId.Value);
+            if (instructorId.HasValue)
+                p.Add("instructor_id", instructorId.Value);
+            p.Add("from", from);
+            p.Add("to", to);
+            var c = await GetListAsync<Session>("v1/sessions", null, p);
+            // No paging is requested. The list is treated as one page containing every session
+            // between from and to.
+            c.Page = 1;
+            c.PerPage = int.MaxValue;
+            return c;
+        }
+
+        public async Task<Session> UpdateAsync(Session session, bool updateAllFutureSessions)
+        {
+            IDictionary<string, string> p = new Dictionary<string, string>();
+            p.Add("session_id", session.Id);
+            // Anonymous member names become the JSON field names, so renaming one changes what the
+            // server receives. Start is split into a date and a time in its own Kind. For example,
+            // half past six in the evening becomes startTime 18:30:00.
+            var s = await PutAsync<Session>("v1/sessions/{session_id}", new
+            {
+                name = session.Name,
+                description = session.Description,
+                colour = session.Colour,
+                totalSpacesAvailable = session.TotalSpacesAvailable,
+                date = session.Start.ToString("yyyy-MM-dd"),
+                startTime = session.Start.ToString("HH:mm:ss"),
+                duration = session.Duration,
+                locationId = session.LocationId,
+                costForGymToRunSession = session.CostForGymToRunSession,
+                instructorId = session.InstructorId,
+                locationName = session.LocationName,
+                updateAllFutureSessions = updateAllFutureSessions,
+                inductionRequired = session.InductionRequired,
+                fitnessLevel = session.FitnessLevel,
+                price = session.Price,
+                onlinePayment = session.OnlinePayment,
+                locationType = session.LocationType,
+            }, p);
+            return s;
+        }
+
+        public async Task<Session> CreateAsync(long companyId, Session session)
+        {
+            var p = new Dictionary<string, string>();
+            p.Add("company_id", companyId.ToString());
+            // Mirrors the update body, but sends repeatPattern instead of updateAllFutureSessions,
+            // since a new session defines its own recurrence.
+            var r = await PostAsync<Session>("v1/companies/{company_id}/sessions", new
+            {
+                name = session.Name,
+                description = session.Description,
+                colour = session.Colour,
+                totalSpacesAvailable = session.TotalSpacesAvailable,
+                date = session.Start.ToString("yyyy-MM-dd"),
+                startTime = session.Start.ToString("HH:mm:ss"),
+                duration = session.Duration,
+                locationId = session.LocationId,
+                locationName = session.LocationName,
+                costForGymToRunSession = session.CostForGymToRunSession,
+                instructorId = session.InstructorId,
+                repeatPattern = session.Reccurancy,
+                inductionRequired = session.InductionRequired,
+                fitnessLevel = session.FitnessLevel,
+                price = session.Price,
+                onlinePayment = session.OnlinePayment,
+                locationType = session.LocationType,
+            }, p);
+            return r;
+        }
+
+		public async Task<Model.Notification> SendMessageAsync(string sessionId, string message)
+		{
+			var p = new Dictionary<string, string> { { "session_id", sessionId } };
+			// The body has a single field, named message.
+			var r = await PostAsync<Model.Notification>("v1/sessions/{session_id}/messages", new { message }, p);
+			return r;
+		}
+
+        public async Task<bool> CancelAsync(string sessionId, bool cancelAllFuture, string reason = null)
+        {
+            var s = new Dictionary<string, string> { { "session_id", sessionId } };
+            // The server's boolean answer is returned as-is. A null reason is sent as
+            // cancelReason.
+            return await PutAsync<bool>("v1/sessions/{session_id}/cancel", new { cancelAllFuture = cancelAllFuture, cancelReason = reason }, s);
+        }
+
+        public async Task ConfrimAttendanceAsync(string sessionId)
+        {
+            var s = new Dictionary<string, string> { {"session_id", sessionId } };
+            // A PUT with no body. The route alone confirms attendance.
+            await PutAsync("v1/sessions/{session_id}/confirmattendance", null, s);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelraZo
+{
+    /// <summary>
+    /// Records whether the user has booked a session.
+    /// </summary>
+    public interface IUserService
+    {
+        void SetUserHasBookedSession(bool hasBooked);
+    }
+}

@@ -1,0 +1,18 @@
+using MelveDor.Api.Constants;
+
+namespace TelraZo.Services
+{
+    /// <summary>
+    /// Provides the device details needed to register for push notices.
+    /// </summary>
+    public interface IPushNotificationService
+    {
+        string GetInstallationId();
+
+        DevicePlatforms Plaform { get; }
+
+        string PushChannel { get; }
+
+    }
+
+}

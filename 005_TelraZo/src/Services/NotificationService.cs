@@ -1,0 +1,9 @@
+namespace TelraZo.Services
+{
+    public class NotificationService : _BaseService, INotificationService
+    {
+        public NotificationService(IStorageService storage) : base(storage)
+        {
+        }
+    }
+}

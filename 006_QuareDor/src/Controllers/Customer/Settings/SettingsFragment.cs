@@ -1,0 +1,42 @@
+using Android.Views;
+using DalraNix.Widgets;
+using QuareDor.Controllers.Customer.Settings.Payments;
+using QuareDor.Controllers.Customer.Settings.Profile;
+using System;
+
+namespace QuareDor.Controllers.Customer.Settings
+{
+    public class SettingsFragment : _BaseCustomerFragment
+    {
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)
+        {
+            var view = inflater.Inflate(Resource.Layout.fragment_menu_settings, container, false);
+            return view;
+        }
+
+        protected override void SetUI()
+        {
+            base.SetUI();
+
+            SetTitle("Settings");
+
+            // The same local variable is reused for the payment history button below.
+            var btnProfile = FindActionButton(Resource.Id.btnProfile);
+            btnProfile.SetContent("Profile", Resource.Drawable.icon_varify);
+            btnProfile.Click += Profile_Click;
+
+            btnProfile = FindActionButton(Resource.Id.btnPaymentHistory);
+            btnProfile.SetContent("Payment History", Resource.Drawable.icon_star);
+            btnProfile.Click += PaymentHistory_Click;
+        }
+
+        private void Profile_Click(object sender, EventArgs e)
+        {
+            LaunchActivity(typeof(ProfileController));
+        }
+        private void PaymentHistory_Click(object sender, EventArgs e)
+        {
+            LaunchActivity(typeof(PaymentHistoryController));
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Threading.Tasks;
+using MelveDor.Client.v1.Model;
+
+using Xamarin.Forms;
+
+using TelraZo.Models;
+using TelraZo.Services;
+using Dortebex.UI.Resources;
+using Dortebex.UI.Styles;
+using Dortebex.UI.Views;
+
+using TelraZo.Services;
+
+namespace Dortebex.UI.Pages.Customer.Settings.Privacy
+{
+	/// <summary>
+	/// Lists connected companies with a switch each; the update button removes those switched off.
+	/// </summary>
+	public class CustomerPrivacySettingsPage : DortebexContentPage
+	{
+		public CustomerPrivacySettingsPage()
+		{
+			var viewModel = new CustomerPrivacySettingsViewModel();
+
+			this.BindingContext = viewModel;
+			this.Title = Strings.Title;
+
+			var introLabel = new Label 
+			{
+				Text = Strings.intro,
+				Style = AppStyles.Current.InstructionsLabel
+			};
+
+			var privacyListView = new ListView
+			{
+				ItemTemplate = new DataTemplate(typeof(PrivacyViewCell))
+			};
+
+			// Bound by name to the view model's Companies; a rename there silently leaves the list
+			// empty.
+			privacyListView.SetBinding(ListView.ItemsSourceProperty, "Companies");
+
+			var updateButton = new CtaButton
+			{
+				Text = Strings.UpdateSettings,
+				Command = viewModel.UpdateSettingsCommand
+			};
+
+			this.ContentLayout.Children.Add(introLabel);
+			this.ContentLayout.Children.Add(privacyListView);
+			this.ContentLayout.Children.Add(updateButton);
+		}
+
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			// The load runs off the UI thread and is not awaited, so the list stays empty until
+			// Companies is replaced; the page never sees load failures.
+			Task.Run(async () => await ((CustomerPrivacySettingsViewModel)this.BindingContext).LoadAsync());
+		}
+	}
+}
