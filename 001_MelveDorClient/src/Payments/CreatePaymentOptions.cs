@@ -7,7 +7,9 @@ namespace MelveDor.Client.Payments
 		public enum PaymentTypes
 		{
 			SingleBooking,
-			Subscription
+			Subscription,
+
+			Booking = SingleBooking
 		}
 
 		public long AccountId { get; set; }

@@ -99,7 +99,7 @@ namespace MelveDor.Client.Payments
             var srv = new TokenService();
             var token = await srv.CreateAsync(new TokenCreateOptions
             {
-                BankAccount = new BankAccountOptions
+                BankAccount = new TokenBankAccountOptions
                 {
                     AccountNumber = accountNumber,
                     RoutingNumber = routingNumber,

@@ -27,7 +27,16 @@ namespace MelveDor.Api.Constants
         MemberRequest,
 
         NewConnection,
-        SpacesAvailable
+        SpacesAvailable,
+
+        System,
+
+        Announcement = ClassMessage,
+        Message = ClassMessage,
+        SessionCancelled = ClassCancelled,
+        SessionUpdated = ClassUpdated,
+        NewConnectionMade = NewConnection,
+        SessionSpacesAvailable = SpacesAvailable
     }
 
     /// <summary>
@@ -53,7 +62,30 @@ namespace MelveDor.Api.Constants
         /// <summary>
         /// User has booked but not paid yet
         /// </summary>
-        PendingPayment = 4
+        PendingPayment = 4,
+
+        /// <summary>
+        /// The session is full and the user waits for a space
+        /// </summary>
+        WaitingList,
+
+        /// <summary>
+        /// The attendee came to the session
+        /// </summary>
+        Attended,
+
+        Booked = Attendee,
+        Confirmed = Attendee,
+        Attending = Attendee,
+        confirmed = Attendee,
+        Waiting = WaitingList,
+        Queued = WaitingList,
+        Standby = WaitingList,
+        waitlisted = WaitingList,
+        Ready = PendingPayment,
+        Pending = PendingPayment,
+        ChargePending = PendingPayment,
+        tentative = PendingPayment
     }
 
     public enum DevicePlatforms
@@ -70,7 +102,8 @@ namespace MelveDor.Api.Constants
 
     public enum RecurringTypes
     {
-        Weekly
+        Weekly,
+        NoRecurrance
     }
 
     /// <summary>
@@ -97,14 +130,33 @@ namespace MelveDor.Api.Constants
         /// <summary>
         /// Connection has been suspended by the app user, it can't be used until it's re-authenticated
         /// </summary>
-        Suspended
+        Suspended,
+        /// <summary>
+        /// The club manages the member's account
+        /// </summary>
+        Managed,
+
+        Accepted = Complete,
+        Connected = Complete,
+        accepted = Complete,
+        New = Pending,
+        pending = Pending,
+        Denied = Refused,
+        Ignored = Refused,
+        denied = Refused
     }
 
     public enum ConnectionTypes
     {
         Member,
         Manager,
-        Instructor
+        Instructor,
+        /// <summary>
+        /// A member of the public who books the company's classes
+        /// </summary>
+        Customer,
+
+        member = Customer
     }
 
     public enum AccountTypes
@@ -125,7 +177,14 @@ namespace MelveDor.Api.Constants
         ClientApp = 1,
         ClientWeb = 2,
         ManagerApp = 4,
-        ManagerWeb = 8
+        ManagerWeb = 8,
+        /// <summary>
+        /// The club created the account for the member
+        /// </summary>
+        Managed = 16,
+
+        Customer = ClientApp,
+        Staff = ManagerApp
     }
 
     public enum ReportFormats
@@ -149,7 +208,9 @@ namespace MelveDor.Api.Constants
         Processing,
         Paid,
         Failed,
-        Ready
+        Ready,
+
+        New = Pending
     }
 
     public static class StripeConstants

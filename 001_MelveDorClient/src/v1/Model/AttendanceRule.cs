@@ -1,0 +1,6 @@
+namespace MelveDor.Client.v1.Model
+{
+    public class AttendanceRule
+    {
+    }
+}
