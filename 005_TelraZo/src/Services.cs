@@ -3,32 +3,32 @@ using TelraZo;
 using TelraZo.Services;
 using TelraZo.Services.Customer;
 
-namespace TelraZo
+namespace TelraZo.Services
 {
     ///-------------------------------------------------------
     /// Singleton that serves up all registered services
     ///-------------------------------------------------------
-    public class Services
+    public class Default
     {
         /// <summary>
-        /// Set only by Initialise; Default throws until then, so Initialise must run before any
+        /// Set only by Initialise; Customer throws until then, so Initialise must run before any
         /// service is requested.
         /// </summary>
-        static Services _instance = null;
+        static Default _instance = null;
 
-        Services(IStorageService strSrv, IPushNotificationService pushSrv)
+        Default(IStorageService strSrv, IPushNotificationService pushSrv)
         {
-            Customer = new CustomerServices(strSrv, pushSrv);
+            _customer = new CustomerServices(strSrv, pushSrv);
         }
 
         public static void Initialise(IStorageService strSrv, IPushNotificationService pushSrv)
         {
             // Calling Initialise again replaces the instance and every service built under it,
             // with nothing to guard against repeat calls.
-            _instance = new Services(strSrv, pushSrv);
+            _instance = new Default(strSrv, pushSrv);
         }
 
-        public static Services Default
+        static Default Instance
         {
             get
             {
@@ -41,7 +41,9 @@ namespace TelraZo
             }
         }
 
-        public CustomerServices Customer { get; private set; }
+        CustomerServices _customer;
+
+        public static CustomerServices Customer => Instance._customer;
 
         #region Inline Classes 
         public class CustomerServices

@@ -35,6 +35,20 @@ namespace TelraZo.Services
             _pushNotificationService = pushSrv;
         }
 
+        #region Privacy
+
+        public async Task<PrivacyStatement> GetPrivacyStatementAsync(string tag)
+        {
+            return await Accounts.GetPrivacyAgreementAsync(tag);
+        }
+
+        public async Task<PrivacyStatement> PrivacyStatementAcceptedAsync(string tag)
+        {
+            return await Accounts.GetPrivacyAgreementAsync(AccountID, tag);
+        }
+
+        #endregion
+
         public bool HasFeature(string feature)
         {
             // Valid only after Login or IsLoggedIn has filled FeatureFlags.
@@ -230,6 +244,11 @@ namespace TelraZo.Services
             return await Accounts.ChangePasswordAsync(AccountID, currentPassword, newPassword);
         }
 
+        public async Task DeleteConnectionAsync(long connectionId)
+        {
+            await Connections.DeleteAsync(connectionId);
+        }
+
         public async Task<string> GenerateNewTokenAsync(int? ageInHours)
         {
             return await Accounts.GenerateApiKeyAsync(AccountID, ageInHours);
@@ -284,6 +303,11 @@ namespace TelraZo.Services
         public async Task<IList<MelveDor.Client.v1.Model.Country>> GetCountries()
         {
             return await Countries.GetAsync();
+        }
+
+        public async Task<bool> RegisterPrivacyAgreementAsync(string tag)
+        {
+            return await Accounts.RegisterAgreement(AccountID, tag);
         }
     }
 }

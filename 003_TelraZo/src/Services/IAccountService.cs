@@ -41,6 +41,10 @@ long CompanyID { get; }
 
 bool HasFeature(string feature);
 
+Task<PrivacyStatement> GetPrivacyStatementAsync(string tag);
+Task<PrivacyStatement> PrivacyStatementAcceptedAsync(string tag);
+Task<bool> RegisterPrivacyAgreementAsync(string tag);
+
 Task<bool> IsLoggedIn();
 
 Task<bool> Logout();
@@ -67,5 +71,7 @@ Task<IList<Currency>> GetCurrencies();
 Task<IList<Country>> GetCountries();
 
 Task<bool> ChangePasswordAsync(string currentPassword, string newPassword);
+
+Task DeleteConnectionAsync(long connectionId);
 }
 }

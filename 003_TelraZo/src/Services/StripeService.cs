@@ -30,7 +30,7 @@ namespace TelraZo.Services
             var tokService = new TokenService();
             var tokCreate = new TokenCreateOptions()
             {
-                BankAccount = new BankAccountOptions()
+                BankAccount = new TokenBankAccountOptions()
                 {
                     AccountNumber = accountNumber,
                     RoutingNumber = sortcode,
@@ -52,7 +52,7 @@ namespace TelraZo.Services
             var service = new FileService();
             var ret = await service.CreateAsync(new FileCreateOptions
             {
-                File = stream,
+                File = new MultipartFileContent { Data = stream },
                 Purpose = "identity_document"
             }, _options);
 

@@ -1,8 +1,6 @@
-using MelveDor.Anon.Client;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using TelraZo.Resources;
 
 namespace TelraZo.Services
 {

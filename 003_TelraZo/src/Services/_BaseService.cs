@@ -4,7 +4,7 @@ using MelveDor.Client.Payments;
 using MelveDor.Client.v1.Model;
 using MelveDor.Client.v1.Model.Payments;
 using TelraZo.Utils;
-using static MelveDor.Api.Constants;
+using MelveDor.Api.Constants;
 
 namespace TelraZo.Services
 {

@@ -7,6 +7,11 @@ namespace TelraZo.UI
 {
     public static class Strings
     {
+        /// <summary>
+        /// Group name of the app's Forms effects; an effect's id is this, a dot and its name.
+        /// </summary>
+        public const string ShadowEffectNamespace = "Dortebex";
+
         public static string GetTimeString(DateTimeOffset datetime)
         {
             // Converted to device local time first, unlike GetDateString, which formats the offset

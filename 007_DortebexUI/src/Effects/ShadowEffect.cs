@@ -8,7 +8,7 @@ namespace Dortebex.UI.Effects
 		/// This name must match the effect id the platform projects register, or the effect is not
 		/// applied.
 		/// </summary>
-		public ShadowEffect() : base("Dortebex.ButtonShadowEffect")
+		public ShadowEffect() : base("Dortebex.ShadowEffect")
 		{
 		}
 	}

@@ -6,7 +6,7 @@ using TelraZo.Utils;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static MelveDor.Api.Constants;
+using MelveDor.Api.Constants;
 
 namespace TelraZo.Services.Customer
 {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static MelveDor.Api.Constants;
+using MelveDor.Api.Constants;
 
 namespace TelraZo.Services.Customer
 {
@@ -37,9 +37,9 @@ namespace TelraZo.Services.Customer
         /// </summary>
         public async Task<IList<Booking>> GetBookings(DateTime from, DateTime to)
         {
-            // Only upcoming bookings in the range are requested, then only booked or attended ones
+            // Only active bookings in the range are requested, then only booked or attended ones
             // are kept.
-            var results = (await Bookings.GetAsync(accountId: AccountID, from: from, to: to, upcoming: true)).Results;
+            var results = (await Bookings.GetAsync(accountId: AccountID, from: from, to: to, isActive: true)).Results;
 
             return results.Where(x => x.Status == BookingTypes.Booked || x.Status == BookingTypes.Attended).ToList();
         }

@@ -25,7 +25,7 @@ public async Task<Company> GetCompany(long companyID)
 return await Companies.GetAsync(companyID);
 }
 
-public async Task<IList<Company>> GetConnectedCompanies()
+public async Task<IList<Connection>> GetConnectedCompanies()
 {
 // Includes pending and denied connections, not only accepted ones, so a member still sees studios
 // they asked to join; the list is sorted by company name.
@@ -33,8 +33,7 @@ return (await Connections
 .GetAsync(accountId: AccountID, type: ConnectionTypes.member))
 .Results
 .Where(x => x.Status == ConnectionStatuses.accepted || x.Status == ConnectionStatuses.pending || x.Status == ConnectionStatuses.denied)
-.Select(x => x.Company)
-.OrderBy(x => x.Name)
+.OrderBy(x => x.Company.Name)
 .ToList();
 }
 

@@ -11,7 +11,7 @@ namespace TelraZo.Services.Customer
     {
         Task<Company> GetCompany(long companyID);
 
-        Task<IList<Company>> GetConnectedCompanies();
+        Task<IList<Connection>> GetConnectedCompanies();
 
         Task<AttendanceRule> GetAttendanceRuleAsync(long companyId);
     }

@@ -22,7 +22,7 @@ public async Task<Booking> GetBooking(string sessionId)
 {
 // Only confirmed, waitlisted or tentative bookings count, so a cancelled booking is treated as no
 // booking; ordered by date so the earliest one is returned.
-var bookings = (await Bookings.GetAsync(accountId: AccountID, sessionId: sessionId, orderBy: "date"))
+var bookings = (await Bookings.GetAsync(accountId: AccountID, sessionId: sessionId, sort: "date"))
 .Results
 .Where(x => x.Status == BookingTypes.confirmed || x.Status == BookingTypes.waitlisted || x.Status == BookingTypes.tentative);
 
@@ -32,13 +32,13 @@ return bookings.FirstOrDefault();
 
 public async Task<ListResults<Company>> GetCompaniesByName(string name)
 {
-// Search by name returns at most 30 companies per page and marks the search as recent.
-return await Companies.GetAsync(name: name, updateRecent: true, perPage: 30);
+// Search by name returns at most 30 companies per page.
+return await Companies.GetAsync(name: name, perPage: 30);
 }
 
 public async Task<ListResults<Company>> GetCompaniesByLocation(double latitude, double longitude)
 {
-return await Companies.GetAsync(latitude: latitude, longitude: longitude, updateRecent: true);
+return await Companies.GetAsync(latitude: latitude, longitude: longitude);
 }
 
 public async Task<ListResults<Session>> GetSessionsForCompany(long companyID, DateTime startDate, int days)

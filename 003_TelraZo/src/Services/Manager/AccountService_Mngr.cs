@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static MelveDor.Api.Constants;
+using MelveDor.Api.Constants;
 
 namespace TelraZo.Services.Manager
 {
@@ -165,7 +165,7 @@ namespace TelraZo.Services.Manager
 
         public async Task<Subscription> GetSubscription()
         {
-            return (await Subscriptions.GetAsync(CompanyID)).Results.FirstOrDefault();
+            return (await Subscriptions.GetAsync(companyId: CompanyID)).Results.FirstOrDefault();
         }
 
         public async Task<bool> RemoveAccountAsync(Connection account)

@@ -1,7 +1,7 @@
 using MelveDor.Client.v1.Model;
 using System;
 using System.Threading.Tasks;
-using static MelveDor.Api.Constants;
+using MelveDor.Api.Constants;
 
 namespace TelraZo.Services.Manager
 {

@@ -1,4 +1,4 @@
-using MelveDor.Api;
+using Constants = MelveDor.Api.Constants;
 using MelveDor.Client;
 using MelveDor.Client.v1.Model;
 using System;

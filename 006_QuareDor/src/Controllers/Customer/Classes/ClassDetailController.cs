@@ -199,7 +199,7 @@ namespace QuareDor.Controllers.Customer.Classes
             durationTextView.Text = Strings.GetDurationString(session.Duration);
 
             var dateTextView = this.FindViewById<TextView>(Resource.Id.ClassDetail_TextView_Date);
-            dateTextView.Text = Strings.GetDateString(session.Start, isLongDate: true);
+            dateTextView.Text = Strings.GetDateString(session.Start, includeDay: true);
 
             var textView = this.FindViewById<TextView>(Resource.Id.ClassDetail_TextView_LocationInstructor);
             textView.Text = Strings.GetLocationAndInstructor(session);

@@ -1,0 +1,9 @@
+namespace TelraZo.Services
+{
+    /// <summary>
+    /// Common base of the customer and manager notification services.
+    /// </summary>
+    public interface INotificationService
+    {
+    }
+}
