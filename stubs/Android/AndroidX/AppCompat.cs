@@ -10,8 +10,9 @@ namespace AndroidX.AppCompat.App
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         ActionBar _actionBar;
-        public ActionBar SupportActionBar => _actionBar;
-        public void SetSupportActionBar (AndroidX.AppCompat.Widget.Toolbar toolbar) => _actionBar = toolbar == null ? null : new ActionBar (this);
+        /// <summary>The app's theme gives every screen an action bar; a toolbar set in its place takes over.</summary>
+        public ActionBar SupportActionBar => _actionBar ??= new ActionBar (this);
+        public void SetSupportActionBar (AndroidX.AppCompat.Widget.Toolbar toolbar) => _actionBar = new ActionBar (this);
     }
 
     public class ActionBar : Java.Lang.Object

@@ -19,6 +19,17 @@ namespace AndroidX.Core.App
         public const int DefaultVibrate = 2;
         public const int VisibilityPublic = 1;
 
+        /// <summary>
+        /// A built notification. Android's type is Android.App.Notification; it is kept here, nested, because app
+        /// files import Android.App together with their own Notification model and name that one unqualified.
+        /// </summary>
+        public sealed class Notification : Java.Lang.Object
+        {
+            internal string ChannelId, Title, Text;
+            internal bool AutoCancel;
+            internal PendingIntent ContentIntent;
+        }
+
         public class Builder : Java.Lang.Object
         {
             readonly Notification _n = new Notification ();
@@ -43,6 +54,6 @@ namespace AndroidX.Core.App
         NotificationManagerCompat () { }
         public static NotificationManagerCompat From (Context context) => new NotificationManagerCompat ();
         /// <summary>Posts it; a notification with the same id replaces the earlier one.</summary>
-        public void Notify (int id, Notification notification) => Device.Current.PostNotification (id, notification);
+        public void Notify (int id, NotificationCompat.Notification notification) => Device.Current.PostNotification (id, notification);
     }
 }

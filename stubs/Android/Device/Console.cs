@@ -34,6 +34,7 @@ using Android.Widget;
 using Android.Webkit;
 using AndroidX.ViewPager.Widget;
 using WindowsAzure.Messaging.NotificationHubs;
+using Notification = AndroidX.Core.App.NotificationCompat.Notification;
 
 namespace AndroidStandIn
 {
@@ -57,7 +58,9 @@ namespace AndroidStandIn
         public string Run (string commandLine)
         {
             _ui.Send (_ => {
-                try { Execute (commandLine.Trim ()); } catch (Exception e) { Print ("error: " + Describe (e)); }
+                try { Execute (commandLine.Trim ()); }
+                catch (CommandException e) { Print ("error: " + e.Message); }
+                catch (Exception e) { Print ("error: " + Describe (e)); }
             }, null);
             WaitIdle ();
             lock (_out) {
@@ -80,7 +83,7 @@ namespace AndroidStandIn
             string verb = sp < 0 ? line : line.Substring (0, sp), rest = sp < 0 ? "" : line.Substring (sp + 1).Trim ();
             var args = Split (rest);
             string Arg (int i) => i < args.Count ? args [i] : throw new CommandException ($"{verb}: missing argument");
-            string Rest (int skip) => skip == 0 ? rest : rest.Substring (Math.Min (rest.Length, rest.IndexOf (Arg (skip - 1), StringComparison.Ordinal) + Arg (skip - 1).Length)).Trim ();
+            string Rest (int skip) => (skip == 0 ? rest : rest.Substring (Math.Min (rest.Length, rest.IndexOf (Arg (skip - 1), StringComparison.Ordinal) + Arg (skip - 1).Length)).TrimStart ('"')).Trim ().Trim ('"');
 
             switch (verb) {
             case "screen": Print (ScreenText ().TrimEnd ('\n')); break;

@@ -17,6 +17,7 @@ using Android.Views;
 using Android.Views.InputMethods;
 using WindowsAzure.Messaging.NotificationHubs;
 using Fragment = AndroidX.Fragment.App.Fragment;
+using Notification = AndroidX.Core.App.NotificationCompat.Notification;
 
 namespace AndroidStandIn
 {

@@ -1,4 +1,4 @@
-// Stand-in for Android.App notifications on the phone stand-in: channels, posted notifications and pending intents.
+// Stand-in for Android.App notifications on the phone stand-in: channels, the notification manager and pending intents.
 using System;
 using Android.Content;
 using AndroidStandIn;
@@ -19,13 +19,6 @@ namespace Android.App
     public class NotificationManager : Java.Lang.Object
     {
         public void CreateNotificationChannel (NotificationChannel channel) => Device.Current.Channels [channel.Id] = channel;
-    }
-
-    public class Notification : Java.Lang.Object
-    {
-        internal string ChannelId, Title, Text;
-        internal bool AutoCancel;
-        internal PendingIntent ContentIntent;
     }
 
     [Flags]

@@ -68,7 +68,7 @@ namespace Android.Views
         protected virtual void OnDraw (Canvas canvas) { }
         public virtual bool OnTouchEvent (MotionEvent e) => false;
 
-        public View FindViewById (int id) => Find (v => v.Id == id);
+        public View FindViewById (int id) => id == -1 ? null : Find (v => v.Id == id);
         public T FindViewById<T> (int id) where T : View
         {
             var v = FindViewById (id);
