@@ -52,12 +52,9 @@ namespace AndroidX.Fragment.App
 
         public FragmentActivity Activity { get; internal set; }
         public View View { get; internal set; }
-        public string Tag { get; internal set; }
-        public bool IsAdded => Activity != null;
+        internal string Tag;
         public bool HasOptionsMenu { get; set; }
-        public Context Context => Activity;
         public Resources Resources => (Activity ?? throw new InvalidOperationException ($"Fragment {GetType ().Name} not attached to a context.")).Resources;
-        public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
 
         public virtual void OnCreate (Bundle savedInstanceState) { }
         public virtual View OnCreateView (LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -65,7 +62,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnActivityCreated (Bundle savedInstanceState) { }
         public virtual void OnResume () { }
         public virtual void OnPause () { }
-        public virtual void OnDestroyView () { }
         public virtual void OnCreateOptionsMenu (IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
         public virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
@@ -109,7 +105,6 @@ namespace AndroidX.Fragment.App
         {
             PerformPause ();
             if (View?.Parent is ViewGroup parent) parent.RemoveView (View);
-            if (View != null) OnDestroyView ();
             View = null;
             Activity = null;
         }

@@ -28,6 +28,7 @@ namespace AndroidX.ViewPager.Widget
         PagerAdapter _adapter;
         int _current, _shownPosition = -1;
         Java.Lang.Object _shown;
+        bool _laidOut, _layoutPending;
 
         public ViewPager (Context context) : base (context) { }
         public ViewPager (Context context, IAttributeSet attrs) : base (context, attrs) { }
@@ -41,7 +42,7 @@ namespace AndroidX.ViewPager.Widget
                 if (_adapter != null && _shown != null) _adapter.DestroyItem (this, _shownPosition, _shown);
                 _shown = null; _shownPosition = -1; _current = 0;
                 _adapter = value;
-                Populate ();
+                if (_laidOut) Populate (); else RequestLayout ();
             }
         }
 
@@ -51,7 +52,15 @@ namespace AndroidX.ViewPager.Widget
         {
             if (_adapter == null) { _current = item; return; }
             _current = Math.Clamp (item, 0, Math.Max (0, _adapter.Count - 1));
-            Populate ();
+            if (_laidOut) Populate ();
+        }
+
+        /// <summary>As on Android, a pager that has not been laid out yet makes its first page after the current UI work.</summary>
+        void RequestLayout ()
+        {
+            if (_layoutPending) return;
+            _layoutPending = true;
+            AndroidStandIn.Device.Current.Post (() => { _layoutPending = false; _laidOut = true; Populate (); });
         }
 
         public override bool OnInterceptTouchEvent (MotionEvent ev) => _adapter != null;

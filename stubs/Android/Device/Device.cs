@@ -23,7 +23,9 @@ namespace AndroidStandIn
 {
     /// <summary>
     /// The phone: one app on one UI thread, driven by console commands. One device runs at a time in a
-    /// process (the Android statics such as Application.Context answer from the last one made).
+    /// process (the Android statics such as Application.Context answer from the last one made). The app's
+    /// res folder (layout, values, menu) is looked for beside the app assembly, else beside the program;
+    /// the environment variable PHONE_RES_DIR overrides both.
     /// </summary>
     public sealed partial class Device : IDisposable
     {
@@ -64,7 +66,11 @@ namespace AndroidStandIn
             StorageDir = storageDir ?? Path.Combine (Path.GetTempPath (), "phone-" + Guid.NewGuid ().ToString ("N"));
             Directory.CreateDirectory (StorageDir);
             Current = this;
-            var resDir = Environment.GetEnvironmentVariable ("PHONE_RES_DIR") ?? Path.Combine (AppContext.BaseDirectory, "res");
+            var resDir = Environment.GetEnvironmentVariable ("PHONE_RES_DIR");
+            if (resDir == null) {
+                var besideApp = string.IsNullOrEmpty (app.Location) ? null : Path.Combine (Path.GetDirectoryName (app.Location), "res");
+                resDir = besideApp != null && Directory.Exists (besideApp) ? besideApp : Path.Combine (AppContext.BaseDirectory, "res");
+            }
             Tables = new ResourceTables (app, resDir);
             Inflater = new Inflater (Tables);
             Resources = new Resources (Tables);
@@ -333,7 +339,7 @@ namespace AndroidStandIn
             while (clock.Elapsed < IdleTimeout) {
                 bool busy;
                 lock (_dialogs) busy = _dialogs.Any (d => d is ProgressDialog);
-                if (_ui.IsIdle && HttpWatch.InFlight == 0 && !busy) {
+                if (_ui.IsIdle && HttpWatch.InFlight <= 0 && !busy) {
                     quietSince ??= clock.Elapsed;
                     if (clock.Elapsed - quietSince >= Settle) return;
                 } else quietSince = null;

@@ -133,9 +133,6 @@ namespace AndroidStandIn
             _tables = tables;
         }
 
-        public int AttributeCount => _attrs.Length;
-        public string GetAttributeName (int index) => _attrs [index].Name.LocalName;
-        public string GetAttributeValue (int index) => _attrs [index].Value;
         public string GetAttributeValue (string namespaceUri, string name)
             => _attrs.FirstOrDefault (a => a.Name.LocalName == name && a.Name.NamespaceName == (namespaceUri ?? ""))?.Value;
 

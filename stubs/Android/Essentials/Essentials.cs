@@ -58,14 +58,11 @@ namespace Xamarin.Essentials
 
     public static class Clipboard
     {
-        static string _text;
         public static Task SetTextAsync (string text)
         {
-            _text = text;
             Device.Current.Record ("clipboard: " + text);
             return Task.CompletedTask;
         }
-        public static Task<string> GetTextAsync () => Task.FromResult (_text);
     }
 
     public enum BrowserLaunchMode { SystemPreferred = 0, External = 1 }

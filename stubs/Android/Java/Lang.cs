@@ -6,7 +6,6 @@ namespace Java.Lang
     public class Object : IJavaObject, System.IDisposable
     {
         public Object () { }
-        public Object (System.IntPtr handle, JniHandleOwnership transfer) { }
         public System.IntPtr Handle => System.IntPtr.Zero;
         public void Dispose () => Dispose (true);
         protected virtual void Dispose (bool disposing) { }
@@ -28,7 +27,6 @@ namespace Java.Lang
     {
         readonly int _value;
         public Integer (int value) { _value = value; }
-        public int IntValue () => _value;
         public static explicit operator int (Integer i) => i._value;
         public override string ToString () => _value.ToString ();
     }
@@ -37,8 +35,6 @@ namespace Java.Lang
     {
         readonly bool _value;
         public Boolean (bool value) { _value = value; }
-        public bool BooleanValue () => _value;
-        public static explicit operator bool (Boolean b) => b._value;
     }
 }
 

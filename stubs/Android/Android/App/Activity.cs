@@ -32,9 +32,9 @@ namespace Android.App
         public Intent Intent { get; set; } = new Intent ();
         /// <summary>The screen's title; the [Activity(Label)] until set.</summary>
         public string Title { get => _title ?? Device.LabelOf (GetType ()); set => _title = value; }
-        public bool IsFinishing { get; internal set; }
+        internal bool IsFinishing;
         public LayoutInflater LayoutInflater => LayoutInflater.From (this);
-        public MenuInflater MenuInflater => new MenuInflater (this);
+        public MenuInflater MenuInflater => new MenuInflater ();
         /// <summary>The view last typed into, as the keyboard's focus.</summary>
         public View CurrentFocus { get; internal set; }
 
@@ -71,7 +71,6 @@ namespace Android.App
         protected virtual void OnPostCreate (Bundle savedInstanceState) { }
         protected virtual void OnResume () { }
         protected virtual void OnPause () { }
-        protected virtual void OnDestroy () { }
         protected virtual void OnActivityResult (int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
         public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
         public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
@@ -84,7 +83,7 @@ namespace Android.App
         internal void PerformPostCreate () => OnPostCreate (null);
         internal virtual void PerformResume () { LifeState = State.Resumed; OnResume (); }
         internal virtual void PerformPause () { LifeState = State.Paused; OnPause (); }
-        internal void PerformDestroy () { LifeState = State.Destroyed; OnDestroy (); }
+        internal void PerformDestroy () => LifeState = State.Destroyed;
         internal void PerformActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
         internal virtual void CreateMenu (Menu menu) => OnCreateOptionsMenu (menu);
         internal virtual bool SelectMenuItem (IMenuItem item) => OnOptionsItemSelected (item);

@@ -12,15 +12,13 @@ namespace Android.App
         public Dialog (Context context) { Context = context; }
 
         public Context Context { get; }
-        public bool IsShowing { get; private set; }
+        internal bool IsShowing;
         internal bool Cancelable = true;
         internal string TitleText;
         internal View ContentView;
         internal event Action Dismissed;
 
         public void SetCancelable (bool flag) => Cancelable = flag;
-        public virtual void SetTitle (string title) => TitleText = title;
-
         public virtual void Show ()
         {
             if (IsShowing) return;
@@ -62,7 +60,6 @@ namespace Android.App
             readonly Context _context;
             string _title, _message;
             View _view;
-            bool _cancelable = true;
             readonly List<(string, int, EventHandler<DialogClickEventArgs>)> _buttons = new ();
 
             public Builder (Context context) { _context = context; }
@@ -70,7 +67,6 @@ namespace Android.App
             public Builder SetTitle (string title) { _title = title; return this; }
             public Builder SetMessage (string message) { _message = message; return this; }
             public Builder SetView (View view) { _view = view; return this; }
-            public Builder SetCancelable (bool cancelable) { _cancelable = cancelable; return this; }
             public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) => Button (text, -1, handler);
             public Builder SetPositiveButton (int textId, EventHandler<DialogClickEventArgs> handler) => Button (_context.GetString (textId), -1, handler);
             public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) => Button (text, -2, handler);
@@ -85,7 +81,7 @@ namespace Android.App
 
             public AlertDialog Create ()
             {
-                var d = new AlertDialog (_context) { TitleText = _title, MessageText = _message, ContentView = _view, Cancelable = _cancelable };
+                var d = new AlertDialog (_context) { TitleText = _title, MessageText = _message, ContentView = _view };
                 _buttons.Sort ((a, b) => a.Item2.CompareTo (b.Item2));
                 d.Buttons.AddRange (_buttons);
                 return d;

@@ -21,7 +21,6 @@ namespace Android.Content
         public string GetString (int resId) => Resources.GetString (resId);
         public virtual PackageManager PackageManager => Device.Current.PackageManager;
         public virtual string PackageName => Device.Current.PackageName;
-        public virtual ContentResolver ContentResolver => new ContentResolver ();
         public virtual void StartActivity (Intent intent) => Device.Current.Launch (intent, null, null, -1);
     }
 
@@ -53,7 +52,6 @@ namespace Android.Content
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
-        public const string ExtraIntent = "android.intent.extra.INTENT";
 
         Bundle _extras;
         internal Type Component;
@@ -115,7 +113,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
         public int VersionCode { get; internal set; }
     }
@@ -128,7 +125,7 @@ namespace Android.Content.PM
     public class PackageManager : Java.Lang.Object
     {
         public PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
-            => new PackageInfo { PackageName = packageName, VersionName = "1.0", VersionCode = 1 };
+            => new PackageInfo { VersionName = "1.0", VersionCode = 1 };
 
         /// <summary>App activities whose intent filter takes the intent, else the phone's own apps (browser, dialer, messages, mail).</summary>
         public IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags)

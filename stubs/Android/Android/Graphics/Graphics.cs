@@ -9,11 +9,6 @@ namespace Android.Graphics
         public Color (int argb) { _argb = argb; }
         public Color (int r, int g, int b) : this (r, g, b, 255) { }
         public Color (int r, int g, int b, int a) { _argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
-        public byte A => (byte)(_argb >> 24);
-        public byte R => (byte)(_argb >> 16);
-        public byte G => (byte)(_argb >> 8);
-        public byte B => (byte)_argb;
-        public int ToArgb () => _argb;
         public static implicit operator int (Color c) => c._argb;
         public override string ToString () => "#" + ((uint)_argb).ToString ("X8");
     }

@@ -24,8 +24,6 @@ namespace Android.OS
         public int GetInt (string key, int defaultValue = 0) => GetRaw (key) is int i ? i : defaultValue;
         public long GetLong (string key, long defaultValue = 0) => GetRaw (key) switch { long l => l, int i => i, _ => defaultValue };
         public bool GetBoolean (string key, bool defaultValue = false) => GetRaw (key) is bool b ? b : defaultValue;
-
-        public override string ToString () => "Bundle[" + string.Join (", ", Values.Keys) + "]";
     }
 
     public enum BuildVersionCodes

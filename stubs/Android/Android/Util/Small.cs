@@ -7,9 +7,6 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName (int index);
-        string GetAttributeValue (int index);
         /// <summary>The raw XML value (e.g. "@string/x" stays as written); null when absent.</summary>
         string GetAttributeValue (string namespaceUri, string name);
         int GetAttributeResourceValue (string namespaceUri, string attribute, int defaultValue);

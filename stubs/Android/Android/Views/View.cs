@@ -139,7 +139,7 @@ namespace Android.Views
     public class LayoutInflater : Java.Lang.Object
     {
         internal LayoutInflater (Context context) { Context = context; }
-        public Context Context { get; }
+        internal Context Context { get; }
         public static LayoutInflater From (Context context) => new LayoutInflater (context);
         public View Inflate (int resource, ViewGroup root) => Inflate (resource, root, root != null);
         public View Inflate (int resource, ViewGroup root, bool attachToRoot) => Device.Current.Inflater.Inflate (Context, resource, root, attachToRoot);
@@ -183,8 +183,7 @@ namespace Android.Views
 
     public class MenuInflater : Java.Lang.Object
     {
-        internal MenuInflater (Context context) { _context = context; }
-        readonly Context _context;
+        internal MenuInflater () { }
         /// <summary>Adds the items of res/menu/NAME.xml (android:id, android:title).</summary>
         public void Inflate (int menuRes, IMenu menu) => Device.Current.Inflater.InflateMenu (menuRes, (Menu)menu);
     }

@@ -115,7 +115,6 @@ namespace Android.Widget
         public void SetImageResource (int resId) => Source = Device.Current.Tables.Name (resId);
         public void SetImageDrawable (Drawable drawable) => Source = drawable?.ToString ();
         public virtual void SetImageURI (Android.Net.Uri uri) => Source = uri?.ToString ();
-        public void SetImageBitmap (Bitmap bm) => Source = bm == null ? null : "bitmap";
         public void SetColorFilter (Color color) { }
     }
 
@@ -201,7 +200,6 @@ namespace Android.Widget
         public bool WrapSelectorWheel { get; set; }
         internal string [] DisplayedValues;
         public void SetDisplayedValues (string [] displayedValues) => DisplayedValues = displayedValues;
-        public string [] GetDisplayedValues () => DisplayedValues;
     }
 
     public class DatePicker : FrameLayout
