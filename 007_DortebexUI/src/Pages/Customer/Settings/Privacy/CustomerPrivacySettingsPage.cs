@@ -4,7 +4,6 @@ using MelveDor.Client.v1.Model;
 
 using Xamarin.Forms;
 
-using TelraZo.Models;
 using TelraZo.Services;
 using Dortebex.UI.Resources;
 using Dortebex.UI.Styles;
