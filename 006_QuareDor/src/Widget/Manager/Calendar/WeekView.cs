@@ -12,13 +12,14 @@ using System.Collections.Generic;
 
 namespace QuareDor.Widget.Manager.Calendar
 {
+    public delegate void DateEventHandler(object sender, DateEventArgs args);
+
     /// <summary>
     /// Horizontal strip of seven day cells built by SetWeek; each cell raises OnDateSelected with
     /// its own date when tapped.
     /// </summary>
     public class WeekView : LinearLayout
     {
-        public delegate void DateEventHandler(object sender, DateEventArgs args);
         public event DateEventHandler OnDateSelected;
 
         private DateTime _startOfWeek;

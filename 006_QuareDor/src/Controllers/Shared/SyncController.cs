@@ -1,0 +1,42 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using MelveDor.Client;
+using QuareDor.Controllers.Customer;
+using QuareDor.Controllers.Manager;
+using QuareDor.Controllers.Member.Login;
+
+namespace QuareDor.Controllers.Shared
+{
+    /// <summary>
+    /// The launcher: checks the stored sign-in with the platform and opens the manager's or the
+    /// member's home, or the log-in screen when nobody is signed in.
+    /// </summary>
+    [Activity(Label = "BookFit", MainLauncher = true, NoHistory = true, ScreenOrientation = ScreenOrientation.Portrait)]
+    public class SyncController : _SharedBaseController
+    {
+        protected override async void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            var accounts = DortebexApp.Customer.Accounts;
+            bool isLoggedIn = false;
+            try
+            {
+                isLoggedIn = await accounts.IsLoggedIn();
+            }
+            catch (ApiException)
+            {
+                // A refused sign-in has been cleared by the service; any other failure also leads
+                // to the log-in screen.
+            }
+
+            Type home = !isLoggedIn ? typeof(LoginController)
+                : accounts.HasCompany ? typeof(ManagerHostController)
+                : typeof(CustomerHostController);
+            LaunchActivity(home, ActivityFlags.ClearTask | ActivityFlags.NewTask);
+        }
+    }
+}
