@@ -1,48 +1,26 @@
 using Android.App;
 using Android.Views;
-using MelveDor.Client.Payments;
 using QuareDor.Widget.Customer.ListRows;
-using System.Collections.Generic;
 
 namespace QuareDor.Widget.Customer.Adapters
 {
     /// <summary>
-    /// The member's payment charges in the order they were appended; starts empty.
+    /// The manager's payments adapter with the member's own payment rows.
     /// </summary>
-    public class PaymentsAdapter : Android.Widget.BaseAdapter<PaymentCharge>
+    public class PaymentsAdapter : Manager.Adapters.PaymentsAdapter
     {
         private Activity _context;
-        private readonly IList<PaymentCharge> _items;
 
-        public PaymentsAdapter(Activity context) : base()
+        public PaymentsAdapter(Activity context) : base(context)
         {
-            _items = new List<PaymentCharge>();
             _context = context;
-        }
-
-        public override PaymentCharge this[int position] => _items[position];
-
-        public override int Count => _items.Count;
-
-        public override long GetItemId(int position)
-        {
-            return position;
         }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             var listRow = new PaymentListRow(_context);
-            listRow.SetContent(_items[position]);
+            listRow.SetContent(this[position]);
             return listRow;
-        }
-
-        /// <summary>
-        /// The caller refreshes the list with NotifyDataSetChanged.
-        /// </summary>
-        public void AppendData(IEnumerable<PaymentCharge> items)
-        {
-            foreach (var item in items)
-                _items.Add(item);
         }
     }
 }
