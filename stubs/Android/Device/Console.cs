@@ -1,6 +1,7 @@
 // Part of the phone stand-in: the device console (one command a line; each runs on the UI thread, then the phone waits until idle).
 //
-// Commands (ID is a view's id name as in the layout, e.g. btnNext; N counts from 0):
+// Commands (ID is a view's id name as in the layout, e.g. btnNext; views of a Forms page are named forms_label_N,
+// forms_button_N, forms_switch_N and forms_list_N by kind in tree order; N counts from 0):
 //   screen                 print the screen: activity, views with ids, list rows, menu, dialogs, then the toasts,
 //                          notifications and outside launches since the last screen
 //   tap ID [N]             click the Nth visible view with that id (dialogs first, then the activity with its list
@@ -12,6 +13,8 @@
 //   menu TITLE             select the options-menu item with that title (its action view is clicked if it has one)
 //   dialog BUTTON          press the button with that text on the top dialog
 //   set ID VALUE           number picker (a number or a displayed value), date picker (yyyy-MM-dd), time picker (HH:mm)
+//   submit ID NAME=VALUE.. post the web view's form: its fields (screen lists them after form:) with the values given
+//                          ("NAME=VALUE" in quotes when it holds spaces), then follow the answer's redirects
 //   page ID N              swipe a pager to page N (or +K / -K pages from the current one)
 //   back                   the back key (closes a cancelable dialog first)
 //   up                     the action bar's home/up button
@@ -95,6 +98,7 @@ namespace AndroidStandIn
             case "menu": Menu (Rest (0)); break;
             case "dialog": Dialog (Rest (0)); break;
             case "set": Set (Arg (0), Rest (1)); break;
+            case "submit": Submit (Arg (0), args.Skip (1)); break;
             case "page": Page (Arg (0), Arg (1)); break;
             case "back": Back (); break;
             case "up": Top ().SelectMenuItem (new MenuItem (Android.Resource.Id.Home, "Home")); break;
@@ -255,6 +259,19 @@ namespace AndroidStandIn
             }
         }
 
+        void Submit (string id, IEnumerable<string> pairs)
+        {
+            var web = Find<WebView> (id);
+            var fields = web.Page?.Action != null ? web.Page.Fields.ToDictionary (f => f.Key, f => f.Value) : throw new CommandException (id + " shows no form");
+            foreach (var pair in pairs) {
+                int eq = pair.IndexOf ('=');
+                if (eq < 1) throw new CommandException ("submit: NAME=VALUE, not " + pair);
+                var name = pair.Substring (0, eq);
+                fields [fields.ContainsKey (name) ? name : throw new CommandException ("the form has no field " + name)] = pair.Substring (eq + 1);
+            }
+            web.Submit (fields);
+        }
+
         void Page (string id, string n)
         {
             var pager = Find<ViewPager> (id);
@@ -331,7 +348,7 @@ namespace AndroidStandIn
             NumberPicker p => " = " + (p.DisplayedValues != null && p.Value - p.MinValue < p.DisplayedValues.Length ? p.DisplayedValues [p.Value - p.MinValue] : p.Value.ToString ()),
             DatePicker d => " = " + d.DateTime.ToString ("yyyy-MM-dd", CultureInfo.InvariantCulture),
             TimePicker t => $" = {(int)t.CurrentHour:00}:{(int)t.CurrentMinute:00}",
-            WebView w => " url=" + w.Url,
+            WebView w => " url=" + w.Url + (w.Page is { } p ? $" \"{p.Text}\"" + (p.Action != null ? " form: " + string.Join (" ", p.Fields.Select (f => f.Key)) : "") : ""),
             ViewPager p => $" page {p.CurrentItem}" + (Texts (p) is var s && s.Length > 0 ? $" \"{s}\"" : ""),
             ImageView i => i.Source != null ? " image=" + i.Source : "",
             _ => Texts (v) is var s2 && s2.Length > 0 ? $" \"{s2}\"" : "",
@@ -341,7 +358,10 @@ namespace AndroidStandIn
         static string Texts (View v) => string.Join (" ", Tree (v).Skip (1).Where (x => x is TextView && x.Id == -1 && Shown (x))
             .Select (x => Flat (((TextView)x).Text)).Where (s => s.Length > 0));
 
-        static string RowText (View row) => string.Join (" | ", Tree (row).OfType<TextView> ().Where (Shown).Select (t => Flat (t.Text)).Where (s => s.Length > 0));
+        /// <summary>A row's texts; a switch or check box shows as its id name (if any) and state.</summary>
+        string RowText (View row) => string.Join (" | ", Tree (row).OfType<TextView> ().Where (Shown)
+            .Select (t => t is CompoundButton c ? ($"{Tables.IdName (c.Id)} [{(c.Checked ? "on" : "off")}]" + (c.Text.Length > 0 ? $" \"{Flat (c.Text)}\"" : "")).TrimStart () : Flat (t.Text))
+            .Where (s => s.Length > 0));
 
         #endregion
     }

@@ -109,6 +109,7 @@ namespace AndroidStandIn
 
         void StartApp ()
         {
+            FormsPhone.Start (_app);
             var appType = TypesOf (_app).FirstOrDefault (t => typeof (Application).IsAssignableFrom (t) && t.GetCustomAttribute<ApplicationAttribute> () != null);
             Application = appType == null ? new Application (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
                 : (Application)Activator.CreateInstance (appType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
@@ -331,15 +332,16 @@ namespace AndroidStandIn
             try { action (); } catch (Exception e) { Print ("crash: " + Describe (e)); }
         }
 
-        /// <summary>Waits for no queued UI work, no pending async void method, no HTTP request in flight and no progress dialog, held for a short settle time.</summary>
+        /// <summary>Waits for no queued UI work, no pending async void method (but those awaiting an open dialog), no HTTP request in flight and no progress dialog, held for a short settle time.</summary>
         void WaitIdle ()
         {
             var clock = Stopwatch.StartNew ();
             TimeSpan? quietSince = null;
             while (clock.Elapsed < IdleTimeout) {
                 bool busy;
-                lock (_dialogs) busy = _dialogs.Any (d => d is ProgressDialog);
-                if (_ui.IsIdle && HttpWatch.InFlight <= 0 && !busy) {
+                int asking;
+                lock (_dialogs) { busy = _dialogs.Any (d => d is ProgressDialog); asking = _dialogs.Count (d => d.AnswerAwaited); }
+                if (_ui.IsIdle (asking) && HttpWatch.InFlight <= 0 && !busy) {
                     quietSince ??= clock.Elapsed;
                     if (clock.Elapsed - quietSince >= Settle) return;
                 } else quietSince = null;

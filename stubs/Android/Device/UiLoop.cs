@@ -1,4 +1,4 @@
-// Part of the phone stand-in: the one UI thread, its SynchronizationContext, and the count of HTTP requests in flight.
+// Part of the phone stand-in: the one UI thread, its SynchronizationContext, the work it started elsewhere, and the count of HTTP requests in flight.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -8,10 +8,17 @@ namespace AndroidStandIn
 {
     internal sealed class UiLoop : SynchronizationContext
     {
+        /// <summary>Set on the UI thread, so it flows to the work that thread starts (Task.Run, continuations); each thread running such work counts.</summary>
+        static readonly AsyncLocal<UiLoop> Origin = new (e => {
+            if (!e.ThreadContextChanged) return;
+            if (e.PreviousValue is UiLoop p && !p.OnThread) Interlocked.Decrement (ref p._elsewhere);
+            if (e.CurrentValue is UiLoop c && !c.OnThread) Interlocked.Increment (ref c._elsewhere);
+        });
+
         readonly Queue<(SendOrPostCallback Callback, object State)> _queue = new ();
         readonly Thread _thread;
         readonly Action<Exception> _crash;
-        int _operations;
+        int _operations, _elsewhere;
         bool _busy, _stopped;
 
         public UiLoop (Action<Exception> crash)
@@ -23,8 +30,11 @@ namespace AndroidStandIn
 
         public bool OnThread => Thread.CurrentThread == _thread;
 
-        /// <summary>No queued work, none running, and no async void method still going.</summary>
-        public bool IsIdle { get { lock (_queue) return _queue.Count == 0 && !_busy && Volatile.Read (ref _operations) == 0; } }
+        /// <summary>
+        /// No queued work, none running, no async void method still going (beyond <paramref name="waitingOnUser"/> that await a
+        /// dialog's answer), and no work it started running on another thread.
+        /// </summary>
+        public bool IsIdle (int waitingOnUser) { lock (_queue) return _queue.Count == 0 && !_busy && Volatile.Read (ref _operations) <= waitingOnUser && Volatile.Read (ref _elsewhere) <= 0; }
 
         public override void Post (SendOrPostCallback d, object state)
         {
@@ -65,6 +75,7 @@ namespace AndroidStandIn
         void Loop ()
         {
             SetSynchronizationContext (this);
+            Origin.Value = this;
             while (true) {
                 (SendOrPostCallback Callback, object State) work;
                 lock (_queue) {

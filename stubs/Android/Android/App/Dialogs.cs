@@ -16,6 +16,8 @@ namespace Android.App
         internal bool Cancelable = true;
         internal string TitleText;
         internal View ContentView;
+        /// <summary>App code awaits its answer (a Forms alert): while it shows, one pending async void method waits on the user.</summary>
+        internal bool AnswerAwaited;
         internal event Action Dismissed;
 
         public void SetCancelable (bool flag) => Cancelable = flag;
