@@ -238,9 +238,9 @@ public abstract class _CoreBaseController : AppCompatActivity
         StartActivity (intent);
     }
 
-    public virtual void LaunchActivity (Type type, Bundle extras)
+    public virtual void LaunchActivity (Type type, Bundle bundle)
     {
-        LaunchActivity (type, extras, null);
+        LaunchActivity (type, bundle, null);
     }
 
     /// <summary>

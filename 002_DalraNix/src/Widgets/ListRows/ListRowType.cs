@@ -6,5 +6,8 @@ namespace DalraNix.Widgets.ListRows;
 public enum ListRowType
 {
     Header,
-    Content
+    Content,
+    // Content rows as the bookings and members screens name them.
+    Item = Content,
+    Account = Content
 }

@@ -1,4 +1,4 @@
-// Stand-in for Android.Text on the phone stand-in: input types, HTML reduced to its text, the link movement method.
+// Stand-in for Android.Text on the phone stand-in: input types, text changes, HTML reduced to its text, the link movement method.
 using System;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -12,6 +12,12 @@ namespace Android.Text
         TextFlagCapCharacters = 0x1000, TextFlagCapWords = 0x2000, TextFlagCapSentences = 0x4000, TextFlagMultiLine = 0x20000,
         TextVariationUri = 0x10, TextVariationEmailAddress = 0x20, TextVariationPersonName = 0x60, TextVariationPassword = 0x80, TextVariationVisiblePassword = 0x90,
         NumberFlagSigned = 0x1000, NumberFlagDecimal = 0x2000,
+    }
+
+    public class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs (System.Collections.Generic.IEnumerable<char> text) { Text = text; }
+        public System.Collections.Generic.IEnumerable<char> Text { get; }
     }
 
     public interface ISpanned : Java.Lang.ICharSequence { }

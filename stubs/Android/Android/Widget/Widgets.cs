@@ -27,7 +27,17 @@ namespace Android.Widget
             InputType = a.InputType;
         }
 
-        public string Text { get => _text; set => _text = value ?? ""; }
+        /// <summary>Setting a different text raises TextChanged, from code as from typing.</summary>
+        public string Text
+        {
+            get => _text;
+            set {
+                var old = _text;
+                _text = value ?? "";
+                if (old != _text) TextChanged?.Invoke (this, new TextChangedEventArgs (_text));
+            }
+        }
+        public event EventHandler<TextChangedEventArgs> TextChanged;
         public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String (_text); set => Text = value?.ToString (); }
         public string Hint { get; set; }
         public InputTypes InputType { get; set; }
