@@ -8,7 +8,6 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Plugin.CurrentActivity;
-using TelraZo.Extensions;
 using TelraZo.Services;
 using TelraZo.Services.Customer;
 using TelraZo.Services.Manager;

@@ -68,15 +68,6 @@ namespace QuareDor.Controllers.Shared
         }
 
         /// <summary>
-        /// Same as the core launch; the parameter is named bundle for the screens that pass it by
-        /// name.
-        /// </summary>
-        public override void LaunchActivity(Type type, Bundle bundle)
-        {
-            base.LaunchActivity(type, bundle);
-        }
-
-        /// <summary>
         /// The stored sign-in is dropped and the app starts again from its launcher.
         /// </summary>
         void SignOutUnauthorised()

@@ -30,6 +30,7 @@ namespace Android.App
         }
 
         public Intent Intent { get; set; } = new Intent ();
+        public Application Application => Device.Current.Application;
         /// <summary>The screen's title; the [Activity(Label)] until set.</summary>
         public string Title { get => _title ?? Device.LabelOf (GetType ()); set => _title = value; }
         internal bool IsFinishing;

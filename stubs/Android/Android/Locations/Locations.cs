@@ -53,12 +53,22 @@ namespace Android.Locations
         public string CountryName { get; set; }
         public string SubLocality { get; set; }
         public string Locality { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
     }
 
-    /// <summary>There is no geocoding service on this phone: every lookup finds nothing.</summary>
+    /// <summary>There is no geocoding service on this phone: a place looked up by name is taken to be where the phone
+    /// is, and a position has no address.</summary>
     public sealed class Geocoder : Java.Lang.Object
     {
         public Geocoder (Context context) { }
         public IList<Address> GetFromLocation (double latitude, double longitude, int maxResults) => new List<Address> ();
+
+        public IList<Address> GetFromLocationName (string locationName, int maxResults)
+        {
+            var here = Device.Current.Location;
+            return new List<Address> { new Address { FeatureName = locationName, CountryName = System.Globalization.RegionInfo.CurrentRegion.EnglishName,
+                Latitude = here?.Latitude ?? 0, Longitude = here?.Longitude ?? 0 } };
+        }
     }
 }

@@ -7,13 +7,10 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using MelveDor.Client.v1.Model;
-using TelraZo.Extensions;
-using TelraZo.Services.Api.Customer;
 using DalraNix.Extensions;
 using DalraNix.Services;
 using DalraNix.Widgets;
 using DalraNix.Widgets.ListRows;
-using QuareDor.Widget.Account.Adapters;
 using QuareDor.Widget.Customer.Adapters;
 
 namespace QuareDor.Controllers.Customer.Classes

@@ -3,7 +3,6 @@ using System;
 using Android.OS;
 using Android.Content;
 using Android.Content.PM;
-using DalraNix.Fragments;
 using Android.Widget;
 using TelraZo.UI;
 using MelveDor.Api.Constants;
@@ -11,11 +10,9 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Collections.Generic;
 using MelveDor.Client.v1.Model;
-using DalraNix.Dialogs;
 using TelraZo.Services;
 using DalraNix.Extensions;
 using DalraNix.Widgets;
-using TelraZo.Data;
 using Notification = MelveDor.Client.v1.Model.Notification;
 
 namespace QuareDor.Controllers.Customer.Classes

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Widget;
 
 using DalraNix.Extensions;
-using TelraZo.DataObjects;
 using TelraZo.Services;
 using TelraZo.Services.Api.Locations;
 

@@ -11,7 +11,6 @@ using Android.Content.PM;
 using System.Threading.Tasks;
 
 using TelraZo;
-using TelraZo.Models;
 
 using MelveDor.Client.v1;
 using MelveDor.Client.v1.Model;

@@ -11,12 +11,10 @@ using Android.Content.PM;
 
 using Refractored.Controls;
 
-using TelraZo.Models;
 
 using MelveDor.Client.v1.Model;
 
 using DalraNix.Controllers;
-using DalraNix.Controllers.Messaging.View;
 using DalraNix.Widgets;
 using DalraNix.Extensions;
 

@@ -9,8 +9,6 @@ using Android.Widget;
 
 using Android.Content.PM;
 
-using TelraZo.Models;
-using TelraZo.Messaging;
 using TelraZo.Services;
 
 using System.Threading.Tasks;
@@ -23,8 +21,6 @@ using DalraNix.Extensions;
 using DalraNix.Widgets;
 
 using Plugin.CurrentActivity;
-using QuareDor.Controllers.Messaging.ClassManagement;
-using DalraNix.Widget.Adapters;
 
 namespace QuareDor.Controllers.Manager.ClassManagement
 {

@@ -14,7 +14,6 @@ using Android.Graphics.Drawables;
 
 using Xamarin.Essentials;
 using Android.Graphics;
-using QuareDor.Application;
 
 using Plugin.Media;
 using Android.Provider;
@@ -31,12 +30,8 @@ using MelveDor.Client.v1.Model;
 using DalraNix.Widgets;
 using DalraNix.Extensions;
 using QuareDor.Widget.Manager.Dialogs;
-using QuareDor.Widget.Booking;
-using TelraZo.Models;
 using TelraZo.UI;
 using Android.Text.Style;
-using QuareDor.Widget.Adapters;
-using QuareDor.Controllers.Manager.AccountManagement.UploadProfileImage;
 using static Android.Text.Format.DateUtils;
 using MelveDor.Api.Constants;
 using QuareDor.Controllers.Manager.ClassManagement.Location;

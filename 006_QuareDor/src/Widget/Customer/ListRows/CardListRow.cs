@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Android.App;
-using TelraZo.Payments;
 using MelveDor.Client.Payments;
 using QuareDor.Widget.Customer.Widgets;
 

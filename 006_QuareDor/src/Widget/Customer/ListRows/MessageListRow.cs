@@ -1,9 +1,9 @@
 using DalraNix.Widgets.ListRows;
 using Android.Content;
 using Android.Widget;
+using Android.Views;
 using Android.App;
 using TelraZo.UI;
-using DalraNix.Widgets.ListRows.Actions;
 
 namespace QuareDor.Widget.Customer.ListRows
 {

@@ -4,8 +4,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using QuareDor.Widget;
-using TelraZo.Models.ClientApi;
-using MelveDor.ClientApi.Models.ClientApi;
 
 namespace QuareDor.Widget.Customer.ListRows
 {

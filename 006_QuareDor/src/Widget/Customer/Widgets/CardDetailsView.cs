@@ -6,7 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Plugin.CurrentActivity;
-using TelraZo.Auth;
 using System;
 
 namespace QuareDor.Widget.Customer.Widgets

@@ -9,6 +9,19 @@ using AndroidX.Fragment.App;
 namespace QuareDor.Widget.Manager.Dialogs
 {
 /// <summary>
+/// Carries the chosen number.
+/// </summary>
+public class NumberPickerDialogEventArgs : EventArgs
+{
+    public NumberPickerDialogEventArgs(int value)
+    {
+        Value = value;
+    }
+
+    public int Value { get; private set; }
+}
+
+/// <summary>
 /// Dialog for choosing a whole number, from 0 to 9999 unless the limits are changed.
 /// </summary>
 public class NumberPickerDialog : DialogFragment

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using static DalraNix.Extensions.BundleExtensions;
 using TelraZo;
-using TelraZo.Extensions;
 using DalraNix.Extensions;
 using DalraNix.Widgets;
 using Android.Text;

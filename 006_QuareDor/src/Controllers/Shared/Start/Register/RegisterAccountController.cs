@@ -1,5 +1,4 @@
 using System;
-using QuareDor.Controllers.Help.ContactSupport;
 using Android.App;
 using Android.Widget;
 using Android.OS;

@@ -1,4 +1,3 @@
-using DalraNix.Attributes;
 using QuareDor.Controllers.Shared;
 using MelveDor.Client.v1.Model;
 

@@ -1,5 +1,4 @@
 using System;
-using QuareDor.Controllers.Help.ContactSupport;
 using Android.App;
 using Android.Widget;
 using Android.OS;
@@ -12,7 +11,6 @@ using DalraNix.Extensions;
 using Android.Net;
 using Android.Content;
 using QuareDor.Controllers.Manager;
-using QuareDor.Controllers.Member.Startup;
 using Android.Text;
 using Android.Content.PM;
 
