@@ -161,6 +161,8 @@ namespace QuareDor
             _pushNotificationService = new PushNotificationService();
             _customerService = new CustomerServices(Storage, _pushNotificationService);
             _managerService = new ManagerServices(Storage, _pushNotificationService);
+            // The Forms pages reach the customer services through this locator.
+            TelraZo.Services.Default.Initialise(Storage, _pushNotificationService);
             _stripeSevice = new StripeService();
 
             // Crash reporting starts after the services are built, so a failure while building
