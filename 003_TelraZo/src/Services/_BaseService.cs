@@ -137,8 +137,8 @@ namespace TelraZo.Services
         private Companies _cmp;
         /// <summary>
         /// The client is created once per service instance. The stored token is re-applied on every
-        /// access, so a sign-in after creation is picked up. After sign-out, a client that already
-        /// had a token keeps it, because nothing here unsets it.
+        /// access, so a sign-in after creation is picked up, and after sign-out the client is
+        /// anonymous again.
         /// </summary>
         protected Companies Companies
         {
@@ -146,8 +146,7 @@ namespace TelraZo.Services
             {
                 if (_cmp == null)
                     _cmp = new Companies(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _cmp.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cmp.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cmp;
             }
         }
@@ -159,8 +158,7 @@ namespace TelraZo.Services
             {
                 if (_sesApi == null)
                     _sesApi = new Sessions(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _sesApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _sesApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _sesApi;
             }
         }
@@ -171,8 +169,7 @@ namespace TelraZo.Services
             {
                 if (_bknApi == null)
                     _bknApi = new Bookings(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _bknApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _bknApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _bknApi;
             }
         }
@@ -183,8 +180,7 @@ namespace TelraZo.Services
             {
                 if (_msgApi == null)
                     _msgApi = new Messages(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _msgApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _msgApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _msgApi;
             }
         }
@@ -195,8 +191,7 @@ namespace TelraZo.Services
             {
                 if (_accApi == null)
                     _accApi = new Accounts(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _accApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _accApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _accApi;
             }
         }
@@ -207,8 +202,7 @@ namespace TelraZo.Services
             {
                 if (_filesApi == null)
                     _filesApi = new Files(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _filesApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _filesApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _filesApi;
             }
         }
@@ -219,8 +213,7 @@ namespace TelraZo.Services
             {
                 if (_pytApi == null)
                     _pytApi = new Payments(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if (_storage.Exists(KEY_API_TOKEN))
-                    _pytApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _pytApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _pytApi;
             }
         }
@@ -262,8 +255,7 @@ namespace TelraZo.Services
             {
                 if(_curApi==null)
                     _curApi = new Currencies(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _curApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _curApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _curApi;
             }
         }
@@ -274,8 +266,7 @@ namespace TelraZo.Services
             {
                 if(_cntApi==null)
                     _cntApi = new Countries(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _cntApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cntApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cntApi;
             }
         }
@@ -287,8 +278,7 @@ namespace TelraZo.Services
             {
                 if(_cntPyt==null)
                     _cntPyt = new Payouts(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _cntPyt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cntPyt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cntPyt;
             }
         }
@@ -300,8 +290,7 @@ namespace TelraZo.Services
             {
                 if(_cntCon==null)
                     _cntCon = new Connections(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _cntCon.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cntCon.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cntCon;
             }
         }
@@ -313,8 +302,7 @@ namespace TelraZo.Services
             {
                 if(_cntSub==null)
                     _cntSub = new Subscriptions(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _cntSub.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cntSub.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cntSub;
             }
         }
@@ -326,8 +314,7 @@ namespace TelraZo.Services
             {
                 if(_cntAtt==null)
                     _cntAtt = new AttendanceRules(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                if(_storage.Exists(KEY_API_TOKEN))
-                    _cntAtt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                _cntAtt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
                 return _cntAtt;
             }
         }
