@@ -58,6 +58,15 @@ namespace Dortebex.Stubs.Server
                     var l = s.Links.TryGetValue(id, out var x) ? x : throw Fail.NotFound($"Connection {id}");
                     if (s.ManagedCompany(me) != l.CompanyId && me != l.AccountId) throw new Fail(401, 401, "Only the company or the member may remove this connection.");
                     s.Links.Remove(id);
+                    // A member the company removes leaves the classes still to come that they are on.
+                    if (me != l.AccountId)
+                        foreach (var b in s.Places.Values.Where(p => p.AccountId == l.AccountId && State.Active(p.Status)).ToList())
+                        {
+                            var y = s.Session(b.SessionId);
+                            if (y.CompanyId != l.CompanyId || y.Start <= DateTimeOffset.Now) continue;
+                            (b.Status, b.Charge) = (BookingTypes.Cancelled, 0);
+                            s.Promote(y);
+                        }
                     return Results.Ok();
                 }
             });
