@@ -201,6 +201,21 @@ namespace Dortebex.Stubs.Server
                 }
             });
 
+            // The subscription page the app opens with a single-use key in ?token=.
+            app.MapGet("/account/cancel", (HttpContext c) =>
+            {
+                lock (s)
+                {
+                    var token = Http.Q(c, "token");
+                    if (token == null || !s.Keys.TryGetValue(token, out var k) || !k.SingleUse || k.Expires < DateTimeOffset.Now)
+                        return Http.Html("Link expired", "<p>This link is no longer valid.</p>", 401);
+                    s.Keys.Remove(token);
+                    var f = s.ManagedCompany(k.AccountId) is long id ? s.Firm(id) : null;
+                    return f == null ? Http.Html("No subscription", "<p>This account has no company.</p>", 404)
+                        : Http.Html("Your subscription", $"<p>{WebUtility.HtmlEncode(f.Company.Name)}: account {f.Subscription.AccountNumber}, {WebUtility.HtmlEncode(f.Subscription.AccountTypeName)}.</p>");
+                }
+            });
+
             api.MapGet("/v1/companies/{id:long}/attendancerules", (HttpContext c, long id) => { lock (s) { s.Me(c); s.Firm(id); return Http.J(new AttendanceRule()); } });
 
             api.MapGet("/v1/countries", () => Http.J(Http.All(State.Countries)));
