@@ -58,7 +58,7 @@ namespace Android.Locations
     }
 
     /// <summary>There is no geocoding service on this phone: a place looked up by name is taken to be where the phone
-    /// is, and a position has no address.</summary>
+    /// is, in the country of the phone's region (Android's en-US when the machine has none), and a position has no address.</summary>
     public sealed class Geocoder : Java.Lang.Object
     {
         public Geocoder (Context context) { }
@@ -67,7 +67,8 @@ namespace Android.Locations
         public IList<Address> GetFromLocationName (string locationName, int maxResults)
         {
             var here = Device.Current.Location;
-            return new List<Address> { new Address { FeatureName = locationName, CountryName = System.Globalization.RegionInfo.CurrentRegion.EnglishName,
+            var region = System.Globalization.RegionInfo.CurrentRegion;
+            return new List<Address> { new Address { FeatureName = locationName, CountryName = region.Name == "IV" ? "United States" : region.EnglishName,
                 Latitude = here?.Latitude ?? 0, Longitude = here?.Longitude ?? 0 } };
         }
     }
