@@ -50,14 +50,14 @@ namespace QuareDor.Controllers.Shared
         }
 
         /// <summary>
-        /// Shows the platform's message followed by each field error.
+        /// Shows the platform's message followed by each field error, each text once.
         /// </summary>
         public void HandleApiException(ApiException ex)
         {
             var error = ex.Error;
             var message = error == null ? ex.Message : error.Message;
-            if (error != null && error.Errors != null && error.Errors.Count > 0)
-                message = message + "\n" + string.Join("\n", error.Errors.Select(e => e.Message));
+            if (error != null && error.Errors != null)
+                message = string.Join("\n", error.Errors.Select(e => e.Message).Prepend(message).Distinct());
 
             ShowAlert(Resources.GetString(DalraNix.Resource.String.core_alert_title_error), message);
         }
