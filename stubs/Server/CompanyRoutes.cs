@@ -210,9 +210,9 @@ namespace Dortebex.Stubs.Server
                     if (token == null || !s.Keys.TryGetValue(token, out var k) || !k.SingleUse || k.Expires < DateTimeOffset.Now)
                         return Http.Html("Link expired", "<p>This link is no longer valid.</p>", 401);
                     s.Keys.Remove(token);
-                    var f = s.ManagedCompany(k.AccountId) is long id ? s.Firm(id) : null;
-                    return f == null ? Http.Html("No subscription", "<p>This account has no company.</p>", 404)
-                        : Http.Html("Your subscription", $"<p>{WebUtility.HtmlEncode(f.Company.Name)}: account {f.Subscription.AccountNumber}, {WebUtility.HtmlEncode(f.Subscription.AccountTypeName)}.</p>");
+                    if (s.ManagedCompany(k.AccountId) is not long id) return Http.Html("No subscription", "<p>This account has no company.</p>", 404);
+                    var f = s.Firm(id);
+                    return Http.Html("Your subscription", $"<p>{WebUtility.HtmlEncode(f.Company.Name)}: account {f.Subscription.AccountNumber}, {WebUtility.HtmlEncode(f.Subscription.AccountTypeName)}.</p>");
                 }
             });
 
