@@ -15,7 +15,7 @@
 //   set ID VALUE           number picker (a number or a displayed value), date picker (yyyy-MM-dd), time picker (HH:mm)
 //   submit ID NAME=VALUE.. post the web view's form: its fields (screen lists them after form:) with the values given
 //                          ("NAME=VALUE" in quotes when it holds spaces), then follow the answer's redirects
-//   page ID N              swipe a pager to page N (or +K / -K pages from the current one)
+//   page ID N              swipe a pager (or the pager inside the view) to page N (or +K / -K pages from the current one)
 //   back                   the back key (closes a cancelable dialog first)
 //   up                     the action bar's home/up button
 //   photo PATH             the file the next photo pick or capture answers with (none: the user cancels)
@@ -274,7 +274,8 @@ namespace AndroidStandIn
 
         void Page (string id, string n)
         {
-            var pager = Find<ViewPager> (id);
+            var view = FindView (id);
+            var pager = view as ViewPager ?? Tree (view).OfType<ViewPager> ().FirstOrDefault () ?? throw new CommandException (id + " is not a pager");
             if (pager.Adapter == null) throw new CommandException (id + " has no pages");
             int target = n.StartsWith ("+") || n.StartsWith ("-") ? pager.CurrentItem + Int (n) : Int (n);
             if (target < 0 || target >= pager.Adapter.Count) throw new CommandException ($"{id} has {pager.Adapter.Count} page(s)");
