@@ -274,8 +274,7 @@ namespace AndroidStandIn
 
         void Page (string id, string n)
         {
-            var view = FindView (id);
-            var pager = view as ViewPager ?? Tree (view).OfType<ViewPager> ().FirstOrDefault () ?? throw new CommandException (id + " is not a pager");
+            var pager = Tree (FindView (id)).OfType<ViewPager> ().FirstOrDefault () ?? throw new CommandException (id + " is not a pager");
             if (pager.Adapter == null) throw new CommandException (id + " has no pages");
             int target = n.StartsWith ("+") || n.StartsWith ("-") ? pager.CurrentItem + Int (n) : Int (n);
             if (target < 0 || target >= pager.Adapter.Count) throw new CommandException ($"{id} has {pager.Adapter.Count} page(s)");

@@ -69,7 +69,9 @@ namespace Dortebex.Tests.Jobs
 
             Assert.Contains("menu \"View Notifications\" [1]", phone.Run("menu View Notifications", "back", "screen"));
             var other = next.DayOfWeek == DayOfWeek.Monday ? next.AddDays(1) : next.AddDays(-1);
-            Assert.Contains("No classes on this day", phone.Run("page fr_calendar_weekPager +1", $"tap \"{other:ddd dd}\"", "screen"));
+            // A new class starts on the day the pager moved to, at this hour.
+            Assert.Contains($"Schedule {next:ddd dd MMM} {DateTime.Now:HH}:00", phone.Run("page fr_calendar_weekPager +1", "menu Add a class", "screen"));
+            Assert.Contains("No classes on this day", phone.Run("back", $"tap \"{other:ddd dd}\"", "screen"));
             Assert.Contains("[0] Spin | 10:00 | 45m | Hall | 1/8 spaces booked", phone.Run($"tap \"{next:ddd dd}\"", "screen"));
             var month = phone.Run("page fr_calendar_monthPager +1", "screen");
             Assert.Contains($"fr_calendar_monthPager MonthPagerLayout \"{first:MMMM yyyy}\"", month);

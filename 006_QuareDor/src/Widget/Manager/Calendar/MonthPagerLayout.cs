@@ -148,7 +148,7 @@ public class WeekPagerLayout : LinearLayout
 
     internal void Init()
     {
-        CreatePager(DateTime.Now);
+        CreatePager(DateTime.Today);
         AddView(_weekPager);
         _weekPager.DataBind();
     }
