@@ -32,9 +32,9 @@ namespace AndroidStandIn
 
         /// <summary>
         /// No queued work, none running, no async void method still going (beyond <paramref name="waitingOnUser"/> that await a
-        /// dialog's answer), and no work it started running on another thread.
+        /// dialog's answer), no work it started running on another thread, and none queued to start there.
         /// </summary>
-        public bool IsIdle (int waitingOnUser) { lock (_queue) return _queue.Count == 0 && !_busy && Volatile.Read (ref _operations) <= waitingOnUser && Volatile.Read (ref _elsewhere) <= 0; }
+        public bool IsIdle (int waitingOnUser) { lock (_queue) return _queue.Count == 0 && !_busy && Volatile.Read (ref _operations) <= waitingOnUser && Volatile.Read (ref _elsewhere) <= 0 && ThreadPool.PendingWorkItemCount == 0; }
 
         public override void Post (SendOrPostCallback d, object state)
         {
