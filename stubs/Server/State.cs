@@ -76,7 +76,8 @@ namespace Dortebex.Stubs.Server
             return k.AccountId;
         }
 
-        public long? MeOrNull(HttpContext c) => string.IsNullOrEmpty(c.Request.Headers["x-melvedor-apikey"]) ? null : Me(c);
+        /// <summary>Anonymous when the request has no key, or one that is no longer known (signed out).</summary>
+        public long? MeOrNull(HttpContext c) => Keys.ContainsKey((string)c.Request.Headers["x-melvedor-apikey"] ?? "") ? Me(c) : null;
 
         public Member Member(long id) => Members.TryGetValue(id, out var m) ? m : throw Fail.NotFound($"Account {id}");
         public Firm Firm(long id) => Firms.TryGetValue(id, out var f) ? f : throw Fail.NotFound($"Company {id}");

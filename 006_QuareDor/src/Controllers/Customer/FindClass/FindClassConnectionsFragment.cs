@@ -65,8 +65,8 @@ namespace QuareDor.Controllers.Customer.FindClass
             }
 
             location.GetCurrentLocation(
-                found => Activity.RunOnUiThread(async () => await ShowCompanies("Near me", () => DortebexApplication.Customer.Classes.GetCompaniesByLocation(found.Latitude, found.Longitude).ContinueWith(t => t.Result.Results))),
-                error => Activity.RunOnUiThread(() => HandleException(error)));
+                found => Activity?.RunOnUiThread(async () => await ShowCompanies("Near me", () => DortebexApplication.Customer.Classes.GetCompaniesByLocation(found.Latitude, found.Longitude).ContinueWith(t => t.Result.Results))),
+                error => Activity?.RunOnUiThread(() => HandleException(error)));
         }
 
         async Task ShowCompanies(string title, Func<Task<IList<Company>>> load)

@@ -57,8 +57,7 @@ namespace QuareDor.Customer.Widget.Adapters
             AsyncImageView itemImage = view.FindViewById<AsyncImageView>(Resource.Id.imgRowClient);
             var iCompany = _items[position];
             itemName.Text = iCompany.Name;
-            // Location must not be null; a company with no location throws here.
-            itemDescription.Text = iCompany.Location.Address;
+            itemDescription.Text = iCompany.Location?.Address;
             itemImage.LoadImageFromURL(iCompany.LogoUrl);
             return view;
         }

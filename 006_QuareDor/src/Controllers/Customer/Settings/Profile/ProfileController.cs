@@ -46,6 +46,7 @@ namespace QuareDor.Controllers.Customer.Settings.Profile
             {
                 var extras = new Bundle();
                 extras.PutString(ContentPageController.CONTENT_PAGE_TYPE, typeof(CustomerPrivacySettingsPage).AssemblyQualifiedName);
+                extras.PutString("ContentPageTitle", "Privacy Settings");
                 LaunchActivity(typeof(ContentPageController), extras);
             };
         }
