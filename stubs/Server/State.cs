@@ -76,8 +76,7 @@ namespace Dortebex.Stubs.Server
             return k.AccountId;
         }
 
-        /// <summary>Anonymous when the request has no key, or one that is no longer known (signed out).</summary>
-        public long? MeOrNull(HttpContext c) => Keys.ContainsKey((string)c.Request.Headers["x-melvedor-apikey"] ?? "") ? Me(c) : null;
+        public long? MeOrNull(HttpContext c) => string.IsNullOrEmpty(c.Request.Headers["x-melvedor-apikey"]) ? null : Me(c);
 
         public Member Member(long id) => Members.TryGetValue(id, out var m) ? m : throw Fail.NotFound($"Account {id}");
         public Firm Firm(long id) => Firms.TryGetValue(id, out var f) ? f : throw Fail.NotFound($"Company {id}");
