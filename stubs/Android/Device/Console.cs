@@ -7,7 +7,7 @@
 //   tap ID [N]             click the Nth visible view with that id (dialogs first, then the activity with its list
 //                          rows, then menu action views); ID may also be a view's text in quotes ("Mon 03")
 //   type ID TEXT           set the view's text (the rest of the line)
-//   check ID on|off        set a switch or check box
+//   check ID on|off        set a switch
 //   item ID N              tap row N of a list
 //   scroll ID              fling a list to its end
 //   menu TITLE             select the options-menu item with that title (its action view is clicked if it has one)
@@ -358,7 +358,7 @@ namespace AndroidStandIn
         static string Texts (View v) => string.Join (" ", Tree (v).Skip (1).Where (x => x is TextView && x.Id == -1 && Shown (x))
             .Select (x => Flat (((TextView)x).Text)).Where (s => s.Length > 0));
 
-        /// <summary>A row's texts; a switch or check box shows as its id name (if any) and state.</summary>
+        /// <summary>A row's texts; a switch shows as its id name (if any) and state.</summary>
         string RowText (View row) => string.Join (" | ", Tree (row).OfType<TextView> ().Where (Shown)
             .Select (t => t is CompoundButton c ? ($"{Tables.IdName (c.Id)} [{(c.Checked ? "on" : "off")}]" + (c.Text.Length > 0 ? $" \"{Flat (c.Text)}\"" : "")).TrimStart () : Flat (t.Text))
             .Where (s => s.Length > 0));

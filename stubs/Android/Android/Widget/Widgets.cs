@@ -108,12 +108,6 @@ namespace Android.Widget
         public Switch (Context context, IAttributeSet attrs) : base (context, attrs) { }
     }
 
-    public class CheckBox : CompoundButton
-    {
-        public CheckBox (Context context) : base (context) { }
-        public CheckBox (Context context, IAttributeSet attrs) : base (context, attrs) { }
-    }
-
     public class ImageView : View
     {
         public ImageView (Context context) : base (context) { }
@@ -185,12 +179,6 @@ namespace Android.Widget
     {
         public ScrollView (Context context) : base (context) { }
         public ScrollView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-    }
-
-    public class Space : View
-    {
-        public Space (Context context) : base (context) { }
-        public Space (Context context, IAttributeSet attrs) : base (context, attrs) { }
     }
 
     public class NumberPicker : LinearLayout
