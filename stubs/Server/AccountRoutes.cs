@@ -117,15 +117,13 @@ namespace Dortebex.Stubs.Server
                 }
             });
 
-            // Nothing is sent from here: the request is recorded, and true tells the address is known.
+            // Nothing is sent from here: true tells the address is known.
             api.MapPost("/v1/accounts/sendpassword", async (HttpContext c) =>
             {
                 var email = (string)(await Http.Body<JObject>(c)).GetValue("email", StringComparison.OrdinalIgnoreCase);
                 lock (s)
                 {
-                    var known = s.Members.Values.Any(m => string.Equals(m.Account.Email, email?.Trim(), StringComparison.OrdinalIgnoreCase));
-                    if (known) s.PasswordRequests.Add(email.Trim());
-                    return Http.J(known);
+                    return Http.J(s.Members.Values.Any(m => string.Equals(m.Account.Email, email?.Trim(), StringComparison.OrdinalIgnoreCase)));
                 }
             });
 

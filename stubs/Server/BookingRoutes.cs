@@ -16,8 +16,8 @@ namespace Dortebex.Stubs.Server
         public static void Map(RouteGroupBuilder api, State s)
         {
             // A member's first booking at a company connects them as a customer: New when the company
-            // confirms new people (they may book meanwhile; the manager approves them from a list),
-            // else connected. A refused customer cannot book.
+            // confirms new people (the booking is refused until the manager approves them from a
+            // list), else connected. A refused customer cannot book.
             api.MapPost("/v1/bookings", async (HttpContext c) =>
             {
                 var b = await Http.Body<Book>(c);
@@ -40,8 +40,10 @@ namespace Dortebex.Stubs.Server
                     if (link?.Status == ConnectionStatuses.Refused) throw new Fail(400, ErrorCodes.Booking.APIERROR_NOT_A_MEMBER, $"{co.Name} has not accepted this member.");
                     if (link?.Status == ConnectionStatuses.Suspended) throw new Fail(400, ErrorCodes.Booking.APIERROR_MEMBERSHIP_SUSPENDED, "This membership is suspended.");
                     if (link == null)
-                        s.AddLink(co.Id, b.AccountId, ConnectionTypes.Customer, b.Method == RegistrationTypes.Managed ? ConnectionStatuses.Managed
+                        link = s.AddLink(co.Id, b.AccountId, ConnectionTypes.Customer, b.Method == RegistrationTypes.Managed ? ConnectionStatuses.Managed
                             : self && co.ConfirmMembers ? ConnectionStatuses.Pending : ConnectionStatuses.Complete);
+                    if (link.Status == ConnectionStatuses.Pending)
+                        throw new Fail(400, ErrorCodes.Booking.APIERROR_MEMBERSHIP_PENDING, $"{co.Name} confirms new people before they book. Your request has been sent: you can book once {co.Name} accepts it.");
                     var pay = self && x.OnlinePayment && x.Price > 0;
                     var full = s.PlacesOn(x.Id).Count(p => State.Holds(p.Status)) >= x.TotalSpacesAvailable;
                     var place = new Place

@@ -216,8 +216,6 @@ namespace Dortebex.Stubs.Server
                 }
             });
 
-            api.MapGet("/v1/companies/{id:long}/attendancerules", (HttpContext c, long id) => { lock (s) { s.Me(c); s.Firm(id); return Http.J(new AttendanceRule()); } });
-
             api.MapGet("/v1/countries", () => Http.J(Http.All(State.Countries)));
             api.MapGet("/v1/currencies", () => Http.J(Http.All(State.Currencies)));
         }

@@ -1,6 +1,5 @@
-// Stand-in for the platform's API (in memory): payment tokens, card payments through a payment page, saved cards, charges and payouts.
+// Stand-in for the platform's API (in memory): payment tokens, card payments through a payment page, charges and payouts.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -109,11 +108,6 @@ namespace Dortebex.Stubs.Server
                         (y.Status, y.StatusMessage) = (Payment.PaymentStatuses.declined, place.Status != BookingTypes.PendingPayment ? "The booking has nothing to pay." : "Your card was declined.");
                         return Complete(c, p);
                     }
-                    if (!s.Cards.TryGetValue(y.CustomerId, out var cards)) s.Cards[y.CustomerId] = cards = new List<PaymentMethod>();
-                    var card = cards.FirstOrDefault(m => m.Card.Last4 == number[^4..] && m.Card.ExpiryMonth == exp.Month && m.Card.ExpiryYear == exp.Year);
-                    if (card == null)
-                        cards.Add(card = new PaymentMethod { Id = "pm_" + Guid.NewGuid().ToString("N"), Status = "active", Type = "card",
-                            Card = new Card { Last4 = number[^4..], NameOnCard = F("name"), ExpiryMonth = exp.Month, ExpiryYear = exp.Year } });
                     s.Charges.Add(new Charge
                     {
                         AccountId = p.AccountId, CompanyId = p.CompanyId.Value, Item = new PaymentCharge
@@ -123,7 +117,7 @@ namespace Dortebex.Stubs.Server
                         }
                     });
                     (place.Status, place.Charge) = (BookingTypes.Attendee, 0);
-                    (y.Status, y.PaymentMethodId) = (Payment.PaymentStatuses.succeeded, card.Id);
+                    y.Status = Payment.PaymentStatuses.succeeded;
                     return Complete(c, p);
                 }
             });
@@ -134,18 +128,6 @@ namespace Dortebex.Stubs.Server
                     return !s.Pays.TryGetValue(id, out var p) ? Http.Html("Payment not found", "", 404)
                         : p.Payment.Status == Payment.PaymentStatuses.succeeded ? Http.Html("Payment complete", "<p>Thank you: your place is booked.</p>")
                         : Http.Html("Payment not taken", $"<p>{WebUtility.HtmlEncode(p.Payment.StatusMessage)}</p>");
-            });
-
-            // Called without an account key: the payment token and the customer id identify the caller.
-            api.MapGet("/payments/v3/paymentmethod", (HttpContext c) =>
-            {
-                lock (s)
-                {
-                    var account = Token(s, Http.Q(c, "payment_token")).AccountId;
-                    var customer = Guid.TryParse(Http.Q(c, "customer_id"), out var g) ? g : Guid.Empty;
-                    if (s.Member(account).CustomerId != customer) throw new Fail(401, 401, "The payment token belongs to another customer.");
-                    return Http.J(s.Cards.TryGetValue(customer, out var cards) ? cards : new List<PaymentMethod>());
-                }
             });
 
             // Newest first; before is the id of the last charge the caller has.

@@ -59,10 +59,6 @@ namespace Dortebex.Stubs.Server
             {
                 if (ctx.HttpContext.Request.Headers["x-melvedor-partnerkey"] != PartnerKey)
                     throw new Fail(401, 401, "A valid partner key is required.");
-                var key = (string)ctx.HttpContext.Request.Headers["x-melvedor-apikey"];
-                lock (state)
-                    if (!string.IsNullOrEmpty(key) && state.Keys.ContainsKey(key))
-                        ctx.HttpContext.Response.Headers["x-melvedor-featureflags"] = "onlinesessions";
                 return await next(ctx);
             });
             AccountRoutes.Map(api, app, state);

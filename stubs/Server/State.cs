@@ -30,7 +30,6 @@ namespace Dortebex.Stubs.Server
         public Dictionary<long, Member> Members = new Dictionary<long, Member>();
         public Dictionary<string, ApiKey> Keys = new Dictionary<string, ApiKey>();
         public Dictionary<string, long> Devices = new Dictionary<string, long>();
-        public List<string> PasswordRequests = new List<string>();
         public Dictionary<long, Firm> Firms = new Dictionary<long, Firm>();
         public Dictionary<long, Link> Links = new Dictionary<long, Link>();
         public Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
@@ -39,7 +38,6 @@ namespace Dortebex.Stubs.Server
         public Dictionary<string, (long AccountId, DateTimeOffset Expires)> PayTokens = new Dictionary<string, (long, DateTimeOffset)>();
         public Dictionary<Guid, Pay> Pays = new Dictionary<Guid, Pay>();
         public List<Charge> Charges = new List<Charge>();
-        public Dictionary<Guid, List<PaymentMethod>> Cards = new Dictionary<Guid, List<PaymentMethod>>();
         public Dictionary<Guid, Doc> Docs = new Dictionary<Guid, Doc>();
         public Dictionary<Guid, Zoom> Zooms = new Dictionary<Guid, Zoom>();
         public Dictionary<string, (long CompanyId, string Success)> VerifyLinks = new Dictionary<string, (long, string)>();
@@ -127,18 +125,15 @@ namespace Dortebex.Stubs.Server
             return c;
         }
 
-        /// <summary>The stored session with its counts, company and booking window filled in.</summary>
+        /// <summary>The stored session with its counts and company filled in.</summary>
         public Session SessionOut(Session s)
         {
             var c = Firm(s.CompanyId).Company;
             var places = PlacesOn(s.Id).ToList();
             s.CompanyName = c.Name;
-            s.AttendeeCount = places.Count(p => p.Status == BookingTypes.Attendee || p.Status == BookingTypes.Attended);
+            s.AttendeeCount = places.Count(p => Holds(p.Status));
             s.ReserveCount = places.Count(p => p.Status == BookingTypes.WaitingList);
             s.PriceCurrency = c.Currency;
-            s.BookingWindowActive = c.BookingWindow?.IsActive ?? false;
-            s.BookingWindowOpens = c.BookingWindow?.Opens ?? 0;
-            s.BookingWindowCloses = c.BookingWindow?.Closes ?? 0;
             return s;
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for Stripe's token and file API (in memory), under /stripe, for Stripe.net pointed at it.
+// Stand-in for Stripe's token API (in memory), under /stripe, for Stripe.net pointed at it.
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
@@ -43,19 +42,6 @@ namespace Dortebex.Stubs.Server
                         id = "ba_" + Guid.NewGuid().ToString("N")[..24], @object = "bank_account", country = country.Code, currency = F("currency").ToLowerInvariant(),
                         last4 = F("account_number")[^4..], routing_number = format.RoutingNumberRequired ? F("routing_number") : null, status = "new"
                     }
-                });
-            });
-
-            stripe.MapPost("/files", async (HttpContext c) =>
-            {
-                var f = c.Request.HasFormContentType ? await c.Request.ReadFormAsync() : null;
-                var file = f?.Files["file"];
-                if (file == null) return Error(400, "A file is required.", "file");
-                if (string.IsNullOrEmpty(f["purpose"])) return Error(400, "A purpose is required.", "purpose");
-                return Http.J(new
-                {
-                    id = "file_" + Guid.NewGuid().ToString("N")[..24], @object = "file", created = Now(), filename = file.FileName,
-                    purpose = (string)f["purpose"], size = file.Length, type = Path.GetExtension(file.FileName ?? "").TrimStart('.').ToLowerInvariant()
                 });
             });
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using Android.Content;
+using Android.Graphics;
 using Android.Util;
 using Android.Widget;
 
@@ -48,12 +49,13 @@ public class AsyncImageView : ImageView
 
         ShowResource (_loadingImageResId != 0 ? _loadingImageResId : DefaultImageResourceID);
         try {
+            byte[] data;
             using (var response = await _http.GetAsync (url)) {
                 response.EnsureSuccessStatusCode ();
-                await response.Content.ReadAsByteArrayAsync ();
+                data = await response.Content.ReadAsByteArrayAsync ();
             }
             if (_url == url) {
-                SetImageURI (Android.Net.Uri.Parse (url));
+                SetImageBitmap (BitmapFactory.DecodeByteArray (data, 0, data.Length));
             }
         } catch (Exception) {
             if (_url == url) {

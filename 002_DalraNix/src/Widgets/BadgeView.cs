@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Util;
+using Android.Views;
 using Android.Widget;
 
 namespace DalraNix.Widgets;
@@ -18,10 +19,12 @@ public class BadgeView : TextView
     }
 
     /// <summary>
-    /// Null leaves the badge empty.
+    /// Null leaves the badge empty; a count also shows a badge that was hidden.
     /// </summary>
     public void SetCount (int? count)
     {
         Text = count?.ToString ();
+        if (count != null)
+            Visibility = ViewStates.Visible;
     }
 }

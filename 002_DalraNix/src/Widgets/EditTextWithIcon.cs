@@ -10,15 +10,12 @@ namespace DalraNix.Widgets;
 /// </summary>
 public class EditTextWithIcon : EditText, IValidatedView
 {
-    private int _iconResId;
-
     public EditTextWithIcon (Context context, IAttributeSet attrs) : base (context, attrs)
     {
     }
 
     public void SetImage (int iconResId)
     {
-        _iconResId = iconResId;
     }
 
     public object GetValue ()

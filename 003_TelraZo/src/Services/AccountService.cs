@@ -42,11 +42,6 @@ namespace TelraZo.Services
             return await Accounts.GetPrivacyAgreementAsync(tag);
         }
 
-        public async Task<PrivacyStatement> PrivacyStatementAcceptedAsync(string tag)
-        {
-            return await Accounts.GetPrivacyAgreementAsync(AccountID, tag);
-        }
-
         #endregion
 
         public bool HasFeature(string feature)

@@ -42,7 +42,6 @@ long CompanyID { get; }
 bool HasFeature(string feature);
 
 Task<PrivacyStatement> GetPrivacyStatementAsync(string tag);
-Task<PrivacyStatement> PrivacyStatementAcceptedAsync(string tag);
 Task<bool> RegisterPrivacyAgreementAsync(string tag);
 
 Task<bool> IsLoggedIn();

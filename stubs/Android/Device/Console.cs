@@ -339,7 +339,10 @@ namespace AndroidStandIn
                 for (int i = 0; i < list.ChildCount; i++) sb.Append ($"{indent}  [{i}] {RowText (list.GetChildAt (i))}\n");
                 return;
             }
-            if (v is ViewGroup g) foreach (var c in g.Children.ToArray ()) Views (sb, c, indent);
+            if (v is not ViewGroup g) return;
+            var children = g.Children.ToArray ();
+            var top = v is FrameLayout ? Array.FindLastIndex (children, c => c.Opaque && c.Visibility == ViewStates.Visible) : -1;
+            foreach (var c in children.Skip (Math.Max (top, 0))) Views (sb, c, indent);
         }
 
         static string Value (View v) => v switch {

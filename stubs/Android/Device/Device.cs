@@ -240,7 +240,6 @@ namespace AndroidStandIn
         {
             if (a.LifeState == Activity.State.Resumed || a.IsFinishing) return;
             a.PerformResume ();
-            InvalidateMenu (a);
         }
 
         void Destroy (Activity a)

@@ -33,8 +33,7 @@ namespace Java.Lang
 
     public sealed class Boolean : Object
     {
-        readonly bool _value;
-        public Boolean (bool value) { _value = value; }
+        public Boolean (bool value) { }
     }
 }
 

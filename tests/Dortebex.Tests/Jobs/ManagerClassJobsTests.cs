@@ -4,9 +4,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using MelveDor.Api.Constants;
+using MelveDor.Client;
 using MelveDor.Client.v1;
 using MelveDor.Client.v1.Model;
 using Xunit;
+using static Dortebex.Tests.Jobs.Phone;
 
 namespace Dortebex.Tests.Jobs
 {
@@ -17,18 +19,9 @@ namespace Dortebex.Tests.Jobs
     {
         const string Boss = "boss@gym.test", Ann = "ann@home.test";
 
-        /// <summary>001's endpoint class signed in as the account.</summary>
-        static async Task<(long Id, T Api)> Api<T>(Phone phone, string email, string password) where T : _Base
-        {
-            var login = await new Accounts(phone.Server.BaseUrl, phone.Server.PartnerKey).LoginAsync(email, password);
-            var api = (T)Activator.CreateInstance(typeof(T), phone.Server.BaseUrl, phone.Server.PartnerKey);
-            api.SetAccount(login.Key);
-            return (login.AccountID, api);
-        }
-
         /// <summary>The classes on the server from today on, by start.</summary>
         static async Task<List<Session>> Classes(Phone phone) =>
-            (await (await Api<Sessions>(phone, Boss, "secret1")).Api.GetAsync(DateTime.Today, DateTime.Today.AddDays(60))).Results.ToList();
+            (await (await As<Sessions>(phone, Boss, "secret1")).Api.GetAsync(DateTime.Today, DateTime.Today.AddDays(60))).Results.ToList();
 
         /// <summary>From the calendar: a class at the Main Hall with the defaults (today at this hour, weekly, 10 spaces).</summary>
         static string[] NewClass(string name) => new[] { "tap fr_calendar_btn_create_booking", "type textName " + name,
@@ -42,7 +35,7 @@ namespace Dortebex.Tests.Jobs
             phone.RegisterBusiness();
             phone.Run(NewClass("Spin"));
             var spin = await Classes(phone);
-            var (ann, bookings) = await Api<Bookings>(phone, Ann, "secret2");
+            var (bookings, ann) = await As<Bookings>(phone, Ann, "secret2");
             foreach (var w in weeks) await bookings.BookAsync(ann, spin[w].Id, RegistrationTypes.ClientApp);
             phone.Run("restart");
             return (ann, spin);
@@ -59,20 +52,21 @@ namespace Dortebex.Tests.Jobs
 
             var next = DateTime.Today.AddDays(7);
             var first = new DateTime(next.Year, next.Month, 1).AddMonths(1);
-            var (_, connections) = await Api<Connections>(phone, Boss, "secret1");
+            var (connections, _) = await As<Connections>(phone, Boss, "secret1");
             var company = (await connections.GetAsync(type: ConnectionTypes.Member)).Results[0].Company.Id;
-            var (_, sessions) = await Api<Sessions>(phone, Boss, "secret1");
+            var (sessions, _) = await As<Sessions>(phone, Boss, "secret1");
             var spin = await sessions.CreateAsync(company, new Session { Name = "Spin", Start = next.AddHours(10), Duration = 45, TotalSpacesAvailable = 8, LocationName = "Hall" });
             await sessions.CreateAsync(company, new Session { Name = "Row", Start = first.AddHours(9), Duration = 30, TotalSpacesAvailable = 8, LocationName = "Hall" });
-            var (ann, bookings) = await Api<Bookings>(phone, Ann, "secret2");
-            await bookings.BookAsync(ann, spin.Id, RegistrationTypes.ClientApp);
+            var (bookings, ann) = await As<Bookings>(phone, Ann, "secret2");
+            // The gym confirms new people: Ann's first booking files her request and is refused.
+            await Assert.ThrowsAsync<ApiException>(() => bookings.BookAsync(ann, spin.Id, RegistrationTypes.ClientApp));
 
             Assert.Contains("menu \"View Notifications\" [1]", phone.Run("menu View Notifications", "back", "screen"));
             var other = next.DayOfWeek == DayOfWeek.Monday ? next.AddDays(1) : next.AddDays(-1);
             // A new class starts on the day the pager moved to, at this hour.
             Assert.Contains($"Schedule {next:ddd dd MMM} {DateTime.Now:HH}:00", phone.Run("page fr_calendar_weekPager +1", "menu Add a class", "screen"));
             Assert.Contains("No classes on this day", phone.Run("back", $"tap \"{other:ddd dd}\"", "screen"));
-            Assert.Contains("[0] Spin | 10:00 | 45m | Hall | 1/8 spaces booked", phone.Run($"tap \"{next:ddd dd}\"", "screen"));
+            Assert.Contains("[0] Spin | 10:00 | 45m | Hall | 0/8 spaces booked", phone.Run($"tap \"{next:ddd dd}\"", "screen"));
             var month = phone.Run("page fr_calendar_monthPager +1", "screen");
             Assert.Contains($"fr_calendar_monthPager MonthPagerLayout \"{first:MMMM yyyy}\"", month);
             Assert.Contains("[0] Row | 09:00 | 30m | Hall", month);
@@ -159,7 +153,7 @@ namespace Dortebex.Tests.Jobs
             await using var phone = await Phone.StartAsync();
             var (ann, spin) = await GymWithAnnBooked(phone, 0);
             await new Accounts(phone.Server.BaseUrl, phone.Server.PartnerKey).CreateAsync(new Account { FirstName = "Bob", LastName = "Adams", Email = "bob@home.test" }, "secret3");
-            var (bob, bookings) = await Api<Bookings>(phone, "bob@home.test", "secret3");
+            var (bookings, bob) = await As<Bookings>(phone, "bob@home.test", "secret3");
             await bookings.BookAsync(bob, spin[0].Id, RegistrationTypes.ClientApp);
 
             var list = phone.Run("restart", "item fr_calendar_lvItems 0", "tap view_existing", "screen");
@@ -180,6 +174,9 @@ namespace Dortebex.Tests.Jobs
         {
             await using var phone = await Phone.StartAsync();
             var (ann, spin) = await GymWithAnnBooked(phone, 1);
+            await new Accounts(phone.Server.BaseUrl, phone.Server.PartnerKey).CreateAsync(new Account { FirstName = "Bob", LastName = "Young", Email = "bob@home.test" }, "secret3");
+            var (bobBookings, bob) = await As<Bookings>(phone, "bob@home.test", "secret3");
+            await bobBookings.BookAsync(bob, spin[1].Id, RegistrationTypes.ClientApp);
 
             var members = phone.Run("item fr_calendar_lvItems 0", "tap add_attendee", "tap attendee_controller_browseaccounts", "screen");
             Assert.Contains("[0] L\n    [1] Ann | Lee | ann@home.test", members);
@@ -187,7 +184,12 @@ namespace Dortebex.Tests.Jobs
             Assert.Contains("notification_bar NotificationBar \"Ann Lee added\"", hub);
             Assert.Contains("1/10 spaces booked", hub);
             Assert.Contains("This person is already booked on this class.", phone.Run("tap add_attendee", "tap attendee_controller_browseaccounts", "item list 1", "screen"));
-            var (_, bookings) = await Api<Bookings>(phone, Ann, "secret2");
+            // With its one space taken, the class puts the next member on its waiting list.
+            hub = phone.Run("dialog OK", "back", "back", "tap edit_details", "tap textSpaces", "set NumberPicker 1", "dialog OK", "tap buttonSave", "dialog \"This session only\"",
+                "tap add_attendee", "tap attendee_controller_browseaccounts", "item list 3", "screen");
+            Assert.Contains("notification_bar NotificationBar \"Bob Young added to waiting list\"", hub);
+            Assert.Contains("1/1 spaces booked (1 on waiting list)", hub);
+            var (bookings, _) = await As<Bookings>(phone, Ann, "secret2");
             Assert.Equal(new[] { spin[0].Id, spin[1].Id }, (await bookings.GetAsync(ann)).Results.Select(b => b.Session.Id));
         }
 
@@ -204,9 +206,14 @@ namespace Dortebex.Tests.Jobs
             Assert.Contains("notification_bar NotificationBar \"Bob Young added\"", hub);
             Assert.Contains("1/10 spaces booked", hub);
             var spin = await Classes(phone);
-            var (_, bookings) = await Api<Bookings>(phone, Boss, "secret1");
+            var (bookings, _) = await As<Bookings>(phone, Boss, "secret1");
             var booked = (await bookings.GetAsync(sessionId: spin[0].Id)).Results.Single();
             Assert.Equal(("Bob", "Young", "bob@home.test", BookingTypes.Attendee), (booked.Account.FirstName, booked.Account.LastName, booked.Account.Email, booked.Status));
+
+            // With its one space taken, the class puts the next person on its waiting list.
+            hub = phone.Run("tap edit_details", "tap textSpaces", "set NumberPicker 1", "dialog OK", "tap buttonSave", "dialog \"This session only\"",
+                "tap add_attendee", "tap attendee_controller_browseaccounts1", "type txtFirstname Cat", "type txtLastname Green", "type txtEmail cat@home.test", "tap btnAdd", "screen");
+            Assert.Contains("notification_bar NotificationBar \"Cat Green added to waiting list\"", hub);
         }
 
         [Fact]
@@ -226,7 +233,7 @@ namespace Dortebex.Tests.Jobs
             phone.SignOut();
             phone.LogIn(Ann, "secret2");
             Assert.Contains("Bring a towel", phone.Run("item listMenu 3", "screen"));
-            var (_, messages) = await Api<Messages>(phone, Ann, "secret2");
+            var (messages, _) = await As<Messages>(phone, Ann, "secret2");
             Assert.Equal("Bring a towel", (await messages.GetAsync(ann, type: NotificationTypes.ClassMessage)).Results.Single().Message);
         }
 
@@ -247,7 +254,7 @@ namespace Dortebex.Tests.Jobs
             Assert.Contains("CLASS CANCELLED", phone.Run("page fr_calendar_weekPager +1", "screen"));
 
             Assert.All(await Classes(phone), c => Assert.True(c.IsCancelled));
-            var (_, messages) = await Api<Messages>(phone, Ann, "secret2");
+            var (messages, _) = await As<Messages>(phone, Ann, "secret2");
             var told = (await messages.GetAsync(ann, type: NotificationTypes.ClassCancelled)).Results.Select(n => n.Message).ToList();
             Assert.Equal(2, told.Count);
             Assert.Equal("No Spin today, sorry", told[1]);

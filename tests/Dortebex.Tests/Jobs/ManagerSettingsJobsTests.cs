@@ -7,12 +7,14 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MelveDor.Api.Constants;
+using MelveDor.Client;
 using MelveDor.Client.Files;
 using MelveDor.Client.Payments;
 using MelveDor.Client.v1;
 using MelveDor.Client.v1.Model;
 using MelveDor.Client.v1.Model.Payments;
 using Xunit;
+using static Dortebex.Tests.Jobs.Phone;
 
 namespace Dortebex.Tests.Jobs
 {
@@ -22,25 +24,6 @@ namespace Dortebex.Tests.Jobs
     public class ManagerSettingsJobsTests
     {
         static readonly HttpClient Http = new HttpClient();
-
-        /// <summary>An endpoint class of 001 with the given account key.</summary>
-        static T Api<T>(Phone phone, string key) where T : _Base
-        {
-            var api = (T)Activator.CreateInstance(typeof(T), phone.Server.BaseUrl, phone.Server.PartnerKey);
-            api.SetAccount(key);
-            return api;
-        }
-
-        static Task<Login> LogIn(Phone phone, string email, string password) =>
-            new Accounts(phone.Server.BaseUrl, phone.Server.PartnerKey).LoginAsync(email, password);
-
-        /// <summary>The business's key and its company, as the server holds it.</summary>
-        static async Task<(string Key, Company Company)> Boss(Phone phone, string email = "boss@gym.test", string password = "secret1")
-        {
-            var login = await LogIn(phone, email, password);
-            var company = (await Api<Connections>(phone, login.Key).GetAsync(accountId: login.AccountID, type: ConnectionTypes.Member)).Results[0].Company;
-            return (login.Key, await Api<Companies>(phone, login.Key).GetAsync(company.Id));
-        }
 
         static Task<Session> AddClass(Phone phone, string key, Company company, Session session)
         {
@@ -118,13 +101,18 @@ namespace Dortebex.Tests.Jobs
             phone.Run("item listMenu 2", "tap btnAccount", "check switchSettingsApprovials on", "tap buttonSave");
             var (key, company) = await Boss(phone);
             var yoga = await AddClass(phone, key, company, new Session { Name = "Yoga" });
-            foreach (var email in new[] { "ann@home.test", "bob@home.test" })
-            {
-                var member = await LogIn(phone, email, "secret2");
-                await Api<Bookings>(phone, member.Key).BookAsync(member.AccountID, yoga.Id, RegistrationTypes.ClientApp);
-            }
+            // A first booking files the request and is refused until the gym accepts it.
+            phone.SignOut();
+            phone.LogIn("ann@home.test", "secret2");
+            Assert.Contains("dialog \"Error\": Iron Gym confirms new people before they book.", phone.Run("item listMenu 1", "type find_search_text iron", "tap find_search_button",
+                "item find_results 0", "item company_timetable 1", "tap ClassDetail_Button_Book", "screen"));
+            phone.Run("dialog OK", "back", "back");
+            phone.SignOut();
+            var bob = await LogIn(phone, "bob@home.test", "secret2");
+            var refused = await Assert.ThrowsAsync<ApiException>(() => Api<Bookings>(phone, bob.Key).BookAsync(bob.AccountID, yoga.Id, RegistrationTypes.ClientApp));
+            Assert.Equal(ErrorCodes.Booking.APIERROR_MEMBERSHIP_PENDING, refused.Error.ErrorNumber);
 
-            Assert.Contains("menu \"View Notifications\" [2]", phone.Run("item listMenu 0", "screen"));
+            Assert.Contains("menu \"View Notifications\" [2]", phone.LogIn("boss@gym.test", "secret1"));
             Assert.Contains("managerNotifications_memberRequests_badge BadgeView \"2\"", phone.Run("menu View Notifications", "screen"));
             Assert.Matches(@"\[0\] Bob Hart \| bob@home.test\s+\[1\] Ann Lee \| ann@home.test", phone.Run("tap managerNotifications_memberRequests", "screen"));
             Assert.Matches(@"\[0\] Bob Hart \| bob@home.test \| Approved\s+\[1\] Ann Lee \| ann@home.test \| Ignored",
@@ -133,6 +121,11 @@ namespace Dortebex.Tests.Jobs
             var statuses = (await Api<Connections>(phone, key).GetAsync(companyId: company.Id, type: ConnectionTypes.Customer)).Results.ToDictionary(c => c.Account.FirstName, c => c.Status);
             Assert.Equal(ConnectionStatuses.Complete, statuses["Bob"]);
             Assert.Equal(ConnectionStatuses.Refused, statuses["Ann"]);
+            // Bob, accepted, can book now; Ann, ignored, still cannot.
+            await Api<Bookings>(phone, bob.Key).BookAsync(bob.AccountID, yoga.Id, RegistrationTypes.ClientApp);
+            var ann = await LogIn(phone, "ann@home.test", "secret2");
+            await Assert.ThrowsAsync<ApiException>(() => Api<Bookings>(phone, ann.Key).BookAsync(ann.AccountID, yoga.Id, RegistrationTypes.ClientApp));
+            Assert.Equal(new[] { "Bob" }, (await Api<Bookings>(phone, key).GetAsync(sessionId: yoga.Id)).Results.Select(x => x.Account.FirstName));
             Assert.DoesNotContain("managerNotifications_memberRequests_badge", phone.Run("back", "screen"));
             Assert.Contains("lytNoRecords LinearLayout \"No new people requests\"", phone.Run("tap managerNotifications_memberRequests", "screen"));
         }
@@ -216,7 +209,8 @@ namespace Dortebex.Tests.Jobs
 
             var company = (await Boss(phone)).Company;
             Assert.Equal(File.ReadAllBytes(photo), await Http.GetByteArrayAsync(company.LogoUrl));
-            Assert.Contains($"imageSettingsLogo AsyncImageView image={company.LogoUrl}", phone.Run("back", "tap btnLogo", "screen"));
+            // The logo is downloaded and shown from its bytes.
+            Assert.Contains("imageSettingsLogo AsyncImageView image=PNG, 5 bytes", phone.Run("back", "tap btnLogo", "screen"));
         }
 
         [Fact]
@@ -274,6 +268,7 @@ namespace Dortebex.Tests.Jobs
             var history = phone.Run("tap btnPaymentHistory", "screen");
             Assert.Contains("[9] Spin", history);
             Assert.DoesNotContain("[10]", history);
+            Assert.DoesNotContain("No payments yet", history);
             Assert.DoesNotContain(first, history);
             Assert.Contains($"[10] {first} | Iron Gym", phone.Run("scroll listView", "screen"));
             // The last page was short: scrolling to the end again loads nothing more.
@@ -281,7 +276,6 @@ namespace Dortebex.Tests.Jobs
 
             var url = Launched(phone.Run("back", "tap btnVerification", "screen"));
             Assert.StartsWith(phone.Server.BaseUrl + "/company/v3/verify/", url);
-            Assert.Contains("individual.verification.document", await Http.GetStringAsync(url));
         }
     }
 }

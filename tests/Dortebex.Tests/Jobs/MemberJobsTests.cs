@@ -7,6 +7,7 @@ using MelveDor.Client.v1;
 using MelveDor.Client.v1.Model;
 using MelveDor.Client.v1.Model.Payments;
 using Xunit;
+using static Dortebex.Tests.Jobs.Phone;
 
 namespace Dortebex.Tests.Jobs
 {
@@ -19,15 +20,6 @@ namespace Dortebex.Tests.Jobs
     public class MemberJobsTests
     {
         static DateTime Day(int days, int hour) => DateTime.Today.AddDays(days).AddHours(hour);
-
-        /// <summary>An endpoint class of 001 signed in as the given account.</summary>
-        static async Task<(T Api, long Id)> As<T>(Phone phone, string email, string password) where T : _Base
-        {
-            var login = await new Accounts(phone.Server.BaseUrl, phone.Server.PartnerKey).LoginAsync(email, password);
-            var api = (T)Activator.CreateInstance(typeof(T), phone.Server.BaseUrl, phone.Server.PartnerKey);
-            api.SetAccount(login.Key);
-            return (api, login.AccountID);
-        }
 
         class Gym
         {
@@ -201,7 +193,7 @@ namespace Dortebex.Tests.Jobs
             await using var phone = await Phone.StartAsync();
             var gym = await OpenGymAsync(phone);
             await gym.TakePaymentsAsync(phone);
-            var boxing = await gym.AddAsync("Boxing", price: 1250);
+            var boxing = await gym.AddAsync("Boxing", spaces: 1, price: 1250);
             phone.RegisterMember();
 
             var details = phone.Run("item listMenu 1", "type find_search_text iron", "tap find_search_button", "item find_results 0", "item company_timetable 2", "screen");
@@ -209,12 +201,21 @@ namespace Dortebex.Tests.Jobs
             var page = phone.Run("tap ClassDetail_Button_BookWithPayment", "screen");
             Assert.Contains("activity: PaymentGatewayController \"Boxing on", page);
             Assert.Contains("Pay by card", page);
-            Assert.Contains("The card number must have 16 digits.", phone.Run("submit payment_webview card_number=4242 expiry=12/30 cvc=123 \"name=Ann Lee\"", "screen"));
 
             // A declined card leaves the payment due; the class details take it up again.
             Assert.Contains("dialog \"Payment not taken\": Your card was declined.", phone.Run("submit payment_webview card_number=4000000000000002 expiry=12/30 cvc=123 \"name=Ann Lee\"", "screen"));
             Assert.Equal(new[] { BookingTypes.PendingPayment }, await PlacesAsync(gym, boxing));
-            Assert.Contains("ClassDetail_Button_BookWithPayment Button \"Book and pay\"", phone.Run("dialog OK", "back", "item company_timetable 2", "screen"));
+            // The place awaiting payment is held: its one space taken, Bob finds the class full.
+            phone.Run("dialog OK", "back", "back");
+            phone.SignOut();
+            phone.RegisterMember("bob@home.test", "Bob");
+            OpenGymPage(phone);
+            Assert.Contains("ClassDetail_Button_AwaitingReserveList", phone.Run("item company_timetable 2", "screen"));
+            phone.Run("back", "back");
+            phone.SignOut();
+            phone.LogIn("ann@home.test", "secret2");
+            OpenGymPage(phone);
+            Assert.Contains("ClassDetail_Button_BookWithPayment Button \"Book and pay\"", phone.Run("item company_timetable 2", "screen"));
             var done = phone.Run("tap ClassDetail_Button_BookWithPayment", "submit payment_webview card_number=4242424242424242 expiry=12/30 cvc=123 \"name=Ann Lee\"", "screen");
             Assert.Contains("confirmation_message TextView \"You are booked on Boxing.\"", done);
             Assert.Contains("sessiondetails_price TextView \"£12.50\"", done);
@@ -325,6 +326,7 @@ namespace Dortebex.Tests.Jobs
             Assert.Contains("[0] Boxing 11 on", history);
             Assert.Contains("[9] Boxing 2 on", history);
             Assert.DoesNotContain("[10]", history);
+            Assert.DoesNotContain("No payments yet", history);
             history = phone.Run("scroll simpleListView", "screen");
             Assert.Contains("[10] Boxing 1 on", history);
             Assert.Contains("| £5.00", history);

@@ -27,7 +27,9 @@ namespace Dortebex.Tests.Jobs
             phone.SignOut();
 
             Assert.Contains("dialog \"Error\"", phone.LogIn("ann@home.test", "wrong"));
-            phone.Run("dialog OK", "type txtPassword ", "tap btnForgotPassword");
+            phone.Run("dialog OK", "type txtPassword ", "type txtEmail nobody@nowhere.test", "tap btnForgotPassword");
+            Assert.Contains("dialog \"Error\": No account uses that email address.", phone.Screen());
+            phone.Run("dialog OK", "type txtEmail ann@home.test", "tap btnForgotPassword");
             Assert.Contains("dialog \"Password sent\"", phone.Screen());
             Assert.Contains("activity: CustomerHostController \"My Bookings\"", phone.Run("dialog OK") + phone.LogIn("ann@home.test", "secret2"));
         }
@@ -71,6 +73,11 @@ namespace Dortebex.Tests.Jobs
             var login = await accounts.LoginAsync("ann@home.test", "secret2");
             accounts.SetAccount(login.Key);
             Assert.True((await accounts.GetPrivacyAgreementAsync(login.AccountID, "customer_general")).Accepted);
+
+            // The address is taken now: the notice says so, and its button tries again.
+            phone.SignOut();
+            Assert.Contains("The e-mail address is already in use.", phone.RegisterMember());
+            Assert.Contains("The e-mail address is already in use.", phone.Run("dialog OK", "tap \"I Agree\"", "screen"));
         }
 
         [Fact]

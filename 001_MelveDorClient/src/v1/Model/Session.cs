@@ -42,9 +42,6 @@ namespace MelveDor.Client.v1.Model
         public RepeatPattern Reccurancy { get; set; }
         public bool IsCancelled { get; set; }
         public string CancellationReason { get; set; }
-        public bool BookingWindowActive { get; set; }
-        public int BookingWindowOpens { get; set; }
-        public int BookingWindowCloses { get; set; }
 
         public static bool TryParseSessionId(string sessionId, out long classId, out int classIndex)
         {

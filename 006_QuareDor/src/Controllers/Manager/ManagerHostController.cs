@@ -192,7 +192,8 @@ namespace QuareDor.Controllers.Manager
                 HideLoading();
                 if (r.Exception == null)
                 {
-                    LaunchActivity(typeof(SyncController), ActivityFlags.ClearTask | ActivityFlags.NewTask);
+                    if (r.Result)
+                        LaunchActivity(typeof(SyncController), ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 }
                 else
                 {

@@ -6,9 +6,9 @@ using Android.Content.PM;
 using Android.Locations;
 using Android.OS;
 using Android.Widget;
+using DalraNix.Extensions;
 using DalraNix.Widgets;
 using DalraNix.Widgets.Adapters;
-using Newtonsoft.Json;
 using Location = MelveDor.Client.v1.Model.Location;
 
 namespace QuareDor.Controllers.Shared
@@ -63,7 +63,7 @@ namespace QuareDor.Controllers.Shared
                     Address = string.Format("{0}, {1}", address.FeatureName, address.CountryName)
                 };
                 var data = new Intent();
-                data.PutExtra(LocationKey, JsonConvert.SerializeObject(location));
+                data.PutObjectExtra(LocationKey, location);
                 SetResult(Result.Ok, data);
                 Finish();
             };

@@ -29,8 +29,8 @@ namespace QuareDor.Controllers.Shared
             }
             catch (ApiException)
             {
-                // A refused sign-in has been cleared by the service; any other failure also leads
-                // to the log-in screen.
+                // A refused sign-in has been cleared by the service, and the platform's errors
+                // (an unreachable server among them) lead to the log-in screen.
             }
 
             Type home = !isLoggedIn ? typeof(LoginController)

@@ -26,15 +26,14 @@ namespace Android.App
 
     public sealed class PendingIntent : Java.Lang.Object
     {
-        readonly Context _context;
         readonly Intent _intent;
         readonly PendingIntentFlags _flags;
         bool _sent;
 
-        PendingIntent (Context context, Intent intent, PendingIntentFlags flags) { _context = context; _intent = intent; _flags = flags; }
+        PendingIntent (Intent intent, PendingIntentFlags flags) { _intent = intent; _flags = flags; }
 
         public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags)
-            => new PendingIntent (context, intent, flags);
+            => new PendingIntent (intent, flags);
 
         /// <summary>Starts the kept intent as a new task; a one-shot intent works once.</summary>
         public void Send ()

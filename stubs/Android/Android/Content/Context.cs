@@ -1,6 +1,8 @@
 // Stand-in for Android.Content on the phone stand-in: contexts, intents and their flags, content queries.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
@@ -124,8 +126,13 @@ namespace Android.Content.PM
 
     public class PackageManager : Java.Lang.Object
     {
+        /// <summary>The app's version, from the AndroidManifest.xml installed beside its res folder.</summary>
         public PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
-            => new PackageInfo { VersionName = "1.0", VersionCode = 1 };
+        {
+            var manifest = XDocument.Load (Path.Combine (Device.Current.Tables.ResDir, "..", "AndroidManifest.xml")).Root;
+            XNamespace android = Inflater.AndroidNs;
+            return new PackageInfo { VersionName = (string)manifest.Attribute (android + "versionName"), VersionCode = (int?)manifest.Attribute (android + "versionCode") ?? 0 };
+        }
 
         /// <summary>App activities whose intent filter takes the intent, else the phone's own apps (browser, dialer, messages, mail).</summary>
         public IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags)

@@ -1,4 +1,5 @@
 // Stand-in for Android.Graphics on the phone stand-in: colours as values, bitmaps as sizes only (no pixels are drawn).
+using System;
 using System.IO;
 
 namespace Android.Graphics
@@ -34,6 +35,8 @@ namespace Android.Graphics
         internal Bitmap (int width, int height) { Width = width; Height = height; }
         public int Width { get; }
         public int Height { get; }
+        /// <summary>What the screen print names: the decoded data's format and size.</summary>
+        internal string Name;
 
         /// <summary>A quarter turn swaps the sides.</summary>
         public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
@@ -56,6 +59,14 @@ namespace Android.Graphics
             if (!File.Exists (pathName)) return null;
             if (opts != null) { opts.OutWidth = 0; opts.OutHeight = 0; if (opts.InJustDecodeBounds) return null; }
             return new Bitmap (0, 0);
+        }
+
+        /// <summary>Nothing is decoded: PNG, JPEG or GIF data gives a bitmap of size 0x0 named by its format and length; other data gives null.</summary>
+        public static Bitmap DecodeByteArray (byte [] data, int offset, int length)
+        {
+            bool Starts (params byte [] sig) => length >= sig.Length && data.AsSpan (offset, sig.Length).SequenceEqual (sig);
+            var format = Starts (0x89, (byte)'P', (byte)'N', (byte)'G') ? "PNG" : Starts (0xFF, 0xD8, 0xFF) ? "JPEG" : Starts ((byte)'G', (byte)'I', (byte)'F', (byte)'8') ? "GIF" : null;
+            return format == null ? null : new Bitmap (0, 0) { Name = $"{format}, {length} bytes" };
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Android.Views
         bool _enabled = true;
 
         public View (Context context) { Context = context; }
-        /// <summary>From a layout: android:id, tag, visibility and enabled.</summary>
+        /// <summary>From a layout: android:id, tag, visibility, enabled, and a background that fills the parent.</summary>
         public View (Context context, IAttributeSet attrs) : this (context)
         {
             if (attrs is not XmlAttributeSet a) return;
@@ -32,6 +32,7 @@ namespace Android.Views
             Tag = a.Text ("tag");
             Visibility = a.Visibility;
             _enabled = a.Attr ("enabled") != "false";
+            Opaque = a.Attr ("background") is string b && !b.EndsWith ("transparent") && a.Attr ("layout_width") == "match_parent" && a.Attr ("layout_height") == "match_parent";
         }
         public View (Context context, IAttributeSet attrs, int defStyleAttr) : this (context, attrs) { }
 
@@ -49,6 +50,8 @@ namespace Android.Views
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public int MeasuredWidth => 0;
         public IViewParent Parent { get; internal set; }
+        /// <summary>Fills its parent with its own background, so a FrameLayout's earlier children don't show.</summary>
+        internal bool Opaque { get; }
         public IBinder WindowToken => new WindowToken ();
 
         public event EventHandler Click;

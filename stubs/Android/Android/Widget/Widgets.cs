@@ -113,12 +113,13 @@ namespace Android.Widget
         public ImageView (Context context) : base (context) { }
         public ImageView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 
-        /// <summary>What the image shows: a resource name, a URI or a drawable's name.</summary>
+        /// <summary>What the image shows: a resource name, a URI, a drawable's or a bitmap's name.</summary>
         internal string Source;
 
         public void SetImageResource (int resId) => Source = Device.Current.Tables.Name (resId);
         public void SetImageDrawable (Drawable drawable) => Source = drawable?.ToString ();
         public virtual void SetImageURI (Android.Net.Uri uri) => Source = uri?.ToString ();
+        public void SetImageBitmap (Bitmap bm) => Source = bm?.Name;
         public void SetColorFilter (Color color) { }
     }
 

@@ -40,7 +40,7 @@ namespace MelveDor.Api.Constants
     }
 
     /// <summary>
-    /// Value 3 is skipped: PendingPayment is pinned to 4, so stored values are 0, 1, 2 and 4.
+    /// Value 3 is skipped: PendingPayment is pinned to 4, and the states after it follow from 5.
     /// </summary>
     public enum BookingTypes
     {
@@ -82,8 +82,8 @@ namespace MelveDor.Api.Constants
         Queued = WaitingList,
         Standby = WaitingList,
         waitlisted = WaitingList,
+        Pending = WaitingList,
         Ready = PendingPayment,
-        Pending = PendingPayment,
         ChargePending = PendingPayment,
         tentative = PendingPayment
     }

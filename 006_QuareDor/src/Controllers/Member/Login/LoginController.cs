@@ -83,9 +83,12 @@ namespace QuareDor.Controllers.Member.Login
             ShowLoading();
             try
             {
-                await DortebexApp.Customer.Accounts.ResetPassword(_txtEmail.Text.Trim());
+                var sent = await DortebexApp.Customer.Accounts.ResetPassword(_txtEmail.Text.Trim());
                 HideLoading();
-                ShowAlert("Password sent", "A new password is on its way to your email address.");
+                if (sent)
+                    ShowAlert("Password sent", "A new password is on its way to your email address.");
+                else
+                    ShowAlert("Error", "No account uses that email address.");
             }
             catch (Exception ex)
             {

@@ -37,7 +37,6 @@ namespace QuareDor.Controllers.Shared.Start.Register.Customer
 
         async void Agreed()
         {
-            MessagingCenter.Unsubscribe<PrivacyNoticePage>(this, PrivacyNoticePage.COMMAND_AGREED);
             // The privacy notice is the screen showing, so progress and errors appear on it.
             var screen = CurrentActivity ?? this;
             screen.ShowLoading("Creating your account...");
@@ -48,6 +47,7 @@ namespace QuareDor.Controllers.Shared.Start.Register.Customer
                 await accounts.Login(_account.Email, _password);
                 await accounts.RegisterPrivacyAgreementAsync(PrivacyNoticePage.PRIVACY_TAG);
                 screen.HideLoading();
+                MessagingCenter.Unsubscribe<PrivacyNoticePage>(this, PrivacyNoticePage.COMMAND_AGREED);
                 LaunchActivity(typeof(CustomerHostController), ActivityFlags.ClearTask | ActivityFlags.NewTask);
             }
             catch (Exception ex)
