@@ -45,7 +45,7 @@ namespace Dortebex.Stubs.Server
                     if (link.Status == ConnectionStatuses.Pending)
                         throw new Fail(400, ErrorCodes.Booking.APIERROR_MEMBERSHIP_PENDING, $"{co.Name} confirms new people before they book. Your request has been sent: you can book once {co.Name} accepts it.");
                     var pay = self && x.OnlinePayment && x.Price > 0;
-                    var full = s.PlacesOn(x.Id).Count(p => State.Holds(p.Status)) >= x.TotalSpacesAvailable;
+                    var full = s.Held(x.Id) >= x.TotalSpacesAvailable;
                     var place = new Place
                     {
                         Id = s.Next(), AccountId = b.AccountId, SessionId = x.Id, Method = b.Method,

@@ -101,13 +101,15 @@ namespace Dortebex.Stubs.Server
         public static bool Holds(BookingTypes s) => s == BookingTypes.Attendee || s == BookingTypes.Attended || s == BookingTypes.PendingPayment;
         public static bool Active(BookingTypes s) => Holds(s) || s == BookingTypes.WaitingList;
         public IEnumerable<Place> PlacesOn(string sessionId) => Places.Values.Where(p => p.SessionId == sessionId).OrderBy(p => p.Id);
+        /// <summary>The places taken on a session: what the attendee count shows and the spaces are checked against.</summary>
+        public int Held(string sessionId) => PlacesOn(sessionId).Count(p => Holds(p.Status));
 
         /// <summary>Moves the waiting list up while places are free; payment is due first on a paid class.</summary>
         public void Promote(Session s)
         {
             foreach (var p in PlacesOn(s.Id).Where(p => p.Status == BookingTypes.WaitingList).ToList())
             {
-                if (PlacesOn(s.Id).Count(x => Holds(x.Status)) >= s.TotalSpacesAvailable) break;
+                if (Held(s.Id) >= s.TotalSpacesAvailable) break;
                 var pay = s.OnlinePayment && s.Price > 0 && p.Method == RegistrationTypes.ClientApp;
                 p.Status = pay ? BookingTypes.PendingPayment : BookingTypes.Attendee;
                 p.Charge = pay ? s.Price : 0;
@@ -129,10 +131,9 @@ namespace Dortebex.Stubs.Server
         public Session SessionOut(Session s)
         {
             var c = Firm(s.CompanyId).Company;
-            var places = PlacesOn(s.Id).ToList();
             s.CompanyName = c.Name;
-            s.AttendeeCount = places.Count(p => Holds(p.Status));
-            s.ReserveCount = places.Count(p => p.Status == BookingTypes.WaitingList);
+            s.AttendeeCount = Held(s.Id);
+            s.ReserveCount = PlacesOn(s.Id).Count(p => p.Status == BookingTypes.WaitingList);
             s.PriceCurrency = c.Currency;
             return s;
         }
