@@ -82,6 +82,9 @@ namespace Xamarin.Essentials
         public FileResult (string fullPath) { FullPath = fullPath; }
         public string FullPath { get; }
         public string FileName => Path.GetFileName (FullPath);
+        /// <summary>From the file's extension, as the phone's MIME map gives it.</summary>
+        public string ContentType => Path.GetExtension (FullPath).ToLowerInvariant () switch {
+            ".jpg" or ".jpeg" => "image/jpeg", ".png" => "image/png", _ => "application/octet-stream" };
         public Task<Stream> OpenReadAsync () => Task.FromResult<Stream> (File.OpenRead (FullPath));
     }
 

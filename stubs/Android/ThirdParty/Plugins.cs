@@ -34,11 +34,13 @@ namespace Plugin.Media.Abstractions
         public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
     }
 
-    public sealed class MediaFile
+    public sealed class MediaFile : System.IDisposable
     {
         internal MediaFile (string path) { Path = path; }
         public string Path { get; }
         public Stream GetStream () => File.OpenRead (Path);
+        /// <summary>Holds nothing open: each GetStream is the caller's to dispose.</summary>
+        public void Dispose () { }
     }
 
     public interface IMedia

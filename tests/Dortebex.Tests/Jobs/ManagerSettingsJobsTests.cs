@@ -88,6 +88,13 @@ namespace Dortebex.Tests.Jobs
             var docs = (await Api<Files>(phone, key).GetFilesAsync(amy.Id, null)).ToList();
             Assert.Equal(2, docs.Count);
             Assert.Equal(File.ReadAllBytes(second), await Http.GetByteArrayAsync(docs[1].Url));
+
+            // A camera photo keeps its JPEG type.
+            var jpeg = Path.Combine(Path.GetTempPath(), $"dortebex-{Guid.NewGuid():N}.jpg");
+            File.WriteAllBytes(jpeg, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 });
+            phone.Run("photo " + jpeg, "menu Add a document", "dialog \"Take Photo\"");
+            var photo = (await Api<Files>(phone, key).GetFilesAsync(amy.Id, null)).Last();
+            Assert.Equal("image/jpeg", (await Http.GetAsync(photo.Url)).Content.Headers.ContentType.MediaType);
         }
 
         [Fact]
@@ -274,8 +281,13 @@ namespace Dortebex.Tests.Jobs
             // The last page was short: scrolling to the end again loads nothing more.
             Assert.DoesNotContain("[11]", phone.Run("scroll listView", "screen"));
 
-            var url = Launched(phone.Run("back", "tap btnVerification", "screen"));
-            Assert.StartsWith(phone.Server.BaseUrl + "/company/v3/verify/", url);
+            Assert.Contains("webView WebView url=" + phone.Server.BaseUrl + "/company/v3/verify/", phone.Run("back", "tap btnVerification", "screen"));
+            // The phone's web view posts no files, so the owner's document reaches the provider first; sending the form then ends the page.
+            details.Individual.VerificationDocument = "file_passport";
+            await Api<Companies>(phone, key).CreatePaymentOptionsAsync(company.Id, details);
+            var verified = phone.Run("submit webView", "screen");
+            Assert.Contains("dialog \"Thank you\"", verified);
+            Assert.DoesNotContain("btnVerification", verified);
         }
     }
 }

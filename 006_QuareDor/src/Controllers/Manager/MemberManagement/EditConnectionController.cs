@@ -73,7 +73,7 @@ namespace QuareDor.Controllers.Manager.MemberManagement
 
 			_textEmail = FindEditTextWithIcon (Resource.Id.edit_member_controller_textemail);
 			_textEmail.Hint = "Email address";
-			_textEmail.InputType = Android.Text.InputTypes.TextVariationEmailAddress;
+			_textEmail.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress;
 			_textEmail.SetImage (Resource.Mipmap.ic_email_grey600_36dp);
 
 			var btn = FindButton (Resource.Id.edit_member_controller_btnDelete);
@@ -102,15 +102,14 @@ namespace QuareDor.Controllers.Manager.MemberManagement
 		}
 		/// <summary>
 		/// Checks run in order and stop at the first failure, so only one alert is shown. The first
-		/// name rejects whitespace-only input, but the last name and email only reject null or
-		/// empty.
+		/// and last names reject whitespace-only input, but the email only rejects null or empty.
 		/// </summary>
 		private bool Validate ()
 		{
 			if (string.IsNullOrWhiteSpace (_textFirstname.Text)) {
 				ShowAlert ("Error", "Please enter the first name.");
 				return false;
-			} else if (string.IsNullOrEmpty (_textLastname.Text)) {
+			} else if (string.IsNullOrWhiteSpace (_textLastname.Text)) {
 				ShowAlert ("Error", "Please enter the last name.");
 				return false;
 			} else if (string.IsNullOrEmpty (_textEmail.Text)) {

@@ -201,11 +201,10 @@ namespace QuareDor.Controllers.Manager.MemberManagement
             {
                 ShowLoading("Uploading document...");
 
-                var stream = await file.OpenReadAsync();
+                using var stream = await file.OpenReadAsync();
 
-                // Every upload is sent with the same file name and the image/png type, whatever
-                // the real format of the photo.
-                await this.DortebexApp.Manager.Documents.UploadDocumentAsync(_connection.Account.Id, "test-image.png", "image/png", stream);
+                // Each upload is sent with the photo's own file name and content type.
+                await this.DortebexApp.Manager.Documents.UploadDocumentAsync(_connection.Account.Id, file.FileName, file.ContentType, stream);
 
                 HideLoading();
             }

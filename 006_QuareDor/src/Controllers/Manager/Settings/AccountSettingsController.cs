@@ -73,7 +73,7 @@ namespace QuareDor.Controllers.Manager.Settings
 
 			_textEmail = FindEditTextWithIcon (Resource.Id.textSettingsEmail);
 			_textEmail.Hint = "Email address";
-			_textEmail.InputType = Android.Text.InputTypes.TextVariationEmailAddress;
+			_textEmail.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress;
 			_textEmail.SetImage (Resource.Drawable.email);
 
 			var buttonPassword = FindActionButton (Resource.Id.buttonChangePassword);

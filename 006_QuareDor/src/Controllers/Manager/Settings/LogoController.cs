@@ -113,7 +113,7 @@ namespace QuareDor.Controllers.Manager.Settings
 		/// </summary>
 		private async void ChangeLogo_Click(object sender, EventArgs e)
 		{
-			var file = await PickLogoAsync ();
+			using var file = await PickLogoAsync ();
 
 			// File is null if the user cancelled processing
 			if (file != null) 
@@ -126,7 +126,8 @@ namespace QuareDor.Controllers.Manager.Settings
 
 				try{
 					// Save the image
-					await this.DortebexApplication.Manager.Accounts.UpdateCompanyLogo(_company, file.GetStream(), Guid.NewGuid().ToString() + ".jpg", "image/jpeg");
+					using var stream = file.GetStream();
+					await this.DortebexApplication.Manager.Accounts.UpdateCompanyLogo(_company, stream, Guid.NewGuid().ToString() + ".jpg", "image/jpeg");
 
 					HideLoading();
 				}catch(Exception ex){

@@ -229,11 +229,16 @@ namespace QuareDor.Controllers.Manager.Settings
 
         /// <summary>
         /// Opens the payouts menu if the company already accepts payments; otherwise the owner must
-        /// first accept the terms. Uses the cached _company, so it throws if the load has not
-        /// finished or has failed.
+        /// first accept the terms. Uses the cached _company, loading it first if the load has not
+        /// finished or has failed; nothing opens while it is still missing.
         /// </summary>
-        private void GoToPayments()
+        private async void GoToPayments()
         {
+            if (_company == null)
+                await LoadCompanyAsync();
+            if (_company == null)
+                return;
+
             if (_company.AcceptsPayments)
             {
                 var bundle = new Bundle();

@@ -100,14 +100,18 @@ namespace QuareDor.Controllers.Customer.Settings.Profile
         }
 
         /// <summary>
-        /// Only status code -1 gets an alert showing the server's message; every other
-        /// ServiceException is dropped without any feedback.
+        /// Status code -1 gets an alert showing the server's message; every other
+        /// ServiceException goes to HandleException.
         /// </summary>
         private void HandleError(ServiceException ex)
         {
             if(ex.StatusCode == -1)
             {
                 ShowAlert("Error", ex.StatusMessage);
+            }
+            else
+            {
+                HandleException(ex, true);
             }
         }
     }

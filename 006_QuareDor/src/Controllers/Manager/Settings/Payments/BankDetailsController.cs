@@ -59,21 +59,21 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             _currencyPicker.Click += (object sender, EventArgs e) =>
             {
                 // The pickers rely on LoadDataAsync having built the dialogs; a tap before loading
-                // finishes hits a null dialog.
-                _currencyDialog.Show(SupportFragmentManager, "dialogFromPicker");
+                // finishes, or after it failed, does nothing.
+                _currencyDialog?.Show(SupportFragmentManager, "dialogFromPicker");
             };
 
             _countryPicker = this.FindPickerTextViewWithIcon(Resource.Id.countryPicker);
             _countryPicker.SetContent("Country", "", Resource.Drawable.icon_globe);
             _countryPicker.Click += (object sender, EventArgs e) =>
             {
-                _countryDialog.Show(SupportFragmentManager, "dialogFromPicker");
+                _countryDialog?.Show(SupportFragmentManager, "dialogFromPicker");
             };
 
             _accountNumber = this.FindEditTextWithIcon(Resource.Id.payoutAccountNumberInput);
             _accountNumber.Hint = "Bank Account Number";
             _accountNumber.SetImage(Resource.Drawable.icon_bank_account);
-            _accountNumber.InputType = Android.Text.InputTypes.TextFlagCapCharacters;
+            _accountNumber.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagCapCharacters;
 
             _sortCode = this.FindEditTextWithIcon(Resource.Id.payoutSortCodeInput);
             _sortCode.Hint = "Sort Code";
@@ -82,7 +82,10 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             var btnNext = this.FindButton(Resource.Id.btnNext);
             btnNext.Click += async (object sender, EventArgs e) =>
             {
-                if (this.IsValid())
+                // The checks need the country's format, so a failed load is tried again first.
+                if (_country == null)
+                    await LoadDataAsync();
+                if (_country != null && this.IsValid())
                 {
                     await DoSaveAsync();
                 }
@@ -139,7 +142,7 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
                 _currency = _currencies.First(x => x.Code.Equals("GBP"));
 
                 // Currency Dialog
-                _currencyDialog = new TextPickerDialog(this, _currencies.Select(x => $"{x.Code} ({x.Symbol})").ToArray(), _currencies.First().Name);
+                _currencyDialog = new TextPickerDialog(this, _currencies.Select(x => $"{x.Code} ({x.Symbol})").ToArray(), $"{_currency.Code} ({_currency.Symbol})");
                 _currencyDialog.Title = "Select a currency";
                 _currencyDialog.OnConfirm += (object sender, TextPickerDialogEventArgs e) =>
                 {

@@ -35,9 +35,8 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
 
             SetContentView(Resource.Layout.ManagerPaymentMenu);
 
-            // The continuation is empty; it only schedules work on the UI context. An exception
-            // from loading the balance is not observed here.
-            LoadBalanceAsync().ContinueWith(a => { }, TaskScheduler.FromCurrentSynchronizationContext());
+            // The continuation runs on the UI context and shows an error from loading the balance.
+            LoadBalanceAsync().ContinueWith(a => { if (a.Exception != null) HandleException(a.Exception); }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         protected override void PopulateFromExtras(Bundle extras)
@@ -76,26 +75,31 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
 
         /// <summary>
         /// Asks the service whether verification is still needed and opens the returned redirect
-        /// URL in an external browser via ActionView. Only an ApiException is caught here.
+        /// URL in PaymentVerificationOverviewController, whose result OnActivityResult handles.
         /// </summary>
         protected async Task LoadVerification()
         {
             this.ShowLoading();
             try
             {
-                var ver = await DortebexApp.Manager.Accounts.CheckForVerificationAsync(_company, "https://myaccount.fitness-portal.example/app/payments/verification/success.html", "https://myaccount.fitness-portal.example/app/payments/verification/fail.html");
+                var ver = await DortebexApp.Manager.Accounts.CheckForVerificationAsync(_company, Verify.PaymentVerificationOverviewController.STRIPE_VERIFICATION_SUCCESS_URL, Verify.PaymentVerificationOverviewController.STRIPE_VERIFICATION_FAILURE_URL);
                 this.HideLoading();
                 if (ver.RequiresVerification)
                 {
-                    var uri = Android.Net.Uri.Parse(ver.RedirectUrl);
-                    var intent = new Intent(Intent.ActionView, uri);
-                    StartActivity(intent);
+                    var bundle = new Bundle();
+                    bundle.PutDataObject(Verify.PaymentVerificationOverviewController.BUNDLEKEY_VERIFICATION, ver);
+                    LaunchActivityForResult(typeof(Verify.PaymentVerificationOverviewController), bundle, REQUESTCODE_VERIFICATION);
                 }
             }
             catch (ApiException ex)
             {
                 this.HideLoading();
                 this.HandleApiException(ex);
+            }
+            catch (Exception ex)
+            {
+                this.HideLoading();
+                this.HandleException(ex);
             }
         }
 
@@ -112,9 +116,10 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
                 ret.ContinueWith((a) =>
                 {
                     HideLoading();
-                    // a.Result throws again if the verification check failed, since no exception
-                    // handling happens in this continuation.
-                    if (!a.Result.RequiresVerification)
+                    // A failed check shows its error instead of reading a.Result.
+                    if (a.Exception != null)
+                        HandleException(a.Exception);
+                    else if (!a.Result.RequiresVerification)
                     {
                         _verification.Visibility = ViewStates.Gone;
                         ShowAlert("Thank you", "All additional verification information has be submitted successfully.");

@@ -40,7 +40,7 @@ namespace QuareDor.Controllers.Shared.Start.Register
 
             _txtEmail = FindViewById<EditTextWithIcon>(Resource.Id.txtEmail);
             _txtEmail.Hint = "Email address";
-            _txtEmail.InputType = InputTypes.TextVariationEmailAddress;
+            _txtEmail.InputType = InputTypes.TextVariationEmailAddress | InputTypes.ClassText;
             _txtEmail.SetImage(Resource.Drawable.icon_email);
 
             _txtPassword = FindViewById<EditTextWithIcon>(Resource.Id.txtPassword);

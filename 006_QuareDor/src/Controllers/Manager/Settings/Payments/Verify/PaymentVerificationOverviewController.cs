@@ -93,7 +93,7 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
             public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
             {
                 view.LoadUrl(request.Url.ToString());
-                return false;
+                return true;
             }
 
             /// <summary>
