@@ -35,7 +35,7 @@ namespace QuareDor.Controllers.Member.Login
 
             _txtEmail = FindEditTextWithIcon(Resource.Id.txtEmail);
             _txtEmail.Hint = "Email address";
-            _txtEmail.InputType = InputTypes.TextVariationEmailAddress;
+            _txtEmail.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
             _txtEmail.SetImage(Resource.Drawable.icon_email);
 
             _txtPassword = FindEditTextWithIcon(Resource.Id.txtPassword);

@@ -31,7 +31,7 @@ namespace QuareDor.Controllers.Customer.Settings.Profile
 
             _firstName = Field(Resource.Id.profile_firstname, "First name", InputTypes.ClassText | InputTypes.TextFlagCapWords);
             _lastName = Field(Resource.Id.profile_lastname, "Surname", InputTypes.ClassText | InputTypes.TextFlagCapWords);
-            _email = Field(Resource.Id.profile_email, "Email address", InputTypes.TextVariationEmailAddress);
+            _email = Field(Resource.Id.profile_email, "Email address", InputTypes.ClassText | InputTypes.TextVariationEmailAddress);
             _telephone = Field(Resource.Id.profile_telephone, "Phone number", InputTypes.ClassPhone);
 
             FindButton(Resource.Id.profile_save).Click += Save_Clicked;
