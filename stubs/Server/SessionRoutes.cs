@@ -67,9 +67,9 @@ namespace Dortebex.Stubs.Server
 
         public static void Map(RouteGroupBuilder api, State s)
         {
-            // The app's schedule screen sends Recurrs NoRecurrance with the gap in weeks in
-            // SeparationCount, and its default is Weekly with 1: both repeat every SeparationCount
-            // weeks, MaxOccurrences times or for a year. No pattern, or a gap below 1, is one session.
+            // The app sends Recurrs Weekly with the gap in weeks in SeparationCount (1 by default);
+            // Recurrs is not read: a pattern repeats every SeparationCount weeks, MaxOccurrences
+            // times or for a year. No pattern, or a gap below 1, is one session.
             api.MapPost("/v1/companies/{companyId:long}/sessions", async (HttpContext c, long companyId) =>
             {
                 var b = await Http.Body<Body>(c);

@@ -260,9 +260,9 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                     var runs = data.Extras.GetString("runs");
                     var maxOccurs = data.Extras.GetInt("sessions");
                     if (_session.Reccurancy == null) _session.Reccurancy = new RepeatPattern();
-                    // The type is always NoRecurrance here; the repeat gap is held only in
+                    // The schedule screen only offers weekly repeats; the gap in weeks is held in
                     // SeparationCount.
-                    _session.Reccurancy.Recurrs = RecurringTypes.NoRecurrance;
+                    _session.Reccurancy.Recurrs = RecurringTypes.Weekly;
                     _session.Reccurancy.SeparationCount = this.ParseRepeatType(repeats);
                     // A null MaxOccurrences leaves the series open-ended; otherwise it ends after
                     // the given number of sessions.
