@@ -94,7 +94,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
               {
                   HideLoading();
 
-                  if (t.Exception == null)
+                  if (t.Exception == null && !t.IsCanceled)
                   {
                       var lvAttendees = FindListView(Resource.Id.listview);
                       var viewnEmpty = FindViewById(Resource.Id.view_empty);
@@ -125,7 +125,8 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                   }
                   else
                   {
-                      HandleException(t.Exception);
+                      // A cancelled load has no exception of its own.
+                      HandleException((Exception)t.Exception ?? new System.Threading.Tasks.TaskCanceledException(t));
                   }
               }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }

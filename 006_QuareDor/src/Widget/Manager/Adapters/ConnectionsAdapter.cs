@@ -31,9 +31,9 @@ namespace QuareDor.Widget.Manager.Adapters
             _sections = new List<string>();
 
 
-            // Sorting first makes each initial's rows contiguous, so one header per letter lands
-            // directly above its group.
-            var array = items.OrderBy(x => x.Account.LastName).ToArray();
+            // Sorting first, by ordinal so that case is never interleaved, makes each initial's rows
+            // contiguous, so one header per letter lands directly above its group.
+            var array = items.OrderBy(x => x.Account.LastName, StringComparer.Ordinal).ToArray();
 
             foreach (var item in array)
             {

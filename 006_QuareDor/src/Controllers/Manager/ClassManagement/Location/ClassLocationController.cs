@@ -65,7 +65,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
             _txtLocation = FindEditTextWithIcon(Resource.Id.txtLocation);
             _txtLocation.Hint = "Location name or place";
             _txtLocation.SetImage(Resource.Mipmap.icon_nav_location);
-            _txtLocation.InputType = InputTypes.TextFlagCapSentences;
+            _txtLocation.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
             _zoomSetup = FindActionButton(Resource.Id.zoomSetup);
             _zoomSetup.SetImage(Resource.Drawable.zoom_icon);
             _zoomSetup.SetText("Setup Zoom");
