@@ -124,6 +124,11 @@ namespace Dortebex.Tests.Jobs
             var after = await Classes(phone);
             Assert.Equal(("Spin Plus", DateTime.Today.AddHours(7.25), 10), (after[0].Name, after[0].Start.DateTime, after[0].TotalSpacesAvailable));
             Assert.All(after.Skip(1).Zip(before.Skip(1)), p => Assert.Equal(("Spin", p.Second.Start, 15), (p.First.Name, p.First.Start, p.First.TotalSpacesAvailable)));
+
+            // An update the server refuses is shown, and the class stays as it was.
+            Assert.Contains("The duration must be at least one minute.", phone.Run("tap edit_details", "tap actionButtonSchedule", "tap picker_duration",
+                "set PickerHours 0", "set PickerMins 0", "dialog OK", "tap btnUpdate", "tap buttonSave", "dialog \"This session only\"", "screen"));
+            Assert.Equal(60, (await Classes(phone))[1].Duration);
         }
 
         [Fact]

@@ -144,13 +144,12 @@ namespace QuareDor.Controllers.Manager.AccountManagement
                         if (r.Exception.InnerException is ServiceException)
                         {
                             // Status code -1 is shown as "an account already exists". Any other
-                            // ServiceException returns with no message and skips HandleException.
+                            // ServiceException goes on to HandleException, which shows its message.
                             if (((ServiceException)r.Exception.InnerException).StatusCode == -1)
                             {
                                 ShowAlert("Account Exixts", "Sorry, but an account already exists using this email.", null);
+                                return;
                             }
-
-                            return;
                         }
 
                         HandleException(r.Exception, true);

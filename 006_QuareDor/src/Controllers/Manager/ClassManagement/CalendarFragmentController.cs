@@ -76,7 +76,12 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 			// Sessions load only after the company has loaded, because new classes and the
 			// view-class screen need _company.
 			LoadCompanyAsync ().ContinueWith (a => {
-				GetSessions (_currentDate);
+				if (a.Exception == null) {
+					GetSessions (_currentDate);
+				} else {
+					HideLoading ();
+					HandleException (a.Exception);
+				}
 			}, TaskScheduler.FromCurrentSynchronizationContext ());
 
 		}
@@ -188,7 +193,8 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 		{
 			// Defaults for a new class. It starts on the selected date at the current hour, for
 			// example 14:xx today gives 14:00. It has 60 minutes, 10 places, a weekly separation
-			// count of 1 and the company's currency. _company must already be loaded.
+			// count of 1 and the company's currency. Nothing opens until _company has loaded.
+			if (_company == null) return;
 			var item = new Session {
 				Start = _currentDate.AddHours(DateTime.Now.Hour),
 				TotalSpacesAvailable = 10,

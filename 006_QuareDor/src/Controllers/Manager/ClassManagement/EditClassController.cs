@@ -401,7 +401,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
                 decimal d;
                 if (decimal.TryParse(_textPrice.Text, out d))
-                    _session.Price = (int)(_session.PriceCurrency.ZeroDecimal ? d : d * 100);
+                    _session.Price = (int)(_session.PriceCurrency?.ZeroDecimal == true ? d : d * 100);
             }
 
             // save
@@ -426,7 +426,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 else
                 {
                     // This returns at once; the dialog callbacks do the update, so errors there
-                    // are not caught by this try.
+                    // are caught in UpdateSessionAsync, not by this try.
                     this.ShowUpdateSessionAlert(async (a) => {
                         await UpdateSessionAsync(_session, false);
                     }, async (a) => {
@@ -446,17 +446,25 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             // False updates only this occurrence; true also applies the changes to every later
             // one.
             string msg = updateAllFuture ? "Update all future sessions..." : "Updating session...";
-            this.ShowLoading(msg);
-            _session = await this.DortebexApplication.Manager.Sessions.UpdateSessionAsync(session, updateAllFuture);
-            this.HideLoading();
+            try
+            {
+                this.ShowLoading(msg);
+                _session = await this.DortebexApplication.Manager.Sessions.UpdateSessionAsync(session, updateAllFuture);
+                this.HideLoading();
 
-            var bundle = new Bundle();
-            var intent = new Intent();
-            bundle.PutDataObject(KEY_SESSION, _session);
+                var bundle = new Bundle();
+                var intent = new Intent();
+                bundle.PutDataObject(KEY_SESSION, _session);
 
-            intent.PutExtras(bundle);
-            this.SetResult(Result.Ok, intent);
-            this.Finish();
+                intent.PutExtras(bundle);
+                this.SetResult(Result.Ok, intent);
+                this.Finish();
+            }
+            catch (Exception ex)
+            {
+                this.HideLoading();
+                this.HandleException(ex, true);
+            }
         }
 
         private void ShowUpdateSessionAlert(Action<AlertDialog> singleSession = null, Action<AlertDialog> allFuture = null)

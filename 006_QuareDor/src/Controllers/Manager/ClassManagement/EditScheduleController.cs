@@ -77,9 +77,9 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 }
             }
 
-            // A session without an Id is treated as a new class, which turns on the repeat and
-            // run-until pickers. This reads _session even when the extras lacked it.
-            _isCreating = _session.Id == null;
+            // A session without an Id, or no session in the extras, is treated as a new class,
+            // which turns on the repeat and run-until pickers.
+            _isCreating = _session?.Id == null;
         }
 
         protected override void SetUI()

@@ -51,6 +51,8 @@ namespace QuareDor.Widget.Manager.Calendar
             CreatePager(date);
             this.AddView(_monthPager);
             _monthPager.DataBind();
+            // The new pager takes this layout's enabled state.
+            _monthPager.Enabled = Enabled;
         }
 
         private void CreatePager(DateTime date)

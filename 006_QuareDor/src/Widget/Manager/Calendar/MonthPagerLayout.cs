@@ -163,6 +163,8 @@ public class WeekPagerLayout : LinearLayout
         CreatePager(date);
         AddView(_weekPager);
         _weekPager.DataBind();
+        // The new pager, and its adapter made by DataBind, take this layout's enabled state.
+        _weekPager.Enabled = Enabled;
     }
 
     private void CreatePager(DateTime date)

@@ -67,6 +67,9 @@ public class TextPickerDialog : DialogFragment
     public void SetValues(String[] values)
     {
         _values = values;
+        // Cleared first so that the range never exceeds the values shown while it changes.
+        _picker.SetDisplayedValues(null);
+        _picker.MaxValue = _values.Length - 1;
         _picker.SetDisplayedValues(_values);
         UpdateUI();
     }

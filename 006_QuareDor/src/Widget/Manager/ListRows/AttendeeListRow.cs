@@ -68,12 +68,15 @@ public class AttendeeListRow : RelativeLayout, IListRow
         img.SetImageResource(Resource.Drawable.email);
         img.SetColorFilter(new Color(ContextCompat.GetColor(Context, Resource.Color.ocean)));
         img.Visibility = ViewStates.Visible;
+        // Detached first, so a row bound again keeps one handler of each.
+        img.Click -= Email_Click;
         img.Click += Email_Click;
 
         img = FindViewById<ImageView>(Resource.Id.RemoveBookingButton);
         img.SetImageResource(Resource.Drawable.remove);
         img.SetColorFilter(new Color(ContextCompat.GetColor(Context, Resource.Color.goldfish_bg)));
         img.Visibility = ViewStates.Visible;
+        img.Click -= Remove_Click;
         img.Click += Remove_Click;
     }
 

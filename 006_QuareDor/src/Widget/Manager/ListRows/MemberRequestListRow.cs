@@ -47,8 +47,9 @@ namespace QuareDor.Widget.Manager.ListRows
             btnBottom.SetImageResource(Resource.Drawable.ic_check);
             btnBottom.SetColorFilter(Resources.GetColor(Resource.Color.StarkColor_Accept));
             // The handler runs later, after the approved and ignored layouts have been looked up
-            // below, so they are not null when it runs.
-            btnBottom.Click += delegate
+            // below, so they are not null when it runs. Those layouts are still null only on the
+            // first SetContent, so a row bound again keeps one handler on each button.
+            if (_layoutApproved == null) btnBottom.Click += delegate
             {
                 // The event is raised before the layout changes, so a subscriber sees the row
                 // still in its confirmation state.
@@ -62,7 +63,7 @@ namespace QuareDor.Widget.Manager.ListRows
             btnBottom = FindViewById<ImageView>(Resource.Id.btnIgnore);
             btnBottom.SetImageResource(Resource.Drawable.ic_clear);
             btnBottom.SetColorFilter(Resources.GetColor(Resource.Color.StarkColor_Cancel));
-            btnBottom.Click += delegate
+            if (_layoutIgnored == null) btnBottom.Click += delegate
             {
                 if (OnIgnored != null)
                     OnIgnored(this, System.EventArgs.Empty);

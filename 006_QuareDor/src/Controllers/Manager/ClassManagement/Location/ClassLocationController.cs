@@ -92,19 +92,19 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
 
         private async void _zoomSetup_Click(object sender, EventArgs e)
         {
-            // go to setup zoom
-            var service = new ProviderService(DortebexApp.Storage);
-            var provider = await service.CreateAsync(new CreateProviderOptions()
-            {
-                CompanyId = service.CompanyID,
-                Type = "zoom",
-                SuccessUrl = "bookfit://"
-            });
-
             // Cancelling the browser flow throws TaskCanceledException, which turns online hosting
-            // back off; any other failure is not caught here.
+            // back off; any other failure, creating the provider included, is shown as an error.
             try
             {
+                // go to setup zoom
+                var service = new ProviderService(DortebexApp.Storage);
+                var provider = await service.CreateAsync(new CreateProviderOptions()
+                {
+                    CompanyId = service.CompanyID,
+                    Type = "zoom",
+                    SuccessUrl = "bookfit://"
+                });
+
                 var authResult = await Xamarin.Essentials.WebAuthenticator.AuthenticateAsync(new Uri(provider.AuthUrl), new Uri(provider.SuccessUrl));
                 await LoadDataAsync(_location);
                 _swOnline.Checked = true;
@@ -112,6 +112,10 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
             catch (TaskCanceledException)
             {
                 _swOnline.Checked = false;
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex, true);
             }
         }
 
