@@ -303,6 +303,9 @@ namespace Dortebex.Tests.Jobs
             Assert.Contains("[0] Iron Gym | forms_switch_0 [on]", privacy);
             Assert.Contains("dialog \"Success\"", phone.Run("check forms_switch_0 off", "tap \"Update Settings\"", "screen"));
             Assert.Empty((await connections.GetAsync(accountId: id, type: ConnectionTypes.Customer)).Results);
+            // The removed gym leaves the list, and a second update has nothing left to remove.
+            Assert.DoesNotContain("Iron Gym", phone.Run("dialog OK", "screen"));
+            Assert.Contains("dialog \"Success\"", phone.Run("tap \"Update Settings\"", "screen"));
         }
 
         [Fact]

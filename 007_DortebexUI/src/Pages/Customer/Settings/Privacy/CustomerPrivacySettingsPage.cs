@@ -51,12 +51,12 @@ namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 			this.ContentLayout.Children.Add(updateButton);
 		}
 
-		protected override void OnAppearing()
+		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
-			// The load runs off the UI thread and is not awaited, so the list stays empty until
-			// Companies is replaced; the page never sees load failures.
-			Task.Run(async () => await ((CustomerPrivacySettingsViewModel)this.BindingContext).LoadAsync());
+			// The load runs on the UI thread, so Companies is replaced there; the list stays empty
+			// until then, and the view model shows a failed load.
+			await ((CustomerPrivacySettingsViewModel)this.BindingContext).LoadAsync();
 		}
 	}
 }

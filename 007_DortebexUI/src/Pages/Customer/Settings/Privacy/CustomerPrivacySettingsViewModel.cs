@@ -1,6 +1,7 @@
 using TelraZo.Services;
 using Dortebex.UI.Resources;
 
+using System;
 using System.Windows.Input;
 using System.Linq;
 
@@ -37,21 +38,30 @@ namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 		{
 			this.IsLoading = true;
 
-			// Every returned connection starts with sharing allowed, since only existing
-			// connections are listed.
-			var connectedCompanies = (await TelraZo.Services.Default.Customer.Company.GetConnectedCompanies()).Select(x => 
+			try
 			{
-				return new CompanyModel 
+				// Every returned connection starts with sharing allowed, since only existing
+				// connections are listed.
+				var connectedCompanies = (await TelraZo.Services.Default.Customer.Company.GetConnectedCompanies()).Select(x => 
 				{
-					AllowSharing = true, 
-					Id = x.Id,
-					Name = x.Company.Name
-				};
-			});
+					return new CompanyModel 
+					{
+						AllowSharing = true, 
+						Id = x.Id,
+						Name = x.Company.Name
+					};
+				});
 
-			// Assigning a new list raises Companies, which is what refreshes the bound ListView;
-			// adding to the old list would not.
-			this.Companies = connectedCompanies.ToList();
+				// Assigning a new list raises Companies, which is what refreshes the bound ListView;
+				// adding to the old list would not.
+				this.Companies = connectedCompanies.ToList();
+			}
+			catch (Exception ex)
+			{
+				this.IsLoading = false;
+				await Application.Current.MainPage.DisplayAlert("Error", ex.Message, GlobalStrings.Alert_Confirm);
+				return;
+			}
 
 			this.IsLoading = false;
 		}
@@ -60,13 +70,24 @@ namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 		{
 			this.IsLoading = true;
 
-			// ToList snapshots the switched-off companies before any awaited delete, so the loop
-			// never reads Companies while it could be replaced.
-			foreach (var company in this.Companies.Where(x => !x.AllowSharing).ToList())
+			try
 			{
-				// Deletes run one at a time; if one throws, later ones are skipped and IsLoading
-				// stays true.
-				await ((IAccountService)TelraZo.Services.Default.Customer.Account).DeleteConnectionAsync(company.Id);
+				// ToList snapshots the switched-off companies before any awaited delete, so the loop
+				// never reads Companies while it is replaced.
+				foreach (var company in this.Companies.Where(x => !x.AllowSharing).ToList())
+				{
+					// Deletes run one at a time; if one throws, later ones are skipped and the error
+					// is shown.
+					await ((IAccountService)TelraZo.Services.Default.Customer.Account).DeleteConnectionAsync(company.Id);
+					// The removed connection leaves the list, so a later update does not delete it again.
+					this.Companies = this.Companies.Where(x => x != company).ToList();
+				}
+			}
+			catch (Exception ex)
+			{
+				this.IsLoading = false;
+				await Application.Current.MainPage.DisplayAlert("Error", ex.Message, GlobalStrings.Alert_Confirm);
+				return;
 			}
 
 			this.IsLoading = false;
