@@ -102,8 +102,9 @@ public abstract class _CoreBaseController : AppCompatActivity
 
     public void ShowLoading (string message)
     {
-        // The previous dialog reference is overwritten, so calling this twice leaves the first
-        // dialog showing with nothing to dismiss it.
+        // A dialog still showing from an earlier call is closed first, so calling this twice
+        // leaves no dialog on screen with nothing to dismiss it.
+        HideLoading ();
         _progressDialog = new ProgressDialog (this);
         _progressDialog.SetProgressStyle (ProgressDialogStyle.Spinner);
         _progressDialog.SetMessage (message);

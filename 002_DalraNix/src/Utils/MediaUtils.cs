@@ -16,12 +16,13 @@ public static class MediaUtils
 {
     /// <summary>
     /// Turns a document URI into a file path via MediaStore; returns null when the id has no ':'
-    /// part.
+    /// part. The open cursor is closed on every path.
     /// </summary>
     public static string GetPathToImage (ContentResolver resolver, Android.Net.Uri uri)
     {       
+        ICursor cursor = null;
         try {
-            var cursor = resolver.Query (uri, null, null, null, null);
+            cursor = resolver.Query (uri, null, null, null, null);
             cursor.MoveToFirst ();
 
             String document_id = cursor.GetString (0);
@@ -36,6 +37,8 @@ public static class MediaUtils
             return path;
         } catch (System.IndexOutOfRangeException) {
             return null;
+        } finally {
+            cursor?.Close ();
         }
     }
 
@@ -139,21 +142,18 @@ public static class MediaUtils
                 mtx = null;
                 break;
             default:
-                // Any orientation other than 1 or 6 is also rotated 90 degrees.
-                mtx.PreRotate (90);
+                // 3 and 8 are turned by 180 and 270 degrees; 2, 4, 5 and 7 are the mirror images
+                // of 1, 3, 6 and 8, so they are turned as those are and then flipped left to right.
+                mtx.PreRotate (orientation == "3" || orientation == "4" ? 180 : orientation == "5" ? 90 : orientation == "7" || orientation == "8" ? 270 : 0);
+                if (orientation == "2" || orientation == "4" || orientation == "5" || orientation == "7")
+                    mtx.PostScale (-1, 1);
                 resizedBitmap = Bitmap.CreateBitmap (resizedBitmap, 0, 0, resizedBitmap.Width, resizedBitmap.Height, mtx, false);
                 mtx.Dispose ();
                 mtx = null;
                 break;
             }
-        } else {
-            // With no orientation tag the image is rotated 90 degrees anyway.
-            mtx.PreRotate (90);
-            resizedBitmap = Bitmap.CreateBitmap (resizedBitmap, 0, 0, resizedBitmap.Width, resizedBitmap.Height, mtx, false);                  
-            mtx.Dispose ();
-            mtx = null;
-
         }
+        // With no orientation tag the image is kept as it was decoded.
         return resizedBitmap;
 
     }

@@ -28,6 +28,8 @@ namespace Android.Graphics
     {
         internal float Degrees;
         public bool PreRotate (float degrees) { Degrees += degrees; return true; }
+        /// <summary>A mirror keeps the sides as they are.</summary>
+        public bool PostScale (float sx, float sy) => true;
     }
 
     public sealed class Bitmap : Java.Lang.Object
