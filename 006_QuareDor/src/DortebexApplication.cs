@@ -219,7 +219,7 @@ namespace QuareDor
                 .SetAutoCancel(true)
                 .SetShowWhen(false)
                 .SetContentIntent(pendingIntent)
-                .SetNumber(_notificationCount)
+                .SetNumber(_notificationCount + 1)
                 .SetDefaults(NotificationCompat.DefaultSound | NotificationCompat.DefaultVibrate);
 
             if(BuildVersionCodes.Lollipop <= Build.VERSION.SdkInt)

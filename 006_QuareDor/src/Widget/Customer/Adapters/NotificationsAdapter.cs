@@ -52,7 +52,7 @@ namespace QuareDor.Widget.Customer.Adapters
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // Stays null when the type matches none of the branches below.
+            // Set by one of the branches below; a type none of them handles gets the default row.
             IListRow view = null;
 
             var item = _items[position].RowData;
@@ -79,9 +79,11 @@ namespace QuareDor.Widget.Customer.Adapters
             {
 				view = new SessionSpacesAvailableRow(_context);
             }
+            else
+            {
+                view = new DefaultNotificationRow(_context);
+            }
 
-            // SetContent is skipped when no branch matched, so the null view is returned to the
-            // list as it is.
             if (view != null)
             {
                 view.SetContent(item);

@@ -24,6 +24,7 @@ namespace QuareDor.Controllers.Shared.Start.Register.Manager
         Account _account;
         Company _company;
         string _password;
+        bool _registered;
 
         public const string BUNDLEKEY_PASSWORD = "QuareDor.Controllers.Shared.Start.Register.Manager.RegisterFinallyController.RegisterFinallyController.Password";
         public const string BUNDLEKEY_COMPANY = "QuareDor.Controllers.Shared.Start.Register.Manager.RegisterFinallyController.RegisterFinallyController.Company";
@@ -105,8 +106,11 @@ namespace QuareDor.Controllers.Shared.Start.Register.Manager
                 try
                 {
                     // Login runs only after Register completes, using the same email and password.
-                    // If Register throws, Login is never called.
-                    await DortebexApp.Manager.Accounts.Register(_account, _password, _company);
+                    // If Register throws, Login is never called. Once Register has succeeded, a
+                    // retry after a failed Login only logs in again.
+                    if (!_registered)
+                        await DortebexApp.Manager.Accounts.Register(_account, _password, _company);
+                    _registered = true;
                     await DortebexApp.Manager.Accounts.Login(_account.Email, _password);
 
                     HideLoading();
@@ -119,8 +123,8 @@ namespace QuareDor.Controllers.Shared.Start.Register.Manager
                 {
                     HideLoading();
                     // Any failure in Register or Login ends up here and the user stays on this
-                    // screen to try again. If Login fails, the account may already have been
-                    // registered.
+                    // screen to try again. If Login fails, the account has already been
+                    // registered, so Done then only retries the login.
                     HandleException(ex, true);
                 }                
             }
