@@ -67,9 +67,9 @@ namespace Dortebex.Stubs.Server
 
         public static void Map(RouteGroupBuilder api, State s)
         {
-            // The app sends Recurrs Weekly with the gap in weeks in SeparationCount (1 by default);
-            // Recurrs is not read: a pattern repeats every SeparationCount weeks, MaxOccurrences
-            // times or for a year. No pattern, or a gap below 1, is one session.
+            // The app sends Recurrs Weekly with the gap in weeks in SeparationCount (1 by default):
+            // a pattern repeats every SeparationCount weeks, MaxOccurrences times or for a year.
+            // No pattern, NoRecurrance, or a gap below 1, is one session.
             api.MapPost("/v1/companies/{companyId:long}/sessions", async (HttpContext c, long companyId) =>
             {
                 var b = await Http.Body<Body>(c);
@@ -80,7 +80,7 @@ namespace Dortebex.Stubs.Server
                     Check(b, co);
                     var start = Start(b);
                     var p = b.RepeatPattern;
-                    var gap = p == null ? 0 : p.SeparationCount;
+                    var gap = p == null || p.Recurrs == RecurringTypes.NoRecurrance ? 0 : p.SeparationCount;
                     var count = gap < 1 ? 1 : p.MaxOccurrences ?? int.MaxValue;
                     if (count < 1) throw Fail.Invalid("repeatPattern.maxOccurrences", "A class needs at least one session.");
                     var classId = s.Next();

@@ -46,15 +46,15 @@ namespace QuareDor.Controllers.Manager.AccountManagement
         {
             // Unlike the other screens, base.SetUI is not called here.
             _txtFirstname = FindViewById<EditTextWithIcon>(Resource.Id.txtFirstname);
-            _txtFirstname.InputType = InputTypes.TextFlagCapWords;
+            _txtFirstname.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
             _txtFirstname.Hint = "First name";
 
             _txtLastname = FindViewById<EditTextWithIcon>(Resource.Id.txtLastname);
-            _txtLastname.InputType = InputTypes.TextFlagCapWords;
+            _txtLastname.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
             _txtLastname.Hint = "Surname";
 
             _txtEmail = FindViewById<EditTextWithIcon>(Resource.Id.txtEmail);
-            _txtEmail.InputType = InputTypes.TextVariationEmailAddress;
+            _txtEmail.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
             _txtEmail.Hint = "Email";
 
             Button btnAdd = FindViewById<Button>(Resource.Id.btnAdd);

@@ -125,7 +125,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             _textName = this.FindEditTextWithIcon(Resource.Id.textName);
             _textName.Hint = "Class name";
             _textName.SetImage(Resource.Drawable.ic_school_olive_24dp);
-            _textName.InputType = InputTypes.TextFlagCapWords;
+            _textName.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
 
             _textLocation = this.FindActionButtonWithData(Resource.Id.actionButtonLocation);
             // Only "offline" gets the map-pin icon; any other type, null included, is shown as
@@ -185,7 +185,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             _textPrice = this.FindEditTextWithIcon(Resource.Id.textPrice);
             _textPrice.Hint = "0.00";
             _textPrice.SetImage(Resource.Drawable.ic_cost_green_24dp);
-            _textPrice.InputType = InputTypes.NumberFlagDecimal;
+            _textPrice.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
 
             var button = this.FindButton(Resource.Id.buttonSave);
             button.Click += Save_Click;

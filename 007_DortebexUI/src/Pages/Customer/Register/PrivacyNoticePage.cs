@@ -66,12 +66,12 @@ namespace Dortebex.UI.Pages.Customer.Register
 
 		#region Overrides
 
-		protected override void OnAppearing()
+		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
-			// Loaded off the UI thread without awaiting; the statement appears through its binding
-			// once set.
-			Task.Run(async () => await ((PrivacyNoticePageViewModel)this.BindingContext).LoadAsync());
+			// Loaded on the UI thread; the statement appears through its binding once set, and the
+			// view model shows a failed load.
+			await ((PrivacyNoticePageViewModel)this.BindingContext).LoadAsync();
 		}
 
 		#endregion

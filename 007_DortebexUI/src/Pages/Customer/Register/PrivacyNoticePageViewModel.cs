@@ -42,11 +42,20 @@ namespace Dortebex.UI.Pages.Customer.Register
 		{
 			this.IsLoading = true;
 
-			var statement = await ((IAccountService)TelraZo.Services.Default.Customer.Account).GetPrivacyStatementAsync(_tag);
+			try
+			{
+				var statement = await ((IAccountService)TelraZo.Services.Default.Customer.Account).GetPrivacyStatementAsync(_tag);
 
-			_policyUrl = statement.PolicyUrl;
-			OnPropertyChanged("HasPolicy");
-			this.PrivacyStatement = statement.Statement;
+				_policyUrl = statement.PolicyUrl;
+				OnPropertyChanged("HasPolicy");
+				this.PrivacyStatement = statement.Statement;
+			}
+			catch (Exception ex)
+			{
+				this.IsLoading = false;
+				await Application.Current.MainPage.DisplayAlert("Error", ex.Message, Dortebex.UI.Resources.GlobalStrings.Alert_Confirm);
+				return;
+			}
 
 			this.IsLoading = false;
 		}
