@@ -44,12 +44,17 @@ namespace MelveDor.Client.Payments
             Guid paymentId,
             string token)
         {
-            // The {payment_id} segment is filled from the dictionary entry with the same name.
+            // The {payment_id} segment is filled from the dictionary entry with the same name; the
+            // token goes in the query.
             return await base.GetOneAsync<Payment>(
                 ROUTE.AppendPathSegment("{payment_id}"),
                 new Dictionary<string, string>()
                 {
                     { "payment_id", paymentId.ToString() }
+                },
+                new Dictionary<string, object>()
+                {
+                    { "token", token }
                 });
         }
 

@@ -21,6 +21,8 @@ namespace MelveDor.Client.v1
         {
             var p = new Dictionary<string, object> { { "company_id", companyId } };
             AddOptional(p, "status", (object)status);
+            AddPaging(p, page, perPage);
+            AddSorting(p, sort);
             var r = await GetListAsync<Payout>("v1/payouts", null, p);
             return r;
         }
