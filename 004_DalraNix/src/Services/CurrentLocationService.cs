@@ -41,7 +41,7 @@ namespace DalraNix.Services
             try
             {
                 // Asks for an update at most every 1000 ms and after at least 1 m of movement.
-                // Registration is never removed, so the callbacks can keep firing.
+                // The first location found removes the registration again.
                 _locManager.RequestLocationUpdates(_locProvider, 1000, 1, this);
             }
             catch (global::System.Exception e)
@@ -76,6 +76,7 @@ namespace DalraNix.Services
         {
             if (location != null && _found != null)
             {
+                _locManager.RemoveUpdates(this);
                 try
                 {
                     var geoCoder = new Geocoder(Application.Context);

@@ -112,6 +112,8 @@ namespace Dortebex.Tests.Jobs
             find = phone.Run("location 40.7128 -74.0060", "tap find_near_me", "screen");
             Assert.Contains("find_results_title TextView \"Near me\"", find);
             Assert.Contains("find_no_results TextView \"No gyms found.\"", find);
+            // The phone moving after a search by name leaves its results in place.
+            Assert.Contains("find_results_title TextView \"Found\"", phone.Run("type find_search_text iron", "tap find_search_button", "location 40.7130 -74.0062", "screen"));
             Assert.Contains("[0] Iron Gym | 1 Carnaby Street, London", phone.Run("location 51.5145 -0.1420", "tap find_near_me", "screen"));
 
             var page = phone.Run("item find_results 0", "screen");

@@ -45,6 +45,8 @@ namespace Android.Locations
             var here = Device.Current.Location;
             if (here != null) Device.Current.Post (() => listener.OnLocationChanged (here));
         }
+
+        public void RemoveUpdates (ILocationListener listener) => Listeners.Remove (listener);
     }
 
     public class Address : Java.Lang.Object
