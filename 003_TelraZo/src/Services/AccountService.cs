@@ -131,17 +131,19 @@ namespace TelraZo.Services
                 }
                 catch (ApiException ex)
                 {
-                    // A 401 signs out locally before rethrowing; any API error is rethrown, so
-                    // callers never get false from a failed check.
+                    // A 401 signs out locally and answers false; any other API error is
+                    // rethrown.
                     if (ex.Error.HttpStatus == HttpStatusCode.Unauthorized)
                     {
                         await UnRegisterForNotifications();
                         ClearCredentials();
                         isLoggedIn = false;
                     }
-
-                    // Throwing the caught variable resets the stack trace.
-                    throw ex;
+                    else
+                    {
+                        // Throwing the caught variable resets the stack trace.
+                        throw ex;
+                    }
                 }
             }
 
@@ -152,10 +154,10 @@ namespace TelraZo.Services
         {
             try
             {
-                // If logout fails, unregistering is skipped, but the finally block still clears
-                // credentials.
-                await Accounts.LogoutAsync(AccountID);
+                // Unregistered first, while the account key is still valid; it throws nothing, so
+                // a failed logout still unregisters, and the finally block clears credentials.
                 await UnRegisterForNotifications();
+                await Accounts.LogoutAsync(AccountID);
             }
             catch (ApiException)
             {

@@ -78,6 +78,8 @@ namespace TelraZo.UI
         public static string FormatSent(DateTimeOffset sent)
         {
             var minusDate = DateTimeOffset.Now - sent;
+            // Days and times are those of the device's local time zone.
+            sent = sent.ToLocalTime();
 
             if (minusDate.TotalMinutes < 5)
             {
@@ -85,19 +87,18 @@ namespace TelraZo.UI
             }
             if (minusDate.TotalHours < 1) //less than 60 minutes
             {
-                // Reached only for 5 to 59 minutes. The ticks difference ignores the offset,
-                // unlike the elapsed value above.
-                return $"{new TimeSpan(DateTime.Now.Ticks - sent.Ticks).Minutes} minutes ago";
+                // Reached only for 5 to 59 minutes.
+                return $"{minusDate.Minutes} minutes ago";
             }
 
-            // Same calendar date as sent in its own offset, so an earlier date means more than an
-            // hour but not today.
+            // Same local calendar date, so an earlier date means more than an hour but not
+            // today.
             if (sent.Date == DateTimeOffset.Now.Date)
             {
-                return $"{new TimeSpan(DateTime.Now.Ticks - sent.Ticks).Hours} hours ago";
+                return $"{minusDate.Hours} hours ago";
             }
 
-            if (minusDate.TotalDays < 2)
+            if (sent.Date == DateTimeOffset.Now.Date.AddDays(-1))
             {
                 return $"Yesterday at {sent:H:mm}";
             }

@@ -124,8 +124,8 @@ namespace TelraZo.Services
                 }
                 catch (MelveDor.Client.ApiException ex)
                 {
-                    // Only a 401 clears the stored credentials, but every API error is still
-                    // rethrown to the caller.
+                    // A 401 clears the stored credentials and answers false; any other API error
+                    // is rethrown to the caller.
                     if (ex.Error.HttpStatus == System.Net.HttpStatusCode.Unauthorized)
                     {
                         await UnRegisterForNotifications();
@@ -133,8 +133,11 @@ namespace TelraZo.Services
                         ClearCredentials();
                         isLoggedIn = false;
                     }
-                    // Rethrowing with "throw ex" resets the stack trace.
-                    throw ex;
+                    else
+                    {
+                        // Rethrowing with "throw ex" resets the stack trace.
+                        throw ex;
+                    }
                 }
             }
 
@@ -148,10 +151,10 @@ namespace TelraZo.Services
         {
             try
             {
-                await Accounts.LogoutAsync(AccountID);
-                // Skipped if the logout call throws, leaving the device registered with the
-                // server.
+                // Unregistered first, while the account key is still valid; it throws nothing, so
+                // a failed logout call does not leave the device registered with the server.
                 await UnRegisterForNotifications();
+                await Accounts.LogoutAsync(AccountID);
                 return true;
             }
             catch (Exception)

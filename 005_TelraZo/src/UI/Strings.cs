@@ -72,18 +72,20 @@ namespace TelraZo.UI
         {
             // get the total elapsed time
             var totalElapsedTime = DateTimeOffset.Now - sent;
+            // Days and times are those of the device's local time zone.
+            sent = sent.ToLocalTime();
 
             if (totalElapsedTime.TotalMinutes < 5)
                 return "Just now";
 
             if (totalElapsedTime.TotalHours < 1)
-                return $"{new TimeSpan(DateTime.Now.Ticks - sent.Ticks).Minutes} minutes ago";
+                return $"{totalElapsedTime.Minutes} minutes ago";
             
             // Reached only for messages at least an hour old sent on the same calendar day.
             if (sent.Date == DateTimeOffset.Now.Date)
-                return $"{new TimeSpan(DateTime.Now.Ticks - sent.Ticks).Hours} hours ago";
+                return $"{totalElapsedTime.Hours} hours ago";
             
-            if (totalElapsedTime.TotalDays < 2)
+            if (sent.Date == DateTimeOffset.Now.Date.AddDays(-1))
                 return $"Yesterday at {sent:H:mm}";
             
             if (totalElapsedTime.TotalDays < 7)

@@ -36,9 +36,8 @@ namespace Dortebex.Tests.Server
             await app.Customer.Accounts.Login("ann@home.test", "secret2");
             app.Storage.Save("not-a-key", "ApiToken");
 
-            var ex = await Assert.ThrowsAsync<ApiException>(() => app.Customer.Accounts.IsLoggedIn());
+            Assert.False(await app.Customer.Accounts.IsLoggedIn());
 
-            Assert.Equal(System.Net.HttpStatusCode.Unauthorized, ex.Error.HttpStatus);
             Assert.False(app.Storage.Exists("ApiToken"));
             Assert.False(await app.Customer.Accounts.IsLoggedIn());
         }

@@ -70,14 +70,15 @@ namespace TelraZo.Services.Customer
         }
 
         /// <summary>
-        /// Resets the in-memory token and account id and the stored user and booked flag; the saved
-        /// access token is left in storage.
+        /// Resets the in-memory token and account id and the stored user, access token and booked
+        /// flag.
         /// </summary>
         public void Clear()
         {
             ApiToken = null;
             AccountID = 0;
             SaveUser(null);
+            Storage.Remove("KEY_ACCESS_TOKEN");
             SetUserHasBookedSession(false);
         }
 

@@ -177,8 +177,7 @@ namespace TelraZo.Services.Manager
         public async Task<bool> UpdateCompanyLogo(Company company, Stream stream, string filename, string mimeType)
         {
             await base.Companies.UploadLogoAsync(company.Id, stream, filename, mimeType);
-            // Returns false even when the upload succeeds.
-            return false;
+            return true;
         }
 
         public async Task<Connection> AcceptNewMemberRequest(Connection connection)

@@ -65,10 +65,12 @@ namespace TelraZo.Services.Customer
 
         public void Clear()
         {
-            // Resets the in-memory credentials as well as the stored user and booking flag.
+            // Resets the in-memory credentials as well as the stored user, access token and
+            // booking flag.
             ApiToken = null;
             AccountID = 0;
             SaveUser(null);
+            Storage.Remove("KEY_ACCESS_TOKEN");
             SetUserHasBookedSession(false);
         }
     }

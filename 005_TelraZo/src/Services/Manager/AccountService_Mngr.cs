@@ -172,7 +172,7 @@ namespace TelraZo.Services.Manager
         {
             await Companies.UploadLogoAsync(company.Id, stream, filename, mimeType);
 
-            return false;
+            return true;
         }
 
         public async Task<Connection> AcceptNewMemberRequest(Connection connection)

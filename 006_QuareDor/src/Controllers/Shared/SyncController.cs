@@ -29,8 +29,8 @@ namespace QuareDor.Controllers.Shared
             }
             catch (ApiException)
             {
-                // A refused sign-in has been cleared by the service, and the platform's errors
-                // (an unreachable server among them) lead to the log-in screen.
+                // The platform's other errors (an unreachable server among them) lead to the
+                // log-in screen too; a refused sign-in was cleared by the service and is false.
             }
 
             Type home = !isLoggedIn ? typeof(LoginController)

@@ -20,9 +20,9 @@ namespace TelraZo.Services.Api.Locations
 
         public async Task<VirtualClassConnection> ConnectAsync(string sessionId)
         {
-            // The parse result is ignored; if parsing fails, classId keeps whatever the out value
-            // holds and is still sent.
-            Session.TryParseSessionId(sessionId, out long classId, out int classIndex);
+            // An id that does not parse fails here rather than asking for class 0.
+            if (!Session.TryParseSessionId(sessionId, out long classId, out int classIndex))
+                throw new ArgumentException("Not a session id: " + sessionId, nameof(sessionId));
             // Sends the partner key from app settings and the account token from the base service.
             var virtualClassConnection = await SharedAppSettings.Current.PLATFORM_APIURL
                 .AppendPathSegment(LOCATIONS_ENDPOINT)
