@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Dortebex.UI.Styles;
 using Dortebex.UI.Views;
-using System.Threading.Tasks;
 
 namespace Dortebex.UI.Pages.Customer.Register
 {
