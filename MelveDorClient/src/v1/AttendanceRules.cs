@@ -14,8 +14,7 @@ namespace MelveDor.Client.v1
 		{
 			Dictionary<string, string> segs = new Dictionary<string, string>();
 			segs.Add("company_id", companyId.ToString());
-			AttendanceRule company = await this.PutAsync<AttendanceRule>("/v1/companies/{company_id}/attendancerules", rule, segs);
-			return company;
+			return await this.PutAsync<AttendanceRule>("/v1/companies/{company_id}/attendancerules", rule, segs);
 		}
 		/// <summary>
 		/// Returns one rule set for the company, not a list.
@@ -23,8 +22,7 @@ namespace MelveDor.Client.v1
 		public async Task<AttendanceRule> GetForCompanyAsync(long companyId)
 		{
 			var segs = new Dictionary<string, string>() { { "company_id", companyId.ToString() } };
-			AttendanceRule company = await this.GetOneAsync<AttendanceRule>("v1/companies/{company_id}/attendancerules", segs);
-			return company;
+			return await this.GetOneAsync<AttendanceRule>("v1/companies/{company_id}/attendancerules", segs);
 		}
 	}
 }

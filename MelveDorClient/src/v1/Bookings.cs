@@ -50,8 +50,7 @@ namespace MelveDor.Client.v1
 		public async Task<Booking> CancelAsync(long bookingId)
 		{
 			var s = new Dictionary<string, string>() { { "booking_id", bookingId.ToString() } };
-			var packages = await this.PutAsync<Booking>("v1/bookings/{booking_id}/cancel", null, s);
-			return packages;
+			return await this.PutAsync<Booking>("v1/bookings/{booking_id}/cancel", null, s);
 		}
 
 		/// <summary>
@@ -75,8 +74,7 @@ namespace MelveDor.Client.v1
 		public async Task<Booking> RefundAsync(long bookingId)
 		{
 			var s = new Dictionary<string, string>() { { "booking_id", bookingId.ToString() } };
-			var packages = await this.PutAsync<Booking>("v1/bookings/{booking_id}/refund", null, s);
-			return packages;
+			return await this.PutAsync<Booking>("v1/bookings/{booking_id}/refund", null, s);
 		}
 	}
 }

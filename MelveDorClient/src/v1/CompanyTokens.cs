@@ -14,8 +14,7 @@ namespace MelveDor.Client.v1
 		public async Task<CompanyToken> GetAsync(string token)
 		{
 			var s = new Dictionary<string, string>() { { "token", token } };
-			CompanyToken CompanyToken = await this.GetOneAsync<CompanyToken>("v1/companytokens/{token}", s);
-			return CompanyToken;
+			return await this.GetOneAsync<CompanyToken>("v1/companytokens/{token}", s);
 		}
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace MelveDor.Client.v1
             // Anonymous member names become the JSON field names, so renaming one changes what the
             // server receives. Start is split into a date and a time in its own Kind. For example,
             // half past six in the evening becomes startTime 18:30:00.
-            var s = await PutAsync<Session>("v1/sessions/{session_id}", new
+            return await PutAsync<Session>("v1/sessions/{session_id}", new
             {
                 name = session.Name,
                 description = session.Description,
@@ -68,7 +68,6 @@ namespace MelveDor.Client.v1
                 onlinePayment = session.OnlinePayment,
                 locationType = session.LocationType,
             }, p);
-            return s;
         }
 
         public async Task<Session> CreateAsync(long companyId, Session session)
