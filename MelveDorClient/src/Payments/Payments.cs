@@ -85,10 +85,9 @@ namespace MelveDor.Client.Payments
             base.AddOptional(p, "company_id", companyId);
             base.AddOptional(p, "before", before);
 
-            var list = await base.GetAsync<PaymentCharge>(
+            return await base.GetAsync<PaymentCharge>(
                 "v1/payments",
                 parameters: p);
-            return list;
         }
 
         /// <summary>

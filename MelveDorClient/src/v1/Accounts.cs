@@ -153,8 +153,7 @@ namespace MelveDor.Client.v1
 
 		public async Task<bool> RequestPasswordResetAsync(string email, RegistrationTypes regType)
 		{
-			var result = await PutAsync<bool>("v2/accounts/resetpassword", new { email, regType });
-			return result;
+			return await PutAsync<bool>("v2/accounts/resetpassword", new { email, regType });
 		}
 		public async Task<bool> ChangePasswordAsync(string newPassword, string token)
 		{

@@ -17,7 +17,7 @@ namespace MelveDor.Client.v1
 		/// </summary>
 		public async Task<Company> CreateAsync(Company company, Account manager, string plan = null)
 		{
-			var newCompany = await PostAsync<Company>("v1/companies", new
+			return await PostAsync<Company>("v1/companies", new
 			{
 				managerId = manager.Id,
 				name = company.Name,
@@ -32,7 +32,6 @@ namespace MelveDor.Client.v1
 				closingTime = company.ClosingTime,
 				plan
 			});
-			return newCompany;
 		}
 		public async Task<Company> UpdateAsync(Company company)
 		{
@@ -62,8 +61,7 @@ namespace MelveDor.Client.v1
 
 			var p = new Dictionary<string, object>();
 			AddOptional(p, "include_properties", includeProperties);
-			Company company = await this.GetOneAsync<Company>("v1/companies/{company_id}", segs, p);
-			return company;
+			return await this.GetOneAsync<Company>("v1/companies/{company_id}", segs, p);
 		}
 		/// <summary>
 		/// Paging is added as optional keys rather than through AddPaging. page and perPage are

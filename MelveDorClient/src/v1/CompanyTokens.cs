@@ -24,8 +24,7 @@ namespace MelveDor.Client.v1
 		public async Task<ListResults<CompanyToken>> GetAsync(long companyId)
 		{
 			var s = new Dictionary<string, string>() { { "company_id", companyId.ToString() } };
-			ListResults<CompanyToken> results = await this.GetListAsync<CompanyToken>("v1/companytokens/{company_id}/byid", s);
-			return results;
+			return await this.GetListAsync<CompanyToken>("v1/companytokens/{company_id}/byid", s);
 		}
 	}
 }

@@ -41,8 +41,7 @@ namespace MelveDor.Client.v1
 		public async Task<Connection> GetAsync(long connectionId)
 		{
 			var p = new Dictionary<string, string>() { { "connection_id", connectionId.ToString() } };
-			Connection c = await this.GetOneAsync<Connection>("v1/connections/{connection_id}", p);
-			return c;
+			return await this.GetOneAsync<Connection>("v1/connections/{connection_id}", p);
 		}
 		public async Task<ListResults<Connection>> GetAsync(long? companyId = null, long? accountId = null,
 			string accountName = null,

@@ -17,8 +17,7 @@ namespace MelveDor.Client.v1
         public async Task<Invoice> GetAsync(long invoiceId)
         {
             var segments = new Dictionary<string, string> { { "invoice_id", invoiceId.ToString() } };
-            var r = await GetOneAsync<Invoice>("v1/invoices/{invoice_id}", segments);
-            return r;
+            return await GetOneAsync<Invoice>("v1/invoices/{invoice_id}", segments);
         }
 
         /// <summary>
@@ -31,8 +30,7 @@ namespace MelveDor.Client.v1
             AddPaging(parameters, page, perPage);
             AddSorting(parameters, sort);
 
-            var results = await GetListAsync<Invoice>("v1/invoices", null, parameters);
-            return results;
+            return await GetListAsync<Invoice>("v1/invoices", null, parameters);
         }
 
         /// <summary>
@@ -41,8 +39,7 @@ namespace MelveDor.Client.v1
         public async Task<byte[]> DownloadAsync(long id)
         {
             var segments = new Dictionary<string, string> { { "invoice_id", id.ToString() } };
-            var content = await DownloadFileAsync("v1/invoices/{invoice_id}/download", segments);
-            return content;
+            return await DownloadFileAsync("v1/invoices/{invoice_id}/download", segments);
         }
     }
 }

@@ -25,8 +25,7 @@ namespace MelveDor.Client.v1
         public async Task<long> GetMelveDorIdAsync(string sessionId)
         {
             var segs = new Dictionary<string, string> { { "id", sessionId } };
-            var result = await GetOneAsync<long>("v1/melvedoridmap/sid/{id}", segs);
-            return result;
+            return await GetOneAsync<long>("v1/melvedoridmap/sid/{id}", segs);
         }
     }
 }

@@ -23,8 +23,7 @@ namespace MelveDor.Client.v1
             AddOptional(p, "status", (object)status);
             AddPaging(p, page, perPage);
             AddSorting(p, sort);
-            var r = await GetListAsync<Payout>("v1/payouts", null, p);
-            return r;
+            return await GetListAsync<Payout>("v1/payouts", null, p);
         }
     }
 }

@@ -26,8 +26,7 @@ namespace MelveDor.Client.v1
             // CSV means the same route returns file bytes instead of a report object.
             parameters.Add("format", ReportFormats.Csv);
 
-            var content = await DownloadFileAsync("v1/reports/attendance/instructor/{instructor_id}", segments, parameters);
-            return content;
+            return await DownloadFileAsync("v1/reports/attendance/instructor/{instructor_id}", segments, parameters);
         }
 
         public async Task<byte[]> DownloadClassAttendanceReportAsync(long classId, DateTime from, DateTime to)
@@ -39,8 +38,7 @@ namespace MelveDor.Client.v1
             parameters.Add("to", to);
             parameters.Add("format", ReportFormats.Csv);
 
-            var content = await DownloadFileAsync("v1/reports/attendance/class/{class_id}", segments, parameters);
-            return content;
+            return await DownloadFileAsync("v1/reports/attendance/class/{class_id}", segments, parameters);
         }
 
         public async Task<ClassAttendanceReport> GetClassAttendanceReportAsync(long classId, DateTime from , DateTime to)
@@ -54,8 +52,7 @@ namespace MelveDor.Client.v1
             // for deserialising.
             parameters.Add("format", ReportFormats.Object);
 
-            var content = await GetOneAsync<ClassAttendanceReport>("v1/reports/attendance/class/{class_id}", segments, parameters);
-            return content;
+            return await GetOneAsync<ClassAttendanceReport>("v1/reports/attendance/class/{class_id}", segments, parameters);
         }
 
         public async Task<ClassAttendanceReport> GetClassAttendanceReportAsync(IList<string> sessionIDs)
@@ -66,8 +63,7 @@ namespace MelveDor.Client.v1
             parameters.Add("sessionIDs", string.Join(",", sessionIDs));
             parameters.Add("format", ReportFormats.Object);
 
-            var content = await GetOneAsync<ClassAttendanceReport>("v1/reports/attendance/session", null, parameters);
-            return content;
+            return await GetOneAsync<ClassAttendanceReport>("v1/reports/attendance/session", null, parameters);
         }
 
         public async Task<byte[]> DownloadClassAttendanceReportAsync(IList<string> sessionIDs)
@@ -78,8 +74,7 @@ namespace MelveDor.Client.v1
             parameters.Add("sessionIDs", string.Join(",", sessionIDs));
             parameters.Add("format", ReportFormats.Csv);
 
-            var content = await DownloadFileAsync("v1/reports/attendance/session", null, parameters);
-            return content;
+            return await DownloadFileAsync("v1/reports/attendance/session", null, parameters);
         }
 
     }

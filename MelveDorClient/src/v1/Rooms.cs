@@ -42,8 +42,7 @@ namespace MelveDor.Client.v1
             IDictionary<string, string> p = new Dictionary<string, string>();
             // The segment named room_id carries the company id into the companies route.
             p.Add("room_id", companyId.ToString());
-            var r = await PostAsync<Room>("v1/companies/{room_id}/rooms", new { name = name }, p);
-            return r;
+            return await PostAsync<Room>("v1/companies/{room_id}/rooms", new { name = name }, p);
         }
 
         public async Task<Room> UpdateRoomAsync(Room room)
@@ -51,8 +50,7 @@ namespace MelveDor.Client.v1
             var p = new Dictionary<string, string>();
             p.Add("room_id", room.Id.ToString().ToLower());
             // Only the name is sent. Other room fields are not changed by this call.
-            var r = await PutAsync<Room>("v1/rooms/{room_id}", new { name = room.Name }, p);
-            return r;
+            return await PutAsync<Room>("v1/rooms/{room_id}", new { name = room.Name }, p);
         }
 
         public async Task DeleteAsync(long roomId)

@@ -76,7 +76,7 @@ namespace MelveDor.Client.v1
             p.Add("company_id", companyId.ToString());
             // Mirrors the update body, but sends repeatPattern instead of updateAllFutureSessions,
             // since a new session defines its own recurrence.
-            var r = await PostAsync<Session>("v1/companies/{company_id}/sessions", new
+            return await PostAsync<Session>("v1/companies/{company_id}/sessions", new
             {
                 name = session.Name,
                 description = session.Description,
@@ -96,15 +96,13 @@ namespace MelveDor.Client.v1
                 onlinePayment = session.OnlinePayment,
                 locationType = session.LocationType,
             }, p);
-            return r;
         }
 
 		public async Task<Model.Notification> SendMessageAsync(string sessionId, string message)
 		{
 			var p = new Dictionary<string, string> { { "session_id", sessionId } };
 			// The body has a single field, named message.
-			var r = await PostAsync<Model.Notification>("v1/sessions/{session_id}/messages", new { message }, p);
-			return r;
+			return await PostAsync<Model.Notification>("v1/sessions/{session_id}/messages", new { message }, p);
 		}
 
         public async Task<bool> CancelAsync(string sessionId, bool cancelAllFuture, string reason = null)

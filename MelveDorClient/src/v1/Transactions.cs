@@ -16,8 +16,7 @@ namespace MelveDor.Client.v1
         public async Task<Transaction> GetAsync(long transaction_id)
         {
             var segments = new Dictionary<string, string> { { "transaction_id", transaction_id.ToString() } };
-            var r = await GetOneAsync<Transaction>("v1/transactions/{transaction_id}", segments);
-            return r;
+            return await GetOneAsync<Transaction>("v1/transactions/{transaction_id}", segments);
 
         }
     }
