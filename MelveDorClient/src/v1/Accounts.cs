@@ -62,7 +62,7 @@ namespace MelveDor.Client.v1
 			var segs = new Dictionary<string, string>();
 			segs.Add("account_id", accountId.ToString());
 			var p = new Dictionary<string, object>() { { "all_devices", allDevices } };
-			var logout = await GetOneAsync<bool>("v1/accounts/{account_id}/logout", segs, p);
+			await GetOneAsync<bool>("v1/accounts/{account_id}/logout", segs, p);
 		}
 		public async Task<Account> GetAsync()
 		{
