@@ -19,8 +19,7 @@ namespace MelveDor.Client.v1
             var p = new Dictionary<string, object>();
             AddOptional(p, "account_id", accountId);
             AddOptional(p, "session_id", sessionId);
-            // The cast passes the nullable enum as a boxed value, so a null type stays null.
-            AddOptional(p, "message_type", (object)type);
+            AddOptional(p, "message_type", type);
             AddOptional(p, "from", from);
             AddOptional(p, "to", to);
             AddPaging(p, page, perPage);

@@ -20,7 +20,7 @@ namespace MelveDor.Client.v1
             int perPage = 1)
         {
             var p = new Dictionary<string, object> { { "company_id", companyId } };
-            AddOptional(p, "status", (object)status);
+            AddOptional(p, "status", status);
             AddPaging(p, page, perPage);
             AddSorting(p, sort);
             return await GetListAsync<Payout>("v1/payouts", null, p);
