@@ -70,9 +70,9 @@ namespace MelveDor.Client.v1
 		}
 		public async Task<Account> GetAsync(long accountId)
 		{
-			var p = new Dictionary<string, string>();
-			p.Add("account_id", accountId.ToString());
-			return await GetOneAsync<Account>("v1/accounts/{account_id}", p, null);
+			var segs = new Dictionary<string, string>();
+			segs.Add("account_id", accountId.ToString());
+			return await GetOneAsync<Account>("v1/accounts/{account_id}", segs, null);
 		}
 		/// <summary>
 		/// Only the listed fields of account are sent. Password and companyId are optional and

@@ -40,8 +40,8 @@ namespace MelveDor.Client.v1
 		}
 		public async Task<Connection> GetAsync(long connectionId)
 		{
-			var p = new Dictionary<string, string>() { { "connection_id", connectionId.ToString() } };
-			return await this.GetOneAsync<Connection>("v1/connections/{connection_id}", p);
+			var segs = new Dictionary<string, string>() { { "connection_id", connectionId.ToString() } };
+			return await this.GetOneAsync<Connection>("v1/connections/{connection_id}", segs);
 		}
 		public async Task<ListResults<Connection>> GetAsync(long? companyId = null, long? accountId = null,
 			string accountName = null,

@@ -31,33 +31,33 @@ namespace MelveDor.Client.v1
 
         public async Task<Room> GetRoomAsync(long id)
         {
-            IDictionary<string, string> p = new Dictionary<string, string>();
+            IDictionary<string, string> segs = new Dictionary<string, string>();
             // ToLower has no effect on a long's digits. The segment is just the numeric id.
-            p.Add("room_id", id.ToString().ToLower());
-            return await GetOneAsync<Room>("v1/rooms/{room_id}", p);
+            segs.Add("room_id", id.ToString().ToLower());
+            return await GetOneAsync<Room>("v1/rooms/{room_id}", segs);
         }
 
         public async Task<Room> CreateRoomAsync(long companyId, string name)
         {
-            IDictionary<string, string> p = new Dictionary<string, string>();
+            IDictionary<string, string> segs = new Dictionary<string, string>();
             // The segment named room_id carries the company id into the companies route.
-            p.Add("room_id", companyId.ToString());
-            return await PostAsync<Room>("v1/companies/{room_id}/rooms", new { name = name }, p);
+            segs.Add("room_id", companyId.ToString());
+            return await PostAsync<Room>("v1/companies/{room_id}/rooms", new { name = name }, segs);
         }
 
         public async Task<Room> UpdateRoomAsync(Room room)
         {
-            var p = new Dictionary<string, string>();
-            p.Add("room_id", room.Id.ToString().ToLower());
+            var segs = new Dictionary<string, string>();
+            segs.Add("room_id", room.Id.ToString().ToLower());
             // Only the name is sent. Other room fields are not changed by this call.
-            return await PutAsync<Room>("v1/rooms/{room_id}", new { name = room.Name }, p);
+            return await PutAsync<Room>("v1/rooms/{room_id}", new { name = room.Name }, segs);
         }
 
         public async Task DeleteAsync(long roomId)
         {
-            var p = new Dictionary<string, string>();
-            p.Add("room_id", roomId.ToString().ToLower());
-            await DeleteAsync("v1/rooms/{room_id}", p);
+            var segs = new Dictionary<string, string>();
+            segs.Add("room_id", roomId.ToString().ToLower());
+            await DeleteAsync("v1/rooms/{room_id}", segs);
         }
     }
 }

@@ -18,8 +18,8 @@ namespace MelveDor.Client.v1
 
         public async Task<Session> GetAsync(string sessionId)
         {
-            var p = new Dictionary<string, string> { { "session_id", sessionId } };
-            return await GetOneAsync<Session>("v1/sessions/{session_id}", p);
+            var segs = new Dictionary<string, string> { { "session_id", sessionId } };
+            return await GetOneAsync<Session>("v1/sessions/{session_id}", segs);
         }
 
         public async Task<ListResults<Session>> GetAsync(System.DateTime from, System.DateTime to, long? companyId = null, long? roomId = null, long? instructorId = null)
@@ -43,8 +43,8 @@ namespace MelveDor.Client.v1
 
         public async Task<Session> UpdateAsync(Session session, bool updateAllFutureSessions)
         {
-            IDictionary<string, string> p = new Dictionary<string, string>();
-            p.Add("session_id", session.Id);
+            IDictionary<string, string> segs = new Dictionary<string, string>();
+            segs.Add("session_id", session.Id);
             // Anonymous member names become the JSON field names, so renaming one changes what the
             // server receives. Start is split into a date and a time in its own Kind. For example,
             // half past six in the evening becomes startTime 18:30:00.
@@ -67,13 +67,13 @@ namespace MelveDor.Client.v1
                 price = session.Price,
                 onlinePayment = session.OnlinePayment,
                 locationType = session.LocationType,
-            }, p);
+            }, segs);
         }
 
         public async Task<Session> CreateAsync(long companyId, Session session)
         {
-            var p = new Dictionary<string, string>();
-            p.Add("company_id", companyId.ToString());
+            var segs = new Dictionary<string, string>();
+            segs.Add("company_id", companyId.ToString());
             // Mirrors the update body, but sends repeatPattern instead of updateAllFutureSessions,
             // since a new session defines its own recurrence.
             return await PostAsync<Session>("v1/companies/{company_id}/sessions", new
@@ -95,14 +95,14 @@ namespace MelveDor.Client.v1
                 price = session.Price,
                 onlinePayment = session.OnlinePayment,
                 locationType = session.LocationType,
-            }, p);
+            }, segs);
         }
 
 		public async Task<Model.Notification> SendMessageAsync(string sessionId, string message)
 		{
-			var p = new Dictionary<string, string> { { "session_id", sessionId } };
+			var segs = new Dictionary<string, string> { { "session_id", sessionId } };
 			// The body has a single field, named message.
-			return await PostAsync<Model.Notification>("v1/sessions/{session_id}/messages", new { message }, p);
+			return await PostAsync<Model.Notification>("v1/sessions/{session_id}/messages", new { message }, segs);
 		}
 
         public async Task<bool> CancelAsync(string sessionId, bool cancelAllFuture, string reason = null)
