@@ -17,8 +17,8 @@ namespace MelveDor.Client.v1
         public async Task<IList<Location>> LookupLocationAsync(string location)
         {
             var parameters = new Dictionary<string, object> { { "location", location } };
-            var r = await GetListAsync<Location>("v1/address/locationlookup", null, parameters);
-            return r.Results;
+            var results = await GetListAsync<Location>("v1/address/locationlookup", null, parameters);
+            return results.Results;
         }
 
         /// <summary>
@@ -41,8 +41,8 @@ namespace MelveDor.Client.v1
                 parameters.Add("address.postcode", postcode);
             if(!string.IsNullOrWhiteSpace(country))
                 parameters.Add("address.country", country);
-            var r = await GetListAsync<Location>("v1/address/lookup", null, parameters);
-            return r.Results;
+            var results = await GetListAsync<Location>("v1/address/lookup", null, parameters);
+            return results.Results;
         }
     }
 }

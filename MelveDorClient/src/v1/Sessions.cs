@@ -33,12 +33,12 @@ namespace MelveDor.Client.v1
                 p.Add("instructor_id", instructorId.Value);
             p.Add("from", from);
             p.Add("to", to);
-            var c = await GetListAsync<Session>("v1/sessions", null, p);
+            var results = await GetListAsync<Session>("v1/sessions", null, p);
             // No paging is requested. The list is treated as one page containing every session
             // between from and to.
-            c.Page = 1;
-            c.PerPage = int.MaxValue;
-            return c;
+            results.Page = 1;
+            results.PerPage = int.MaxValue;
+            return results;
         }
 
         public async Task<Session> UpdateAsync(Session session, bool updateAllFutureSessions)
