@@ -83,8 +83,7 @@ namespace MelveDor.Client.v1
 			AddOptional(p, "is_active", isActive);
 			AddOptional(p, "sort", sort);
 
-			ListResults<Company> companies = await this.GetListAsync<Company>("v1/companies", null, p);
-			return companies;
+			return await this.GetListAsync<Company>("v1/companies", null, p);
 		}
 		public async Task UpdateCompanyVerificationAsync(long companyId, VerificationDetails verification)
 		{
