@@ -50,14 +50,14 @@ public static class MediaUtils
     {
 
         if (width > bitmap.Width || height > bitmap.Height) {
-            double ratio = (double)bitmap.Width / (double)width;
+            double ratio = (double)bitmap.Width / width;
 
             //////calculate ratio for width
-            double wr = width / ratio;
-            double hr = height / ratio;
+            double newWidth = width / ratio;
+            double newHeight = height / ratio;
 
 
-            if (hr > height) {
+            if (newHeight > height) {
 
 
 
@@ -65,12 +65,12 @@ public static class MediaUtils
                 // we have to resize the height acccording to the above width now
 
                 // calculate the ratio of the new height and the old height
-                double ratio2 = (double)(hr / (double)height);
+                double heightRatio = newHeight / height;
 
-                hr = hr / ratio2;
+                newHeight = newHeight / heightRatio;
 
                 ///// we will have to resize the width again to keep the width and height proportional
-                wr = wr / ratio2;
+                newWidth = newWidth / heightRatio;
             }
         }
 
