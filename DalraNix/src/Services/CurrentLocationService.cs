@@ -62,9 +62,9 @@ namespace DalraNix.Services
             if (_locProvider == null)
             {
                 _locManager = (LocationManager)Application.Context.GetSystemService(Context.LocationService);
-                var locationCritera = new Criteria { Accuracy = Accuracy.Fine };
+                var locationCriteria = new Criteria { Accuracy = Accuracy.Fine };
                 // Passing true keeps only the providers that are currently enabled.
-                var locationProviders = _locManager.GetProviders(locationCritera, true);
+                var locationProviders = _locManager.GetProviders(locationCriteria, true);
                 if (locationProviders.Any())
                 {
                     _locProvider = locationProviders.First();
