@@ -8,8 +8,8 @@ namespace DalraNix.Utils;
 /// </summary>
 public class ColourUtils
 {
-    public static Color GetColor (Context ctx, int value)
+    public static Color GetColor (Context ctx, int colourResId)
     {
-        return new Color (AndroidX.Core.Content.ContextCompat.GetColor (ctx, value));
+        return new Color (AndroidX.Core.Content.ContextCompat.GetColor (ctx, colourResId));
     }
 }
