@@ -14,7 +14,7 @@ public class PushNotificationService : IPushNotificationService
         return NotificationHub.InstallationId;
     }
 
-    public DevicePlatforms Plaform => DevicePlatforms.Android;
+    public DevicePlatforms Platform => DevicePlatforms.Android;
 
     public string PushChannel => NotificationHub.PushChannel;
 }

@@ -261,7 +261,7 @@ namespace TelraZo.Services
             {
                 var instId = _pushNotificationService.GetInstallationId();
                 await Accounts.RegisterDeviceAsync(AccountID, instId,
-                    _pushNotificationService.Plaform,
+                    _pushNotificationService.Platform,
                     _pushNotificationService.PushChannel);
 
                 Storage.Save(instId, Consts.DEVICE_INSTALLATIONID);

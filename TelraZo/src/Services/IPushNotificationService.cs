@@ -9,7 +9,7 @@ namespace TelraZo.Services
     {
         string GetInstallationId();
 
-        DevicePlatforms Plaform { get; }
+        DevicePlatforms Platform { get; }
 
         string PushChannel { get; }
 

@@ -272,7 +272,7 @@ namespace TelraZo.Services
             {
                 var instId = _pushNotificationService.GetInstallationId();
 
-                await Accounts.RegisterDeviceAsync(AccountID, instId, _pushNotificationService.Plaform, _pushNotificationService.PushChannel);
+                await Accounts.RegisterDeviceAsync(AccountID, instId, _pushNotificationService.Platform, _pushNotificationService.PushChannel);
 
                 // The stored id marks that this device has been registered;
                 // UnRegisterForNotifications checks for it.

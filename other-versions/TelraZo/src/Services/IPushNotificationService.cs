@@ -9,7 +9,7 @@ namespace TelraZo.Services
     public interface IPushNotificationService
     {
         String GetInstallationId();
-        DevicePlatforms Plaform { get; }
+        DevicePlatforms Platform { get; }
         String PushChannel { get; }
         
     }
