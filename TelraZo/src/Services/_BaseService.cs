@@ -271,27 +271,27 @@ namespace TelraZo.Services
             }
         }
 
-        private Payouts _cntPyt;
+        private Payouts _payoutsApi;
         protected Payouts Payouts
         {
             get
             {
-                if(_cntPyt==null)
-                    _cntPyt = new Payouts(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                _cntPyt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
-                return _cntPyt;
+                if(_payoutsApi==null)
+                    _payoutsApi = new Payouts(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
+                _payoutsApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                return _payoutsApi;
             }
         }
 
-        private Connections _cntCon;
+        private Connections _connectionsApi;
         protected Connections Connections
         {
             get
             {
-                if(_cntCon==null)
-                    _cntCon = new Connections(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                _cntCon.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
-                return _cntCon;
+                if(_connectionsApi==null)
+                    _connectionsApi = new Connections(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
+                _connectionsApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                return _connectionsApi;
             }
         }
 
@@ -307,15 +307,15 @@ namespace TelraZo.Services
             }
         }
 
-        private AttendanceRules _cntAtt;
+        private AttendanceRules _attendanceRulesApi;
         protected AttendanceRules AttendanceRules
         {
             get
             {
-                if(_cntAtt==null)
-                    _cntAtt = new AttendanceRules(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
-                _cntAtt.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
-                return _cntAtt;
+                if(_attendanceRulesApi==null)
+                    _attendanceRulesApi = new AttendanceRules(SharedAppSettings.Current.PLATFORM_APIURL, SharedAppSettings.Current.PLATFORM_PARTNERKEY);
+                _attendanceRulesApi.SetAccount(_storage.Get<string>(KEY_API_TOKEN));
+                return _attendanceRulesApi;
             }
         }
     }
