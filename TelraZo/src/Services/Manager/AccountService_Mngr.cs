@@ -18,9 +18,9 @@ namespace TelraZo.Services.Manager
         { }
 
 
-        public async Task UpdateCompanyVerificationAsync(VerificationDetails verObj)
+        public async Task UpdateCompanyVerificationAsync(VerificationDetails verification)
         {
-            await base.Companies.UpdateCompanyVerificationAsync(base.CompanyID, verObj);
+            await base.Companies.UpdateCompanyVerificationAsync(base.CompanyID, verification);
         }
 
         /// <summary>
@@ -168,9 +168,9 @@ namespace TelraZo.Services.Manager
             return (await Subscriptions.GetAsync(companyId: CompanyID)).Results.FirstOrDefault();
         }
 
-        public async Task<bool> RemoveAccountAsync(Connection account)
+        public async Task<bool> RemoveAccountAsync(Connection connection)
         {
-            await base.Connections.DeleteAsync(account.Id);
+            await base.Connections.DeleteAsync(connection.Id);
             return true;
         }
 

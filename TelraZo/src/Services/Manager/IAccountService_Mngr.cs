@@ -29,7 +29,7 @@ namespace TelraZo.Services.Manager
 
         Task<Subscription> GetSubscription();
 
-        Task<bool> RemoveAccountAsync(Connection account);
+        Task<bool> RemoveAccountAsync(Connection connection);
 
         Task<bool> UpdateCompanyLogo(Company company, Stream stream, string filename, string mimeType);
 
@@ -42,7 +42,7 @@ namespace TelraZo.Services.Manager
         Task<IList<PaymentCharge>> GetPaymentsAsync(string before = null);
 
 
-        Task UpdateCompanyVerificationAsync(VerificationDetails verObj);
+        Task UpdateCompanyVerificationAsync(VerificationDetails verification);
         /// <summary>
         /// The success and failure URLs are the return addresses after verification.
         /// </summary>

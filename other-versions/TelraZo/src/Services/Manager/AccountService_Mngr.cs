@@ -18,9 +18,9 @@ namespace TelraZo.Services.Manager
     {
         public AccountService_Mngr(IStorageService storeService, IPushNotificationService pushNotificationService) : base(storeService, pushNotificationService) { }
 
-        public async Task UpdateCompanyVerificationAsync(VerificationDetails verObj)
+        public async Task UpdateCompanyVerificationAsync(VerificationDetails verification)
         {
-            await Companies.UpdateCompanyVerificationAsync(CompanyID, verObj);
+            await Companies.UpdateCompanyVerificationAsync(CompanyID, verification);
         }
 
         public async Task<IList<PaymentCharge>> GetPaymentsAsync(string before = null)
@@ -161,10 +161,10 @@ namespace TelraZo.Services.Manager
             return subscriptions.Results.FirstOrDefault();
         }
 
-        public async Task<bool> RemoveAccountAsync(Connection account)
+        public async Task<bool> RemoveAccountAsync(Connection connection)
         {
             // Deletes the member's connection to the company by its id.
-            await Connections.DeleteAsync(account.Id);
+            await Connections.DeleteAsync(connection.Id);
             return true;
         }
 

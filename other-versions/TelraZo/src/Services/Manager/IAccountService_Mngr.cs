@@ -22,7 +22,7 @@ namespace TelraZo.Services.Manager
         Task<Company> GetCompany();
         Task<bool> UpdateCompany(Company company);
 		Task<Subscription> GetSubscription();
-        Task<bool> RemoveAccountAsync(Connection account);
+        Task<bool> RemoveAccountAsync(Connection connection);
         Task<bool> UpdateCompanyLogo(Company company, System.IO.Stream stream, string filename, string mimeType);
         /// <summary>
         /// Accept and deny both return the connection after the change.
@@ -37,7 +37,7 @@ namespace TelraZo.Services.Manager
         /// before is a paging cursor; null starts from the newest payments.
         /// </summary>
         Task<IList<PaymentCharge>> GetPaymentsAsync(string before = null);
-        Task UpdateCompanyVerificationAsync(MelveDor.Client.v1.Model.Payments.VerificationDetails verObj);
+        Task UpdateCompanyVerificationAsync(MelveDor.Client.v1.Model.Payments.VerificationDetails verification);
         /// <summary>
         /// A null status returns payouts of every status; page numbers start at 1.
         /// </summary>
