@@ -93,15 +93,15 @@ namespace TelraZo.Services.Manager
         /// </summary>
         public async Task<Booking> CreateAccountAndBookSession(string firstName, string lastName, string email, string sessionID)
         {
-            var ac = new Account()
+            var account = new Account()
             {
                 FirstName = firstName,
                 LastName = lastName,
                 Email = email
             };
 
-            var pac = await Accounts.CreateAsync(ac);
-            return await Bookings.BookAsync(pac.Id, sessionID, RegistrationTypes.Managed);            
+            var createdAccount = await Accounts.CreateAsync(account);
+            return await Bookings.BookAsync(createdAccount.Id, sessionID, RegistrationTypes.Managed);            
         }
 
         public async Task<IEnumerable<Connection>> GetMembersAsync()
@@ -117,34 +117,34 @@ namespace TelraZo.Services.Manager
         [System.Obsolete]
         public async Task<IDictionary<string, IEnumerable<Connection>>> GetAccountsForCompanyIndexed()
         {
-            var acc = await GetMembersAsync();
-            var list = new Dictionary<string, IEnumerable<Connection>>();
+            var members = await GetMembersAsync();
+            var membersByIndex = new Dictionary<string, IEnumerable<Connection>>();
 
             // Members whose surname initial is not in the index go into its last bucket. Members
             // with no surname are skipped entirely.
-            var _last = Consts.ALPHABET_INDEX.Last();
+            var otherIndex = Consts.ALPHABET_INDEX.Last();
             foreach (var ch in Consts.ALPHABET_INDEX)
             {
                 // Every index letter gets an entry, even an empty one, so lookups by letter never
                 // miss.
-                list[ch] = new List<Connection>();
+                membersByIndex[ch] = new List<Connection>();
             }
 
-            foreach (var a in acc)
+            foreach (var member in members)
             {
-                if (string.IsNullOrEmpty(a.Account.LastName)) continue;
-                string key = a.Account.LastName.Substring(0, 1).ToUpper();
-                if (!list.ContainsKey(key))
+                if (string.IsNullOrEmpty(member.Account.LastName)) continue;
+                string key = member.Account.LastName.Substring(0, 1).ToUpper();
+                if (!membersByIndex.ContainsKey(key))
                 {                    
-                    ((List<Connection>)list[_last]).Add(a);
+                    ((List<Connection>)membersByIndex[otherIndex]).Add(member);
                 }
                 else
                 {
-                    ((List<Connection>)list[key]).Add(a);
+                    ((List<Connection>)membersByIndex[key]).Add(member);
                 }
             }
 
-            return list;
+            return membersByIndex;
         }
 
         public async Task<Company> GetCompany()
