@@ -99,9 +99,9 @@ namespace TelraZo.Services
             // This one address gets an extra flag added locally.
             if (email == "newfeature@vendor.example")
             {
-                var l = FeatureFlags.ToList();
-                l.Add("shownewfeature");
-                FeatureFlags = l.ToArray();
+                var flags = FeatureFlags.ToList();
+                flags.Add("shownewfeature");
+                FeatureFlags = flags.ToArray();
             }
 
             // Registration errors are swallowed inside, so login still succeeds without push.
@@ -206,8 +206,8 @@ namespace TelraZo.Services
                 throw new CreateAccountException("Telephone is required");
             }
 
-            Account acnt = new Account {Email = email, FirstName = firstname, LastName = lastname, Telephone = telephone};
-            await Accounts.CreateAsync(acnt, password);
+            Account account = new Account {Email = email, FirstName = firstname, LastName = lastname, Telephone = telephone};
+            await Accounts.CreateAsync(account, password);
             return true;
         }
 
