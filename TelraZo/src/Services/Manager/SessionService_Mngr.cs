@@ -20,9 +20,9 @@ namespace TelraZo.Services.Manager
 
         public async Task<IList<Booking>> GetAttendees(string sessionID)
         {
-            var att = (await Bookings.GetAsync(sessionId: sessionID)).Results;
+            var attendees = (await Bookings.GetAsync(sessionId: sessionID)).Results;
             // Cancelled or other statuses are excluded; only attended and booked remain.
-            return att.Where(x => x.Status == Constants.BookingTypes.Attended || x.Status == Constants.BookingTypes.Booked).ToList();
+            return attendees.Where(x => x.Status == Constants.BookingTypes.Attended || x.Status == Constants.BookingTypes.Booked).ToList();
         }
     }
 }
