@@ -28,8 +28,8 @@ namespace TelraZo.Services
         public async Task<IList<Notification>> GetMessages(string sessionID)
         {
         	// Returns only the first page of up to 20 announcements.
-        	var res = await Messages.GetAsync(null, sessionID, NotificationTypes.Announcement, null, null, 1, 20);
-            return res.Results;
+        	var paged = await Messages.GetAsync(null, sessionID, NotificationTypes.Announcement, null, null, 1, 20);
+            return paged.Results;
         }
 
 		public async Task<Session> UpdateSessionAsync(Session session, bool updateAllFuture)
