@@ -77,25 +77,25 @@ namespace TelraZo.UI
         /// </summary>
         public static string FormatSent(DateTimeOffset sent)
         {
-            var minusDate = DateTimeOffset.Now - sent;
+            var elapsed = DateTimeOffset.Now - sent;
             // Days and times are those of the device's local time zone.
             sent = sent.ToLocalTime();
 
-            if (minusDate.TotalMinutes < 5)
+            if (elapsed.TotalMinutes < 5)
             {
                 return "Just now";
             }
-            if (minusDate.TotalHours < 1) //less than 60 minutes
+            if (elapsed.TotalHours < 1) //less than 60 minutes
             {
                 // Reached only for 5 to 59 minutes.
-                return $"{minusDate.Minutes} minutes ago";
+                return $"{elapsed.Minutes} minutes ago";
             }
 
             // Same local calendar date, so an earlier date means more than an hour but not
             // today.
             if (sent.Date == DateTimeOffset.Now.Date)
             {
-                return $"{minusDate.Hours} hours ago";
+                return $"{elapsed.Hours} hours ago";
             }
 
             if (sent.Date == DateTimeOffset.Now.Date.AddDays(-1))
@@ -103,7 +103,7 @@ namespace TelraZo.UI
                 return $"Yesterday at {sent:H:mm}";
             }
 
-            if (minusDate.TotalDays < 7)
+            if (elapsed.TotalDays < 7)
             {
                 return $"{sent:dddd} at {GetTimeString(sent)}";
             }
