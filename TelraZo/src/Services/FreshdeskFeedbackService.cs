@@ -50,10 +50,10 @@ namespace TelraZo.Services
     /// <summary>
     /// Ticket body type with default priority 1 and status 2.
     /// </summary>
-    class CreateTicketReqest
+    class CreateTicketRequest
     {
 
-        public CreateTicketReqest()
+        public CreateTicketRequest()
         {
             custom_fields = new Dictionary<string, string>();
             tags = new List<string>().ToArray();

@@ -50,13 +50,13 @@ namespace TelraZo.Services
     #region Freshdesk
 
     // https://developers.freshdesk.com/api/#create_ticket
-    internal class CreateTicketReqest
+    internal class CreateTicketRequest
     {
-        public CreateTicketReqest()
+        public CreateTicketRequest()
         {
             custom_fields = new Dictionary<string, string>();
             tags = new List<string>().ToArray();
-            // CreateTicketReqest defaults to priority 1 and status 2.
+            // CreateTicketRequest defaults to priority 1 and status 2.
             priority = 1; // low
             status = 2; // open
         }
