@@ -19,14 +19,12 @@ namespace TelraZo.Services.Customer
         public async Task<IList<Notification>> GetNotifications()
         {
             // Uses local time; notices older than 14 days before now are never requested.
-            var due = DateTime.Now.AddDays(-14);
+            var since = DateTime.Now.AddDays(-14);
 
-            var notifications = (await Messages.GetAsync(accountId: AccountID, from: due))
+            return (await Messages.GetAsync(accountId: AccountID, from: since))
                .Results
                .Where(x => x.Type != NotificationTypes.System)
                .ToList();
-
-            return notifications;
         }
     }
 }
