@@ -24,10 +24,8 @@ namespace TelraZo.Services.Customer
         /// <returns>Booking object or NULL.</returns>
         public async Task<Booking> BookSession(string sessionID)
         {
-            var api = this.Bookings;
-
             // Books for the signed-in account as a customer registration.
-            return await api.BookAsync(AccountID, sessionID, RegistrationTypes.Customer);
+            return await Bookings.BookAsync(AccountID, sessionID, RegistrationTypes.Customer);
         }
 
 
