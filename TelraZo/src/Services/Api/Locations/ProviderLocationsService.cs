@@ -24,7 +24,7 @@ namespace TelraZo.Services.Api.Locations
             if (!Session.TryParseSessionId(sessionId, out long classId, out int classIndex))
                 throw new ArgumentException("Not a session id: " + sessionId, nameof(sessionId));
             // Sends the partner key from app settings and the account token from the base service.
-            var virtualClassConnection = await SharedAppSettings.Current.PLATFORM_APIURL
+            return await SharedAppSettings.Current.PLATFORM_APIURL
                 .AppendPathSegment(LOCATIONS_ENDPOINT)
                 .AppendPathSegment("connect")
                 .SetQueryParam("class_id", classId)
@@ -32,8 +32,6 @@ namespace TelraZo.Services.Api.Locations
                 .WithMelveDorPartnerKey(SharedAppSettings.Current.PLATFORM_PARTNERKEY)
                 .WithMelveDorAccountKey(ApiToken)
                 .GetJsonAsync<VirtualClassConnection>();
-
-            return virtualClassConnection;
         }
 
 

@@ -21,15 +21,13 @@ namespace TelraZo.Services.Api.Locations
         {
             // Providers are filtered by company on the server through the company_id query
             // parameter.
-            var providers = await SharedAppSettings.Current.PLATFORM_APIURL
+            return await SharedAppSettings.Current.PLATFORM_APIURL
                 .AppendPathSegment(PROVIDERS_ENDPOINT)
                 .SetQueryParam("company_id", companyId)
                 .WithMelveDorOptions()
                 .WithMelveDorPartnerKey(SharedAppSettings.Current.PLATFORM_PARTNERKEY)
                 .WithMelveDorAccountKey(ApiToken)
                 .GetJsonAsync<IEnumerable<Provider>>();
-
-            return providers;
         }
 
         /// <summary>
@@ -37,15 +35,13 @@ namespace TelraZo.Services.Api.Locations
         /// </summary>
         public async Task<Provider> CreateAsync(CreateProviderOptions options)
         {
-            var provider = await SharedAppSettings.Current.PLATFORM_APIURL
+            return await SharedAppSettings.Current.PLATFORM_APIURL
                 .AppendPathSegment(PROVIDERS_ENDPOINT)
                 .WithMelveDorOptions()
                 .WithMelveDorPartnerKey(SharedAppSettings.Current.PLATFORM_PARTNERKEY)
                 .WithMelveDorAccountKey(ApiToken)
                 .PostJsonAsync(options)
                 .ReceiveJson<Provider>();
-
-            return provider;
         }
     }
 }
