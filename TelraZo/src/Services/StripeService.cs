@@ -50,13 +50,11 @@ namespace TelraZo.Services
         public async Task<Stripe.File> TokeniseIdentityDocument(Stream stream, string filename)
         {
             var service = new FileService();
-            var ret = await service.CreateAsync(new FileCreateOptions
+            return await service.CreateAsync(new FileCreateOptions
             {
                 File = new MultipartFileContent { Data = stream },
                 Purpose = "identity_document"
             }, _options);
-
-            return ret;
         }
     }
 }
