@@ -29,12 +29,12 @@ namespace TelraZo.Utils
         public static string GetStringValue(Enum enumItem)
         {
 			var type = enumItem.GetType();
-			var strValue = type.GetRuntimeField(enumItem.ToString()).GetCustomAttribute<StringValue>();
+			var attribute = type.GetRuntimeField(enumItem.ToString()).GetCustomAttribute<StringValue>();
 
 
-            if (strValue != null)
+            if (attribute != null)
             {
-                return strValue.Value;
+                return attribute.Value;
             }
 
             return null;
