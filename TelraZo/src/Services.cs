@@ -16,16 +16,16 @@ namespace TelraZo.Services
         /// </summary>
         static Default _instance = null;
 
-        Default(IStorageService strSrv, IPushNotificationService pushSrv)
+        Default(IStorageService storageSrv, IPushNotificationService pushSrv)
         {
-            _customer = new CustomerServices(strSrv, pushSrv);
+            _customer = new CustomerServices(storageSrv, pushSrv);
         }
 
-        public static void Initialise(IStorageService strSrv, IPushNotificationService pushSrv)
+        public static void Initialise(IStorageService storageSrv, IPushNotificationService pushSrv)
         {
             // Calling Initialise again replaces the instance and every service built under it,
             // with nothing to guard against repeat calls.
-            _instance = new Default(strSrv, pushSrv);
+            _instance = new Default(storageSrv, pushSrv);
         }
 
         static Default Instance
@@ -48,13 +48,13 @@ namespace TelraZo.Services
         #region Inline Classes 
         public class CustomerServices
         {
-            public CustomerServices(IStorageService strSrv, IPushNotificationService pushSrv)
+            public CustomerServices(IStorageService storageSrv, IPushNotificationService pushSrv)
             {
                 // The user service is only ever handed to the account service and is not exposed
                 // as a property.
-                var userSrv = new UserService_Ctmr(strSrv);
-                Company = new CompanyService_Ctmr(strSrv);
-                Account = new AccountService_Ctmr(userSrv, strSrv, pushSrv);
+                var userSrv = new UserService_Ctmr(storageSrv);
+                Company = new CompanyService_Ctmr(storageSrv);
+                Account = new AccountService_Ctmr(userSrv, storageSrv, pushSrv);
             }
 
             public ICompanyService_Ctmr Company { get; private set; }
