@@ -63,7 +63,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         private Switch _switchInduction;
         private Switch _switchPayments;
         private ActionButtonWithData _buttonSchedule;
-        private ActionButtonWithData _textLocation;
+        private ActionButtonWithData _buttonLocation;
         private PickerTextViewWithIcon _pickerSpaces;
         private PickerTextView _pickerFitness;
         private NumberPickerDialog _dialogSpacesPicker;
@@ -127,18 +127,18 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             _textName.SetImage(Resource.Drawable.ic_school_olive_24dp);
             _textName.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
 
-            _textLocation = this.FindActionButtonWithData(Resource.Id.actionButtonLocation);
+            _buttonLocation = this.FindActionButtonWithData(Resource.Id.actionButtonLocation);
             // Only "offline" gets the map-pin icon; any other type, null included, is shown as
             // online.
             if (_session.LocationType != "offline")
             {
-                _textLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_group_add_white_24dp);
+                _buttonLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_group_add_white_24dp);
             }
             else
             {
-                _textLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_location_orange);
+                _buttonLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_location_orange);
             }
-            _textLocation.Click += (sender, e) =>
+            _buttonLocation.Click += (sender, e) =>
             {
                 var extras = new Bundle();
                 // This key must match the one ClassLocationController reads, and the one
@@ -226,11 +226,11 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             {
                 if (_locationResult.LocationType != "offline")
                 {
-                    _textLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_group_add_white_24dp);
+                    _buttonLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_group_add_white_24dp);
                 }
                 else
                 {
-                    _textLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_location_orange);
+                    _buttonLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_location_orange);
                 }
 
                 // The session is updated as soon as the location is chosen; SaveAsync sets the
@@ -318,7 +318,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             if (_session != null)
             {
                 _textName.Text = _session.Name;
-                _textLocation.SetData(_session.LocationName);
+                _buttonLocation.SetData(_session.LocationName);
                 _buttonSchedule.SetData(string.Format(SCHEDULE_DATE_FORMAT, _session.Start));
                 _pickerSpaces.SetText(_session.TotalSpacesAvailable.ToString());
                 _dialogSpacesPicker.Update(_session.TotalSpacesAvailable);

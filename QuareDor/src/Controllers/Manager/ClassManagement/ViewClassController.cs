@@ -60,10 +60,10 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
             SetClassSummary(_session);
 
-            var aBookClass = this.FindViewById<DalraNix.Widgets.ActionButton>(Resource.Id.view_existing);
-            aBookClass.SetText("Class attendees");
-            aBookClass.SetImage(Resource.Mipmap.icon_person);
-            aBookClass.Click += delegate
+            var aClassAttendees = this.FindViewById<DalraNix.Widgets.ActionButton>(Resource.Id.view_existing);
+            aClassAttendees.SetText("Class attendees");
+            aClassAttendees.SetImage(Resource.Mipmap.icon_person);
+            aClassAttendees.Click += delegate
             {
                 if (_session != null)
                 {
@@ -138,17 +138,17 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         {
             if (s != null)
             {
-                var sum = FindViewById<LinearLayout>(Resource.Id.class_summary);
-                var tv = sum.FindViewById<TextView>(Resource.Id.class_name);
+                var summary = FindViewById<LinearLayout>(Resource.Id.class_summary);
+                var tv = summary.FindViewById<TextView>(Resource.Id.class_name);
                 tv.Text = s.Name;
 
-                tv = sum.FindViewById<TextView>(Resource.Id.class_location);
+                tv = summary.FindViewById<TextView>(Resource.Id.class_location);
                 tv.Text = s.LocationName;
 
-                tv = sum.FindViewById<TextView>(Resource.Id.class_date_time);
+                tv = summary.FindViewById<TextView>(Resource.Id.class_date_time);
                 tv.Text = $"{s.Start:ddd d MMMM}, {Strings.GetTimeString(s.Start)} ({Strings.GetDurationString(s.Duration, "h", "m")})";
 
-                tv = sum.FindViewById<TextView>(Resource.Id.class_availability);
+                tv = summary.FindViewById<TextView>(Resource.Id.class_availability);
                 tv.Text = $"{s.AttendeeCount}/{s.TotalSpacesAvailable} spaces booked ({s.ReserveCount} on waiting list)";
             }
         }
@@ -238,20 +238,20 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
         void ShowBookingMessage(MelveDor.Api.Constants.BookingTypes status, MelveDor.Client.v1.Model.Account account)
         {
-            string _message;
+            string message;
             if (status == MelveDor.Api.Constants.BookingTypes.Waiting)
             {
-                _message = $"{account.FirstName} {account.LastName} added to waiting list";
+                message = $"{account.FirstName} {account.LastName} added to waiting list";
             }
             else if (status == MelveDor.Api.Constants.BookingTypes.Confirmed)
             {
-                _message = $"{account.FirstName} {account.LastName} added";
+                message = $"{account.FirstName} {account.LastName} added";
             }
             else
             {
-                _message = $"Sorry, an error occurred while booking the session for {account.FirstName} {account.LastName}";
+                message = $"Sorry, an error occurred while booking the session for {account.FirstName} {account.LastName}";
             }
-            _notificationBar.SetMessage(_message);
+            _notificationBar.SetMessage(message);
             _notificationBar.Show();
         }
 

@@ -42,17 +42,17 @@ namespace QuareDor.Controllers.Manager.MemberManagement
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            var dishwasherItem = menu.Add("Add a document");
+            var addItem = menu.Add("Add a document");
 
             // The item is forced into the action bar so the "+" that the empty-state text points
             // to is always visible.
-            dishwasherItem.SetShowAsAction(ShowAsAction.Always);
-            dishwasherItem.SetShowAsActionFlags(ShowAsAction.Always);
+            addItem.SetShowAsAction(ShowAsAction.Always);
+            addItem.SetShowAsActionFlags(ShowAsAction.Always);
 
             Android.Graphics.Drawables.Drawable img = this.Resources.GetDrawable(Resource.Drawable.Add);
             img.SetColorFilter(this.Resources.GetColor(Resource.Color.whiteAlpha), PorterDuff.Mode.Multiply);
 
-            dishwasherItem.SetIcon(img);
+            addItem.SetIcon(img);
 
             return base.OnCreateOptionsMenu(menu);
         }

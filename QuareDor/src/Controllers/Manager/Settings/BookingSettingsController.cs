@@ -223,12 +223,12 @@ namespace QuareDor.Controllers.Manager.Settings
 
 		private void BookingEditText_Focus(object sender, EventArgs e)
 		{
-			var textView = sender as RelativeLayout;
-			if (textView != null) {
+			var layout = sender as RelativeLayout;
+			if (layout != null) {
 
 				// Only the two layouts carry a tag. An untagged RelativeLayout here would throw on
 				// the unboxing cast.
-				var tag = (int)textView.Tag;
+				var tag = (int)layout.Tag;
 
 				switch(tag)
 				{
