@@ -24,7 +24,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         
         public const string KEY_SESSION = "DortebexManagerAndroid.Controllers.ClassManagement.ViewAtendeesController.KeySession";
         /// <summary>
-        /// Counts removals to report on exit; nothing in this class increases it, so NotifiyResult
+        /// Counts removals to report on exit; nothing in this class increases it, so NotifyResult
         /// only sets a result while it is above zero.
         /// </summary>
         int _removed = 0;
@@ -54,17 +54,17 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         {
             // The result must be set before the base call, which may finish the activity and
             // deliver the result.
-            NotifiyResult();
+            NotifyResult();
             base.OnHomePressed();
         }
 
         public override void OnBackPressed()
         {
-            NotifiyResult();
+            NotifyResult();
             base.OnBackPressed();
         }
 
-        void NotifiyResult()
+        void NotifyResult()
         {
             if (_removed > 0)
             {
@@ -97,21 +97,21 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                   if (t.Exception == null && !t.IsCanceled)
                   {
                       var lvAttendees = FindListView(Resource.Id.listview);
-                      var viewnEmpty = FindViewById(Resource.Id.view_empty);
+                      var viewEmpty = FindViewById(Resource.Id.view_empty);
                       var tvCount = FindViewById<TextView>(Resource.Id.notification_bar);
 
                       if ((t.Result != null) && t.Result.Count > 0)
                       {
                           var bookings = t.Result;
                           // Bookings are shown ordered by attendee surname.
-                          var bkss = bookings.OrderBy(x => x.Account.LastName).ToList();
-                          var attAdpt = new AttendeeAdapter(this, bkss.ToArray());
+                          var sortedBookings = bookings.OrderBy(x => x.Account.LastName).ToList();
+                          var attAdpt = new AttendeeAdapter(this, sortedBookings.ToArray());
                           attAdpt.RemoveAttendee += AttAdpt_RemoveAttendee;
                           attAdpt.EmailAttendee += AttAdpt_EmailAttendee;
 
                           lvAttendees.Adapter = attAdpt;
                           lvAttendees.Visibility = ViewStates.Visible;
-                          viewnEmpty.Visibility = ViewStates.Gone;
+                          viewEmpty.Visibility = ViewStates.Gone;
                           tvCount.Visibility = ViewStates.Visible;
 
                           return;
@@ -119,7 +119,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                       else
                       {
                           lvAttendees.Visibility = ViewStates.Gone;
-                          viewnEmpty.Visibility = ViewStates.Visible;
+                          viewEmpty.Visibility = ViewStates.Visible;
                           tvCount.Visibility = ViewStates.Gone;
                       }
                   }

@@ -193,16 +193,16 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                         _session = data.Extras.GetDataObject<Session>("DortebexManagerAndroid.Controllers.ClassManagement.EditClassController.KeySession");
                         SetClassSummary(_session);
                         var bundle = new Bundle();
-                        var inten = new Intent();
+                        var resultIntent = new Intent();
 
                         // The session's location type may have changed, so the online button is
                         // shown or hidden again.
                         SetupViewOnlineDetails();
                         bundle.PutDataObject(KEY_SESSION, _session);
-                        inten.PutExtras(bundle);
+                        resultIntent.PutExtras(bundle);
                         // Returns the edited session so the caller can refresh, while this screen
                         // stays open.
-                        SetResult(Result.Ok, inten);
+                        SetResult(Result.Ok, resultIntent);
                         break;
 
                     case REQUESTCODE_REMOVE_ATTENDEE:

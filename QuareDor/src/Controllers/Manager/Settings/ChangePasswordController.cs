@@ -106,7 +106,7 @@ namespace QuareDor.Controllers.Manager.Settings
 				}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
-		private void DoUpdatePassowrd()
+		private void DoUpdatePassword()
 		{
 			if (Validate ()) {
 				UpdatePassword ();
@@ -115,7 +115,7 @@ namespace QuareDor.Controllers.Manager.Settings
 
 		private void SavePassword_Click(object sender, EventArgs e)
 		{
-			DoUpdatePassowrd ();
+			DoUpdatePassword ();
 		}
 	}
 }

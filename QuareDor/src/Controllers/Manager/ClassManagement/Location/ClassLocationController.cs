@@ -129,7 +129,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
             _zoomSetup.Visibility = e.IsChecked && _location.Provider == null ? ViewStates.Visible : ViewStates.Gone;
         }
 
-        private async void OnClick_SetLocation(object sedner, EventArgs e)
+        private async void OnClick_SetLocation(object sender, EventArgs e)
         {
             if (IsValid())
             {

@@ -196,9 +196,9 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             {
                 // Whitespace-only input becomes null, which matters for countries with no routing
                 // number.
-                var accNum = String.IsNullOrWhiteSpace(_accountNumber.Text) ? null : _accountNumber.Text.Trim();
-                var rotNum = String.IsNullOrWhiteSpace(_sortCode.Text) ? null : _sortCode.Text.Trim();
-                var token = await DortebexApp.Stripe.TokeniseBankAccountAsync(accNum, rotNum, _currency.Code, _country.Code);
+                var accountNumber = String.IsNullOrWhiteSpace(_accountNumber.Text) ? null : _accountNumber.Text.Trim();
+                var routingNumber = String.IsNullOrWhiteSpace(_sortCode.Text) ? null : _sortCode.Text.Trim();
+                var token = await DortebexApp.Stripe.TokeniseBankAccountAsync(accountNumber, routingNumber, _currency.Code, _country.Code);
                 // Loading is hidden as soon as the token returns. If Stripe fails, the catch hides
                 // it instead, and no activity is launched.
                 this.HideLoading();

@@ -193,24 +193,24 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             pickerBusinessDoB.SetLabel("Date of Birth");
             // The dialog opens on today's date; the age rule below rejects that, so the user has
             // to choose an earlier date.
-            var dialogBusinesssDoB = new DateTimePickerDialog(this, DateTime.Today);
-            dialogBusinesssDoB.ShowTime = false;
-            dialogBusinesssDoB.OnConfirm += (sender, e) =>
+            var dialogBusinessDoB = new DateTimePickerDialog(this, DateTime.Today);
+            dialogBusinessDoB.ShowTime = false;
+            dialogBusinessDoB.OnConfirm += (sender, e) =>
             {
                 // The display text is the date string without the year, followed by the year, for
                 // example "<date> 1990".
                 pickerBusinessDoB.SetText(Strings.GetDateString(e.Value, false) + " " + e.Value.Year);
             };
-            dialogBusinesssDoB.BindToProperty(_details.Business, "DateOfBirth");
-            validator.IsRequired(dialogBusinesssDoB, "Please enter your date of birth");
+            dialogBusinessDoB.BindToProperty(_details.Business, "DateOfBirth");
+            validator.IsRequired(dialogBusinessDoB, "Please enter your date of birth");
             // The date must be earlier than today minus 18 years. For example, if today is 10 Jun
             // 2024, the date must be before 10 Jun 2006.
-            validator.IsLessThan(dialogBusinesssDoB, DateTime.Today.AddYears(-18), "You must be older than 18");
+            validator.IsLessThan(dialogBusinessDoB, DateTime.Today.AddYears(-18), "You must be older than 18");
             pickerBusinessDoB.Click += (sender, e) =>
             {
                 // The fragment tag differs from the individual picker's "dialogDoB", so the two
                 // dialogs don't share a fragment tag.
-                dialogBusinesssDoB.Show(SupportFragmentManager, "BusinessDoB");
+                dialogBusinessDoB.Show(SupportFragmentManager, "BusinessDoB");
             };
 
             var editBusinessRepAddress1 = FindEditTextWithIcon(Resource.Id.editBusinessRepAddress1);

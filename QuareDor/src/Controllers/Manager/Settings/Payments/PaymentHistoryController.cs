@@ -75,20 +75,20 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             _hasMore = false;
             try
             {
-                var pymts = await DortebexApp.Manager.Accounts.GetPaymentsAsync(_last);
-                if (pymts.Any())
+                var payments = await DortebexApp.Manager.Accounts.GetPaymentsAsync(_last);
+                if (payments.Any())
                 {
                     // The id of the last item is the cursor for the next request; a null cursor
                     // asks for the first page.
-                    _last = pymts.Last().Id;
+                    _last = payments.Last().Id;
 
-                    _listAdapter.AppendData(pymts);
+                    _listAdapter.AppendData(payments);
                     _listAdapter.NotifyDataSetChanged();
                     _list.Visibility = Android.Views.ViewStates.Visible;
                 }
                 // A full page of 10 suggests there may be more. Exactly 10 remaining items cost
                 // one extra request, which comes back empty.
-                _hasMore = pymts.Count() == perPage;
+                _hasMore = payments.Count() == perPage;
             }
             catch (Exception ex)
             {
