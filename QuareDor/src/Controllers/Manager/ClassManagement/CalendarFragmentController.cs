@@ -195,7 +195,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 			// example 14:xx today gives 14:00. It has 60 minutes, 10 places, a weekly separation
 			// count of 1 and the company's currency. Nothing opens until _company has loaded.
 			if (_company == null) return;
-			var item = new Session {
+			var session = new Session {
 				Start = _currentDate.AddHours(DateTime.Now.Hour),
 				TotalSpacesAvailable = 10,
 				Duration = 60,
@@ -206,7 +206,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 				LocationType = "offline"
 			};
 			var data = new Bundle ();
-			data.PutDataObject ("DortebexManagerAndroid.Controllers.ClassManagement.EditClassController.KeySession", item);
+			data.PutDataObject ("DortebexManagerAndroid.Controllers.ClassManagement.EditClassController.KeySession", session);
 			data.PutDataObject ("DortebexManagerAndroid.Controllers.ClassManagement.EditClassController.Company", _company);
 			LaunchActivityForResult (typeof(EditClassController), data, REQUESTCODE_CREATE_CLASS);
 		}
@@ -248,7 +248,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 HideLoading();
                 if (a.Exception == null)
                 {
-                    Success(a.Result);
+                    OnSessionsLoaded(a.Result);
                 }
                 else
                 {
@@ -257,7 +257,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 SetCalendarInteractionEnabled(true);
 			}, TaskScheduler.FromCurrentSynchronizationContext ());
 		}
-		private void Success (IList<Session> sessions)
+		private void OnSessionsLoaded (IList<Session> sessions)
 		{
 			_sessions = sessions;
 			if (!string.IsNullOrWhiteSpace (NOTIFICATION_MESSAGE)) {

@@ -292,24 +292,24 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         int ParseRepeatType(string s)
         {
             // Text that is unknown or null falls back to 1, meaning a weekly repeat.
-            int r = 1;
+            int weeks = 1;
             if (s != null)
             {
                 if (s.Equals("1 week"))
                 {
-                    r = 1;
+                    weeks = 1;
                 }
                 else if (s.Equals("2 weeks"))
                 {
-                    r = 2;
+                    weeks = 2;
                 }
                 else if (s.Equals("4 weeks"))
                 {
-                    r = 4;
+                    weeks = 4;
                 }
             }
 
-            return r;
+            return weeks;
         }
 
         private void LoadSession()

@@ -67,20 +67,20 @@ namespace QuareDor.Controllers.Manager.MemberManagement
 			_textFirstname.Hint = "First name";
 			var image = Resource.Mipmap.ic_account_grey600_36dp;
 			_textFirstname.SetImage (image);
-			SetEditText (_textFirstname, image);
+			SetReadOnly (_textFirstname, image);
 
 			_textLastname = FindEditTextWithIcon (Resource.Id.edit_member_controller_textlastname);
 			_textLastname.Hint = "Last name";
 			image = Resource.Mipmap.ic_account_grey600_36dp;
 			_textLastname.SetImage (image);
-			SetEditText (_textLastname, image);
+			SetReadOnly (_textLastname, image);
 
 			_textEmail = FindEditTextWithIcon (Resource.Id.edit_member_controller_textemail);
 			_textEmail.Hint = "Email address";
 			_textEmail.InputType = Android.Text.InputTypes.TextVariationEmailAddress;
 			image = Resource.Mipmap.ic_email_grey600_36dp;
 			_textEmail.SetImage (image);
-			SetEditText (_textEmail, image);
+			SetReadOnly (_textEmail, image);
 
 			var btn = FindButton (Resource.Id.edit_member_controller_btnDelete);
 			btn.Visibility = ViewStates.Gone;
@@ -131,7 +131,7 @@ namespace QuareDor.Controllers.Manager.MemberManagement
 		/// Disables the field and removes its focusability so it shows text but cannot be edited or
 		/// open the keyboard. imageResourceId is not used here.
 		/// </summary>
-		private void SetEditText (EditTextWithIcon editText, int imageResourceId)
+		private void SetReadOnly (EditTextWithIcon editText, int imageResourceId)
 		{
 			editText.Enabled = false;
 			editText.Focusable = false;

@@ -33,7 +33,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
         private EditTextWithIcon _txtLocation;
         private Switch _swOnline;
         private ActionButton _zoomSetup;
-        private TextView _textView;
+        private TextView _textHostOnline;
 
         /// <summary>
         /// LoadDataAsync dereferences _location, so the caller has to pass a LocationResult in the
@@ -57,8 +57,8 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
         {
             base.SetUI();
             SetTitle("Select a location");
-            _textView = FindTextView(Resource.Id.textView);
-            _textView.SetText("Host online");
+            _textHostOnline = FindTextView(Resource.Id.textView);
+            _textHostOnline.SetText("Host online");
             _swOnline = FindSwitch(Resource.Id.swOnline);
             _swOnline.Checked = false;
             _swOnline.CheckedChange += _swOnline_CheckedChange;
@@ -200,7 +200,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
                 // new LocationResult with no type opens with the switch on.
                 _swOnline.Checked = result.LocationType != "offline";
 
-                _textView.SetText(result.Provider == null ? "Host online" : "Host online with " + result.Provider.Name.ToUpper());
+                _textHostOnline.SetText(result.Provider == null ? "Host online" : "Host online with " + result.Provider.Name.ToUpper());
                 _txtLocation.Visibility = result.LocationType != "offline" ? ViewStates.Gone : ViewStates.Visible;
                 _txtLocation.Text = result.LocationType != "offline" ? "" : result.LocationName;
             }

@@ -130,11 +130,11 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             this.ShowLoading(-1);
             try
             {
-                var t1 = this.DortebexApp.Manager.Accounts.GetCurrencies();
-                var t2 = this.DortebexApp.Manager.Accounts.GetCountries();
-                await Task.WhenAll(t1, t2);
-                _countries = t2.Result;
-                _currencies = t1.Result;
+                var currenciesTask = this.DortebexApp.Manager.Accounts.GetCurrencies();
+                var countriesTask = this.DortebexApp.Manager.Accounts.GetCountries();
+                await Task.WhenAll(currenciesTask, countriesTask);
+                _countries = countriesTask.Result;
+                _currencies = currenciesTask.Result;
 
                 // Defaults to GB and GBP. First throws if either is absent, and that is caught
                 // below.

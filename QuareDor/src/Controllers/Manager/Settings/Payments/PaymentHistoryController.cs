@@ -24,7 +24,7 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
     {
         public const string BUNDLEKEY_COMPANY = "BUNDLEKEY_COMPANY";
 
-        private string _last = null;
+        private string _lastPaymentId = null;
         private bool _hasMore = true;
 
         private Company _company;
@@ -75,12 +75,12 @@ namespace QuareDor.Controllers.Manager.Settings.Payments
             _hasMore = false;
             try
             {
-                var payments = await DortebexApp.Manager.Accounts.GetPaymentsAsync(_last);
+                var payments = await DortebexApp.Manager.Accounts.GetPaymentsAsync(_lastPaymentId);
                 if (payments.Any())
                 {
                     // The id of the last item is the cursor for the next request; a null cursor
                     // asks for the first page.
-                    _last = payments.Last().Id;
+                    _lastPaymentId = payments.Last().Id;
 
                     _listAdapter.AppendData(payments);
                     _listAdapter.NotifyDataSetChanged();
