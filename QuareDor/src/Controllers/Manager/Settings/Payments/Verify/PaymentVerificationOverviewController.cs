@@ -45,9 +45,9 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
             public override void OnPermissionRequest(PermissionRequest request)
             {
                 var resources = request.GetResources();
-                foreach (var re in resources)
+                foreach (var resource in resources)
                 {
-                    if (re == PermissionRequest.ResourceVideoCapture)
+                    if (resource == PermissionRequest.ResourceVideoCapture)
                     {
                         var allowed = IsVerificationOrigin(request.Origin);
                         // Grant and Deny are run on the UI thread.
@@ -58,7 +58,7 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
                                 request.Deny();
                         });
                     }
-                    if (re == PermissionRequest.ResourceAudioCapture)
+                    if (resource == PermissionRequest.ResourceAudioCapture)
                     {
                     }
                 }
@@ -83,11 +83,11 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
 
         public class StripeWebViewClient : WebViewClient
         {
-            private _CoreBaseController _actvity;
+            private _CoreBaseController _activity;
 
             public StripeWebViewClient(_CoreBaseController activity)
             {
-                _actvity = activity;
+                _activity = activity;
             }
 
             public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
@@ -108,15 +108,15 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
                     case STRIPE_VERIFICATION_SUCCESS_URL:
                     case STRIPE_VERIFICATION_FAILURE_URL:
                         {
-                            (_actvity as Activity).SetResult(Result.Ok);
-                            (_actvity as Activity).Finish();
+                            _activity.SetResult(Result.Ok);
+                            _activity.Finish();
                             break;
                         }
                     default:
                         {
                             // A spinner is shown for every other page and hidden in
                             // OnPageFinished.
-                            _actvity.ShowLoading("Loading Stripe Verification...");
+                            _activity.ShowLoading("Loading Stripe Verification...");
                             break;
                         }
                 }
@@ -125,7 +125,7 @@ namespace QuareDor.Controllers.Manager.Settings.Payments.Verify
             public override void OnPageFinished(WebView view, string url)
             {
                 base.OnPageFinished(view, url);
-                _actvity.HideLoading();
+                _activity.HideLoading();
             }
         }
         #endregion
