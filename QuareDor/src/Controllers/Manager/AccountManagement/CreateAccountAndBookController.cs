@@ -145,7 +145,7 @@ namespace QuareDor.Controllers.Manager.AccountManagement
                         {
                             // Status code -1 is shown as "an account already exists". Any other
                             // ServiceException goes on to HandleException, which shows its message.
-                            if (((ServiceException)r.Exception.InnerException).StatusCode == -1)
+                            if (((ServiceException)r.Exception.InnerException).StatusCode == (long)TelraZo.Services.CreateAccountStatus.EmailExists)
                             {
                                 ShowAlert("Account Exixts", "Sorry, but an account already exists using this email.", null);
                                 return;
