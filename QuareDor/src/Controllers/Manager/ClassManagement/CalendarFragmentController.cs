@@ -107,7 +107,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 			RelativeLayout.LayoutParams iconParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			iconParams.AddRule (LayoutRules.AlignParentTop);
 			iconParams.AddRule (LayoutRules.AlignParentLeft);
-			var image = (Drawable)Resources.GetDrawable (Resource.Mipmap.ic_notifications_black_24dp);
+			var image = Resources.GetDrawable (Resource.Mipmap.ic_notifications_black_24dp);
 			image.SetColorFilter (Resources.GetColor (Resource.Color.colorSecondary), PorterDuff.Mode.Multiply);
 			icon.SetImageDrawable (image);
 			icon.LayoutParameters = iconParams;

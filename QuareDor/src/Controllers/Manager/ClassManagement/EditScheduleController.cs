@@ -212,7 +212,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             // The start is sent as ticks of the DateTimeOffset, so its offset is dropped and the
             // receiver must rebuild the time from ticks alone.
             bundle.PutLong("starts", _startDate.Ticks);
-            bundle.PutInt("duration", (int)_duration);
+            bundle.PutInt("duration", _duration);
 
             // Repeat keys are only sent for a new class; a receiver must cope with them being
             // absent on an edit.

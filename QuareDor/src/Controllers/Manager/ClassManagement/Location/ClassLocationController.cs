@@ -105,7 +105,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement.Location
                     SuccessUrl = "bookfit://"
                 });
 
-                var authResult = await Xamarin.Essentials.WebAuthenticator.AuthenticateAsync(new Uri(provider.AuthUrl), new Uri(provider.SuccessUrl));
+                await Xamarin.Essentials.WebAuthenticator.AuthenticateAsync(new Uri(provider.AuthUrl), new Uri(provider.SuccessUrl));
                 await LoadDataAsync(_location);
                 _swOnline.Checked = true;
             }
