@@ -88,8 +88,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 					returnData.PutObjectExtra (RESULT_BOOKING, data.GetObjectExtra<Booking> ("QuareDor.Controllers.Manager.AccountManagement.ChooseAccountAndBookController.Booking"));
 					break;
 				case REQUESTCODE_ADDNEW:
-					var booking = data.GetObjectExtra<Booking> ("QuareDor.Controllers.Manager.AccountManagement.CreateAccountAndBookController.Booking");
-					returnData.PutObjectExtra (RESULT_BOOKING, booking);
+					returnData.PutObjectExtra (RESULT_BOOKING, data.GetObjectExtra<Booking> ("QuareDor.Controllers.Manager.AccountManagement.CreateAccountAndBookController.Booking"));
 					break;
 				}
 

@@ -60,16 +60,14 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             {
                 // The layout heading is a format string with one placeholder; the phrase for a
                 // single class or for the series goes into slot {0}.
-                var heading = textHeading.Text;
-                textHeading.Text = string.Format(heading, string.Format("any classes on or after {0:ddd d MMM yyyy} at {0:HH:mm}", _session.Start));
+                textHeading.Text = string.Format(textHeading.Text, string.Format("any classes on or after {0:ddd d MMM yyyy} at {0:HH:mm}", _session.Start));
                 // {0} is used twice for the class name, and {1} twice for the start; "dddd" gives
                 // the weekday name, because a series repeats on that day.
                 _txtMessage.Text = string.Format("{0} cancelled. Unfortunately all {0} on {1:dddd} at {1:HH:mm} has been cancelled, apologies for any inconvenience this may cause.", _session.Name, _session.Start);
             }
             else
             {
-                var heading = textHeading.Text;
-                textHeading.Text = string.Format(heading, string.Format("this class on {0:ddd d MMM yyyy} at {0:HH:mm}", _session.Start));
+                textHeading.Text = string.Format(textHeading.Text, string.Format("this class on {0:ddd d MMM yyyy} at {0:HH:mm}", _session.Start));
                 _txtMessage.Text = string.Format("{0} cancelled. Unfortunately {0} on {1:dddd} at {1:HH:mm} has been cancelled, apologies for any inconvenience this may cause.", _session.Name, _session.Start);
             }
 

@@ -342,8 +342,6 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
         private bool IsValid()
         {
-            bool isValid = true;
-
             if (string.IsNullOrWhiteSpace(_textName.Text))
             {
                 this.ShowAlert("Error", "The class name cannot be empty");
@@ -371,7 +369,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 }
             }
 
-            return isValid;
+            return true;
         }
 
         private async Task AttemptSave()

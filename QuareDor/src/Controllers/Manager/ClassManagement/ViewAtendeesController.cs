@@ -89,7 +89,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             ShowLoading("Getting attendees..");
             // The continuation runs on the UI thread through the captured synchronization context
             // so the views can be touched.
-            var task = DortebexApplication.Manager.Sessions.GetAttendees(_session.Id)
+            DortebexApplication.Manager.Sessions.GetAttendees(_session.Id)
               .ContinueWith((t) =>
               {
                   HideLoading();
@@ -102,9 +102,8 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
                       if ((t.Result != null) && t.Result.Count > 0)
                       {
-                          var bookings = t.Result;
                           // Bookings are shown ordered by attendee surname.
-                          var sortedBookings = bookings.OrderBy(x => x.Account.LastName).ToList();
+                          var sortedBookings = t.Result.OrderBy(x => x.Account.LastName).ToList();
                           var attAdpt = new AttendeeAdapter(this, sortedBookings.ToArray());
                           attAdpt.RemoveAttendee += AttAdpt_RemoveAttendee;
                           attAdpt.EmailAttendee += AttAdpt_EmailAttendee;
@@ -165,8 +164,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                         intent.PutObjectExtra("Booking", booking);
                         SetResult(Result.Ok, intent);
 
-                        var tst = Toast.MakeText(this.ApplicationContext, $"{booking.Account.FirstName} removed from class", ToastLength.Short);
-                        tst.Show();
+                        Toast.MakeText(this.ApplicationContext, $"{booking.Account.FirstName} removed from class", ToastLength.Short).Show();
                     }
                     catch (Exception ex)
                     {

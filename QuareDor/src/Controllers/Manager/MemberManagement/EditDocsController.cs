@@ -67,8 +67,7 @@ namespace QuareDor.Controllers.Manager.MemberManagement
             builder.SetPositiveButton("Camera Roll", (sender, args) => { this.AttemptToChoosePhoto(); });
             builder.SetNegativeButton("Take Photo", (sender, args) => { this.AttemptToTakePhoto(); });
 
-            Dialog dialog = builder.Create();
-            dialog.Show();
+            builder.Create().Show();
 
             return base.OnOptionsItemSelected(item);
         }

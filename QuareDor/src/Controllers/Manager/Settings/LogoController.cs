@@ -98,13 +98,11 @@ namespace QuareDor.Controllers.Manager.Settings
 				return null;
 			}
 
-			var photoFile = await CrossMedia.Current.PickPhotoAsync (new Plugin.Media.Abstractions.PickMediaOptions () 
+			return await CrossMedia.Current.PickPhotoAsync (new Plugin.Media.Abstractions.PickMediaOptions () 
 				{
 					CompressionQuality = 92,
 					PhotoSize = Plugin.Media.Abstractions.PhotoSize.Medium
 				});
-
-			return photoFile;
 		}
 
 		/// <summary>

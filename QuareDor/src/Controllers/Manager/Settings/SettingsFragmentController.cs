@@ -32,8 +32,7 @@ namespace QuareDor.Controllers.Manager.Settings
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.settings, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.settings, container, false);
         }
 
         protected override void SetUI()
