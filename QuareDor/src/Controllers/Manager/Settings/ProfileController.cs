@@ -116,10 +116,10 @@ namespace QuareDor.Controllers.Manager.Settings
 					_location = null;
 
 					if (data != null && data.HasExtra ("QuareDor.Controllers.Shared.FindLocationController.LocationKey")) {
-						var loc = data.GetStringExtra ("QuareDor.Controllers.Shared.FindLocationController.LocationKey");
+						var locationJson = data.GetStringExtra ("QuareDor.Controllers.Shared.FindLocationController.LocationKey");
 
-						if (!string.IsNullOrWhiteSpace (loc)) {
-							_location = JsonConvert.DeserializeObject<Location> (loc);
+						if (!string.IsNullOrWhiteSpace (locationJson)) {
+							_location = JsonConvert.DeserializeObject<Location> (locationJson);
 
 							if (_location != null) {
 								var textLocation = FindTextView (Resource.Id.textEditLocationAddress);
