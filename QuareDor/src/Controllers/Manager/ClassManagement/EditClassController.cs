@@ -63,7 +63,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         private Switch _switchInduction;
         private Switch _switchPayments;
         private ActionButtonWithData _buttonSchedule;
-        private ActionButtonWithData _textLocation;
+        private ActionButtonWithData _buttonLocation;
         private PickerTextViewWithIcon _pickerSpaces;
         private PickerTextView _pickerFitness;
         private NumberPickerDialog _dialogSpacesPicker;
@@ -127,18 +127,18 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             _textName.SetImage(Resource.Drawable.ic_school_olive_24dp);
             _textName.InputType = InputTypes.ClassText | InputTypes.TextFlagCapWords;
 
-            _textLocation = this.FindActionButtonWithData(Resource.Id.actionButtonLocation);
+            _buttonLocation = this.FindActionButtonWithData(Resource.Id.actionButtonLocation);
             // Only "offline" gets the map-pin icon; any other type, null included, is shown as
             // online.
             if (_session.LocationType != "offline")
             {
-                _textLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_group_add_white_24dp);
+                _buttonLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_group_add_white_24dp);
             }
             else
             {
-                _textLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_location_orange);
+                _buttonLocation.SetContent(_isCreating ? "Choose location or host online" : "Location", null, Resource.Drawable.ic_location_orange);
             }
-            _textLocation.Click += (sender, e) =>
+            _buttonLocation.Click += (sender, e) =>
             {
                 var extras = new Bundle();
                 // This key must match the one ClassLocationController reads, and the one
@@ -226,11 +226,11 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             {
                 if (_locationResult.LocationType != "offline")
                 {
-                    _textLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_group_add_white_24dp);
+                    _buttonLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_group_add_white_24dp);
                 }
                 else
                 {
-                    _textLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_location_orange);
+                    _buttonLocation.SetContent("Location", _locationResult.LocationName, Resource.Drawable.ic_location_orange);
                 }
 
                 // The session is updated as soon as the location is chosen; SaveAsync sets the
@@ -292,24 +292,24 @@ namespace QuareDor.Controllers.Manager.ClassManagement
         int ParseRepeatType(string s)
         {
             // Text that is unknown or null falls back to 1, meaning a weekly repeat.
-            int r = 1;
+            int weeks = 1;
             if (s != null)
             {
                 if (s.Equals("1 week"))
                 {
-                    r = 1;
+                    weeks = 1;
                 }
                 else if (s.Equals("2 weeks"))
                 {
-                    r = 2;
+                    weeks = 2;
                 }
                 else if (s.Equals("4 weeks"))
                 {
-                    r = 4;
+                    weeks = 4;
                 }
             }
 
-            return r;
+            return weeks;
         }
 
         private void LoadSession()
@@ -318,7 +318,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
             if (_session != null)
             {
                 _textName.Text = _session.Name;
-                _textLocation.SetData(_session.LocationName);
+                _buttonLocation.SetData(_session.LocationName);
                 _buttonSchedule.SetData(string.Format(SCHEDULE_DATE_FORMAT, _session.Start));
                 _pickerSpaces.SetText(_session.TotalSpacesAvailable.ToString());
                 _dialogSpacesPicker.Update(_session.TotalSpacesAvailable);
@@ -342,8 +342,6 @@ namespace QuareDor.Controllers.Manager.ClassManagement
 
         private bool IsValid()
         {
-            bool isValid = true;
-
             if (string.IsNullOrWhiteSpace(_textName.Text))
             {
                 this.ShowAlert("Error", "The class name cannot be empty");
@@ -371,7 +369,7 @@ namespace QuareDor.Controllers.Manager.ClassManagement
                 }
             }
 
-            return isValid;
+            return true;
         }
 
         private async Task AttemptSave()
