@@ -18,7 +18,7 @@ namespace QuareDor.Controllers.Customer.Classes
     public class ClassBookingsController : _BaseCustomerFragment
     {
         DateTime _currentDate;
-        IList<Booking> _sessions;
+        IList<Booking> _bookings;
 		//Views
         private NotificationBar _notificationBar;
         /// <summary>
@@ -33,7 +33,7 @@ namespace QuareDor.Controllers.Customer.Classes
             // The range runs from midnight today, so bookings from earlier today are still
             // included, through the same date one year later.
             _currentDate = DateTime.Today;
-            _sessions = new List<Booking>();
+            _bookings = new List<Booking>();
 
             HasOptionsMenu = true;
         }
@@ -60,12 +60,12 @@ namespace QuareDor.Controllers.Customer.Classes
             var iconNotifications = Resources.GetDrawable(Resource.Drawable.icon_bar_notification);
             iconNotifications.SetColorFilter(Resources.GetColor(Resource.Color.colorDarkGrey), Android.Graphics.PorterDuff.Mode.Multiply);
             toolNotifications.SetIcon(iconNotifications);
-            var toolPreferences = menu.Add("Find a class");
-            toolPreferences.SetShowAsAction(ShowAsAction.Always);
-            toolPreferences.SetShowAsActionFlags(ShowAsAction.Always);
-            var iconPreferences = Resources.GetDrawable(Resource.Drawable.icon_bar_search);
-            iconPreferences.SetColorFilter(Resources.GetColor(Resource.Color.colorDarkGrey), Android.Graphics.PorterDuff.Mode.Multiply);
-            toolPreferences.SetIcon(iconPreferences);
+            var toolFindClass = menu.Add("Find a class");
+            toolFindClass.SetShowAsAction(ShowAsAction.Always);
+            toolFindClass.SetShowAsActionFlags(ShowAsAction.Always);
+            var iconFindClass = Resources.GetDrawable(Resource.Drawable.icon_bar_search);
+            iconFindClass.SetColorFilter(Resources.GetColor(Resource.Color.colorDarkGrey), Android.Graphics.PorterDuff.Mode.Multiply);
+            toolFindClass.SetIcon(iconFindClass);
             base.OnCreateOptionsMenu(menu, inflater);
         }
 
@@ -77,13 +77,13 @@ namespace QuareDor.Controllers.Customer.Classes
             {
                 // The 'as' cast gives null when the host is not a CustomerHostController, and the
                 // next call would then throw.
-                var act = Activity as CustomerHostController;
-                act.ShowNotifications();
+                var host = Activity as CustomerHostController;
+                host.ShowNotifications();
             }
             else if (item.TitleFormatted.ToString() == "Find a class")
             {
-                var act = Activity as CustomerHostController;
-                act.ShowInitialFindAClass();
+                var host = Activity as CustomerHostController;
+                host.ShowInitialFindAClass();
             }
 
             return base.OnOptionsItemSelected(item);
@@ -100,11 +100,11 @@ namespace QuareDor.Controllers.Customer.Classes
 			lv_Sessions.ItemClick += (sender, e) =>
 			{
                 var adapter = (sender as ListView).Adapter as Widget.Customer.Adapters.BookingsAdapter;
-                var lr = adapter.GetRowItemAtPosition(e.Position);
+                var rowItem = adapter.GetRowItemAtPosition(e.Position);
                 // Only rows of type Item open details; other row types are ignored.
-                if (lr != null && lr.Type == ListRowType.Item)
+                if (rowItem != null && rowItem.Type == ListRowType.Item)
                 {
-                    var item = lr.RowData;
+                    var item = rowItem.RowData;
                     Bundle extras = new Bundle();
                     // ClassDetailController reads this key to find the session, so the string has
                     // to match there.
@@ -120,8 +120,8 @@ namespace QuareDor.Controllers.Customer.Classes
             var findAClass = FindButton(Resource.Id.fragment_customer_classes_bookings_upcoming_NoRes_Button);
             findAClass.Click += delegate
             {
-                var act = Activity as CustomerHostController;
-                act.ShowInitialFindAClass();
+                var host = Activity as CustomerHostController;
+                host.ShowInitialFindAClass();
             };
             _notificationBar = FindNotificationBar(Resource.Id.fragment_customer_classes_bookings_NotificationBar);
         }
@@ -141,26 +141,26 @@ namespace QuareDor.Controllers.Customer.Classes
 
             // TaskScheduler.FromCurrentSynchronizationContext runs the continuation on the UI
             // thread, which the view updates below need.
-            DortebexApplication.Customer.Bookings.GetBookings(_currentDate, _currentDate.AddYears(1)).ContinueWith(a =>
+            DortebexApplication.Customer.Bookings.GetBookings(_currentDate, _currentDate.AddYears(1)).ContinueWith(task =>
             {
                 HideLoading();
 
-                // a.Exception is an AggregateException, so HandleException gets a wrapper rather
+                // task.Exception is an AggregateException, so HandleException gets a wrapper rather
                 // than the inner error.
-                if (a.Exception == null)
+                if (task.Exception == null)
                 {
-                    Success(a.Result);
+                    Success(task.Result);
                 }
                 else
                 {
-                    HandleException(a.Exception);
+                    HandleException(task.Exception);
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        private void Success(IList<Booking> sessions)
+        private void Success(IList<Booking> bookings)
         {
-            _sessions = sessions;
+            _bookings = bookings;
             if (string.IsNullOrWhiteSpace(NOTIFICATION_MESSAGE) == false)
             {
                 _notificationBar.SetMessage(NOTIFICATION_MESSAGE);
@@ -173,7 +173,7 @@ namespace QuareDor.Controllers.Customer.Classes
             }
             // An empty result shows the panel with the find-a-class button instead of an empty
             // list.
-            if (_sessions.Count > 0)
+            if (_bookings.Count > 0)
                 SetBookings();
             else
                 SetNoBookings();
@@ -185,7 +185,7 @@ namespace QuareDor.Controllers.Customer.Classes
             ListView lv_Sessions = FindListView(Resource.Id.fragment_customer_classes_bookings_upcoming_listview);
             // A new adapter is built from a copy of the array on every load, so the list shows
             // only the latest fetch.
-            lv_Sessions.Adapter = new Widget.Customer.Adapters.BookingsAdapter(Activity, _sessions.ToArray());
+            lv_Sessions.Adapter = new Widget.Customer.Adapters.BookingsAdapter(Activity, _bookings.ToArray());
             lv_Sessions.Visibility = ViewStates.Visible;
             LinearLayout linNoRes = FindLinearLayout(Resource.Id.fragment_customer_classes_bookings_upcoming_NoRes);
             linNoRes.Visibility = ViewStates.Gone;
