@@ -198,8 +198,8 @@ namespace QuareDor.Controllers.Customer.Classes
             var dateTextView = this.FindViewById<TextView>(Resource.Id.ClassDetail_TextView_Date);
             dateTextView.Text = Strings.GetDateString(session.Start, includeDay: true);
 
-            var textView = this.FindViewById<TextView>(Resource.Id.ClassDetail_TextView_LocationInstructor);
-            textView.Text = Strings.GetLocationAndInstructor(session);
+            var locationInstructorTextView = this.FindViewById<TextView>(Resource.Id.ClassDetail_TextView_LocationInstructor);
+            locationInstructorTextView.Text = Strings.GetLocationAndInstructor(session);
 
             //Message (if available)
             var messageContainer = this.FindRelativeLayout(Resource.Id.ClassDetail_Layout_Message);
@@ -364,8 +364,8 @@ namespace QuareDor.Controllers.Customer.Classes
 
         private void RenderCancelled(Session session)
         {
-            var isCancelled = this.FindTextView(Resource.Id.ClassDetail_TextView_IsCancelled);
-            isCancelled.Visibility = Android.Views.ViewStates.Visible;
+            var cancelledTextView = this.FindTextView(Resource.Id.ClassDetail_TextView_IsCancelled);
+            cancelledTextView.Visibility = Android.Views.ViewStates.Visible;
         }
 
         /// <summary>
@@ -374,8 +374,8 @@ namespace QuareDor.Controllers.Customer.Classes
         /// </summary>
         private void RenderBookable(Session session)
         {
-            var optionsButton = (session.OnlinePayment && session.Price > 0) ? this.FindButton(Resource.Id.ClassDetail_Button_BookWithPayment) : this.FindButton(Resource.Id.ClassDetail_Button_Book);
-            optionsButton.Visibility = Android.Views.ViewStates.Visible;
+            var bookButton = (session.OnlinePayment && session.Price > 0) ? this.FindButton(Resource.Id.ClassDetail_Button_BookWithPayment) : this.FindButton(Resource.Id.ClassDetail_Button_Book);
+            bookButton.Visibility = Android.Views.ViewStates.Visible;
         }
 
         private void RenderLimitedAvailability(Session session)
@@ -383,8 +383,8 @@ namespace QuareDor.Controllers.Customer.Classes
             _notificationBar.SetMessage(string.Format("Hurry only {0} spaces left!", session.TotalSpacesAvailable - session.AttendeeCount));
             _notificationBar.Show();
 
-            var optionsButton = (session.OnlinePayment && session.Price > 0) ? this.FindButton(Resource.Id.ClassDetail_Button_BookWithPayment) : this.FindButton(Resource.Id.ClassDetail_Button_Book);
-            optionsButton.Visibility = Android.Views.ViewStates.Visible;
+            var bookButton = (session.OnlinePayment && session.Price > 0) ? this.FindButton(Resource.Id.ClassDetail_Button_BookWithPayment) : this.FindButton(Resource.Id.ClassDetail_Button_Book);
+            bookButton.Visibility = Android.Views.ViewStates.Visible;
         }
 
         private void RenderReserveList(Session session)
@@ -494,15 +494,15 @@ namespace QuareDor.Controllers.Customer.Classes
 
                 //Query
                 DortebexApp.Customer.Bookings.CancelBooking(_booking.Id)
-                    .ContinueWith(a =>
+                    .ContinueWith(task =>
                     {
                         this.HideLoading();
 
-                        if (a.Exception == null)
+                        if (task.Exception == null)
                         {
                             // A call that succeeds but does not return Cancelled status is
                             // reported as a failure and leaves the user on this screen.
-                            if (a.Result.Status == BookingTypes.Cancelled)
+                            if (task.Result.Status == BookingTypes.Cancelled)
                             {
                                 this.GoToBookings("Ok thanks for cancelling");
                             }
@@ -513,7 +513,7 @@ namespace QuareDor.Controllers.Customer.Classes
                         }
                         else
                         {
-                            this.HandleException(a.Exception);
+                            this.HandleException(task.Exception);
                         }
 
                     }, TaskScheduler.FromCurrentSynchronizationContext());
