@@ -96,17 +96,17 @@ namespace QuareDor.Controllers.Customer.Classes
             if (!string.IsNullOrWhiteSpace(_sessionID))
             {
                 DortebexApp.Customer.Classes.GetMessages(_sessionID)
-                    .ContinueWith(a =>
+                    .ContinueWith(task =>
                     {
                         this.HideLoading();
 
-                        if (a.Exception == null)
+                        if (task.Exception == null)
                         {
                             // Count() on an IList uses its Count property, so the list is not
                             // enumerated.
-                            if (a.Result != null && a.Result.Count() > 0)
+                            if (task.Result != null && task.Result.Count() > 0)
                             {
-                                this.RenderResults(a.Result);
+                                this.RenderResults(task.Result);
                             }
                             else
                             {
@@ -115,7 +115,7 @@ namespace QuareDor.Controllers.Customer.Classes
                         }
                         else
                         {
-                            this.HandleException(a.Exception);
+                            this.HandleException(task.Exception);
                         }
 
                     }, TaskScheduler.FromCurrentSynchronizationContext());

@@ -52,19 +52,19 @@ namespace QuareDor.Controllers.Customer.Notifications
         void LoadNotifications()
         {
             ShowLoading();
-            DortebexApplication.Customer.Notifications.GetNotifications().ContinueWith(a =>
+            DortebexApplication.Customer.Notifications.GetNotifications().ContinueWith(task =>
             {
                 HideLoading();
-                if (a.Exception != null)
+                if (task.Exception != null)
                 {
-                    HandleException(a.Exception);
+                    HandleException(task.Exception);
                     return;
                 }
 
                 var list = FindListView(Resource.Id.notifications_list);
-                list.Adapter = new NotificationsAdapter(Activity, a.Result.ToArray());
-                list.Visibility = a.Result.Count > 0 ? ViewStates.Visible : ViewStates.Gone;
-                FindTextView(Resource.Id.notifications_empty).Visibility = a.Result.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
+                list.Adapter = new NotificationsAdapter(Activity, task.Result.ToArray());
+                list.Visibility = task.Result.Count > 0 ? ViewStates.Visible : ViewStates.Gone;
+                FindTextView(Resource.Id.notifications_empty).Visibility = task.Result.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }

@@ -39,12 +39,12 @@ namespace QuareDor.Controllers.Customer.Settings.Profile
                 ShowLoading("Updating your password");
                 // Runs on the UI thread through the synchronization context scheduler, because the
                 // handler closes the screen or shows alerts.
-                DortebexApp.Customer.Accounts.ChangePasswordAsync(_txtOldPassword.Text, _txtPassword1.Text).ContinueWith((Task<bool> a) => 
+                DortebexApp.Customer.Accounts.ChangePasswordAsync(_txtOldPassword.Text, _txtPassword1.Text).ContinueWith((Task<bool> task) => 
                 {
                     HideLoading();
-                    if(a.Exception == null)
+                    if(task.Exception == null)
                     {
-                        if(a.Result)
+                        if(task.Result)
                         {
                             Finish();
                         }
@@ -57,13 +57,13 @@ namespace QuareDor.Controllers.Customer.Settings.Profile
                     {
                         // The exception is an AggregateException, so the service error is found on
                         // InnerException.
-                        if(a.Exception.InnerException is ServiceException)
+                        if(task.Exception.InnerException is ServiceException)
                         {
-                            HandleError(a.Exception.InnerException as ServiceException);
+                            HandleError(task.Exception.InnerException as ServiceException);
                         }
                         else
                         {
-                            HandleException(a.Exception, true);
+                            HandleException(task.Exception, true);
                         }
                     }
                 },
