@@ -71,7 +71,7 @@ namespace QuareDor.Controllers.Customer.Classes
             if (extras != null)
             {
                 // Without this key _session stays null and every button tap fails inside
-                // GetLocationInformaiton, where the exception lands in the handler's catch block.
+                // GetLocationInformation, where the exception lands in the handler's catch block.
                 if (extras.ContainsKey("QuareDor.Controllers.Customer.Classes.ClassDetailsMoreInformationInformation.Session"))
                     _session = extras.GetDataObject<Session>("QuareDor.Controllers.Customer.Classes.ClassDetailsMoreInformationInformation.Session");
             }
@@ -113,7 +113,7 @@ namespace QuareDor.Controllers.Customer.Classes
             try
             {
                 ShowLoading("Getting link...");
-                var virtualConnection = await GetLocationInformaiton();
+                var virtualConnection = await GetLocationInformation();
                 // The loading indicator is hidden before the share sheet opens, so it does not
                 // stay up while the system share sheet is showing.
                 HideLoading();
@@ -140,7 +140,7 @@ namespace QuareDor.Controllers.Customer.Classes
             try
             {
                 ShowLoading("Getting link...");
-                var virtualConnection = await GetLocationInformaiton();
+                var virtualConnection = await GetLocationInformation();
                 // Here HideLoading comes after the clipboard write, so the indicator covers both
                 // the connect call and the copy; a failure in either one goes to the catch block.
                 await Clipboard.SetTextAsync(virtualConnection.WebUrl);
@@ -167,7 +167,7 @@ namespace QuareDor.Controllers.Customer.Classes
             try
             {
                 ShowLoading("Connecting...");
-                var virtualConnection = await GetLocationInformaiton();
+                var virtualConnection = await GetLocationInformation();
                 HideLoading();
                // External launch mode hands the link to the device's default browser or app rather
                // than an in-app browser tab.
@@ -186,12 +186,10 @@ namespace QuareDor.Controllers.Customer.Classes
          /// A new service is built per call and the connection is requested for the current
          /// _session.Id; _session must be set by PopulateFromExtras first.
          /// </summary>
-         private async Task<VirtualClassConnection> GetLocationInformaiton()
+         private async Task<VirtualClassConnection> GetLocationInformation()
         {
-            var srv = new ProviderLocationsService(DortebexApp.Storage);
-            var virtualLoc = await srv.ConnectAsync(_session.Id);
-
-            return virtualLoc;
+            var locationsService = new ProviderLocationsService(DortebexApp.Storage);
+            return await locationsService.ConnectAsync(_session.Id);
         }
     }
 }
