@@ -57,14 +57,14 @@ namespace QuareDor.Controllers.Customer.FindClass
 
         void FindNearMe()
         {
-            var location = DortebexApplication.CurrentLocationServiceShared;
-            if (!location.CanUseLocation())
+            var locationService = DortebexApplication.CurrentLocationServiceShared;
+            if (!locationService.CanUseLocation())
             {
                 ShowAlert("Location", "Your location is not available.");
                 return;
             }
 
-            location.GetCurrentLocation(
+            locationService.GetCurrentLocation(
                 found => Activity?.RunOnUiThread(async () => await ShowCompanies("Near me", () => DortebexApplication.Customer.Classes.GetCompaniesByLocation(found.Latitude, found.Longitude).ContinueWith(t => t.Result.Results))),
                 error => Activity?.RunOnUiThread(() => HandleException(error)));
         }

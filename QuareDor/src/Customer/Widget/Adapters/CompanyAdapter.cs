@@ -55,10 +55,10 @@ namespace QuareDor.Customer.Widget.Adapters
             TextView itemName = view.FindViewById<TextView>(Resource.Id.txtRowClientName);
             TextView itemDescription = view.FindViewById<TextView>(Resource.Id.txtRowClientAdress);
             AsyncImageView itemImage = view.FindViewById<AsyncImageView>(Resource.Id.imgRowClient);
-            var iCompany = _items[position];
-            itemName.Text = iCompany.Name;
-            itemDescription.Text = iCompany.Location?.Address;
-            itemImage.LoadImageFromURL(iCompany.LogoUrl);
+            var company = _items[position];
+            itemName.Text = company.Name;
+            itemDescription.Text = company.Location?.Address;
+            itemImage.LoadImageFromURL(company.LogoUrl);
             return view;
         }
     }

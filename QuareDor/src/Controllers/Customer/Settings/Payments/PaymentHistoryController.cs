@@ -62,18 +62,18 @@ namespace QuareDor.Controllers.Customer.Settings.Payments
             _hasMore = false;
             try
             {
-                var pymts = await DortebexApp.Customer.Accounts.GetPayments(_last, perPage);
-                if (pymts.Any())
+                var payments = await DortebexApp.Customer.Accounts.GetPayments(_last, perPage);
+                if (payments.Any())
                 {
-                    _last = pymts.Last().Id;
-                    _listAdapter.AppendData(pymts);
+                    _last = payments.Last().Id;
+                    _listAdapter.AppendData(payments);
                     _listAdapter.NotifyDataSetChanged();
                     _list.Visibility = ViewStates.Visible;
                 }
 
                 // A full page of 10 suggests there may be more, so an exact multiple costs one
                 // extra request that comes back empty.
-                _hasMore = pymts.Count() == perPage;
+                _hasMore = payments.Count() == perPage;
             }
             catch(Exception ex)
             {
