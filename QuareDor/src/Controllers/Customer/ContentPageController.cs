@@ -44,12 +44,12 @@ namespace QuareDor.Controllers.Customer
 		{
             if(_pageType != null)
             {
-                var t = System.Type.GetType(_pageType);
+                var type = System.Type.GetType(_pageType);
                 // The type found must be a ContentPage; the page is shown as a support fragment in
                 // this activity.
-                var f = (System.Activator.CreateInstance(t, _args) as ContentPage).CreateSupportFragment(this);
+                var fragment = (System.Activator.CreateInstance(type, _args) as ContentPage).CreateSupportFragment(this);
 
-                SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, f).Commit();
+                SupportFragmentManager.BeginTransaction().Replace(Resource.Id.frame, fragment).Commit();
             }
 		}
 	}

@@ -128,8 +128,7 @@ namespace QuareDor.Controllers.Customer
         {
             base.SetUI();
             var txtVersion = FindTextView(Resource.Id.txtVersion);
-            var manager = PackageManager;
-            var info = manager.GetPackageInfo(this.PackageName, 0);
+            var info = PackageManager.GetPackageInfo(this.PackageName, 0);
 
             // The build label is only added when the app settings provide one, for example "v1.2
             // (34) [beta]".
@@ -163,15 +162,15 @@ namespace QuareDor.Controllers.Customer
                 layoutMenuDrawer.CloseDrawers();
                 return;
             }
-            var t = SupportFragmentManager.BeginTransaction();
+            var transaction = SupportFragmentManager.BeginTransaction();
             if (fragmentCurrent != null)
             {
-                t.Remove(fragmentCurrent);
+                transaction.Remove(fragmentCurrent);
             }
             // Fragment instances are created once in OnCreate and reused, so a fragment keeps its
             // fields between visits but gets its view rebuilt.
-            t.Add(Resource.Id.fragmentContainer, fragment, "currentFragment");
-            t.Commit();
+            transaction.Add(Resource.Id.fragmentContainer, fragment, "currentFragment");
+            transaction.Commit();
 
             fragmentCurrent = fragment;
 
