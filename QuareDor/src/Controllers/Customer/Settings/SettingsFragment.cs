@@ -10,8 +10,7 @@ namespace QuareDor.Controllers.Customer.Settings
     {
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.fragment_menu_settings, container, false);
-            return view;
+            return inflater.Inflate(Resource.Layout.fragment_menu_settings, container, false);
         }
 
         protected override void SetUI()
@@ -21,13 +20,13 @@ namespace QuareDor.Controllers.Customer.Settings
             SetTitle("Settings");
 
             // The same local variable is reused for the payment history button below.
-            var btnProfile = FindActionButton(Resource.Id.btnProfile);
-            btnProfile.SetContent("Profile", Resource.Drawable.icon_varify);
-            btnProfile.Click += Profile_Click;
+            var actionButton = FindActionButton(Resource.Id.btnProfile);
+            actionButton.SetContent("Profile", Resource.Drawable.icon_varify);
+            actionButton.Click += Profile_Click;
 
-            btnProfile = FindActionButton(Resource.Id.btnPaymentHistory);
-            btnProfile.SetContent("Payment History", Resource.Drawable.icon_star);
-            btnProfile.Click += PaymentHistory_Click;
+            actionButton = FindActionButton(Resource.Id.btnPaymentHistory);
+            actionButton.SetContent("Payment History", Resource.Drawable.icon_star);
+            actionButton.Click += PaymentHistory_Click;
         }
 
         private void Profile_Click(object sender, EventArgs e)

@@ -48,18 +48,18 @@ namespace QuareDor.Controllers.Shared.Start.Register
             _textDescription = FindTextView(Resource.Id.text_description);
             _textDescription.Text = TEXT_MEMBER;
 
-            Button button_member = FindButton(Resource.Id.button_member);
+            Button segmentButton = FindButton(Resource.Id.button_member);
 
-            button_member.SetBackgroundResource(Resource.Drawable.segment_item_selected);
-            button_member.SetTextColor(ColourUtils.GetColor(this, Resource.Color.Background));
-            button_member.Tag = Tag_SegmentItem_Find;
-            button_member.Click += ButtonAccountType_Click;
+            segmentButton.SetBackgroundResource(Resource.Drawable.segment_item_selected);
+            segmentButton.SetTextColor(ColourUtils.GetColor(this, Resource.Color.Background));
+            segmentButton.Tag = Tag_SegmentItem_Find;
+            segmentButton.Click += ButtonAccountType_Click;
 
             // The same local variable is reused for the manager button, which gets only a tag and
             // a click handler. Its unselected look comes from the layout.
-            button_member = FindButton(Resource.Id.button_manager);
-            button_member.Tag = Tag_SegmentItem_Manage;
-            button_member.Click += ButtonAccountType_Click;
+            segmentButton = FindButton(Resource.Id.button_manager);
+            segmentButton.Tag = Tag_SegmentItem_Manage;
+            segmentButton.Click += ButtonAccountType_Click;
 
 			TextView button = FindTextView(Resource.Id.next_button);
 			button.Click += Next_Clicked;
@@ -67,12 +67,12 @@ namespace QuareDor.Controllers.Shared.Start.Register
 
         void ButtonAccountType_Click(object sender, EventArgs e)
         {
-            Button b = sender as Button;
+            Button button = sender as Button;
             Button button_member = FindButton(Resource.Id.button_member), button_manager = FindButton(Resource.Id.button_manager);
 
             // The tag is unboxed to int here, so any button clicked must carry an int tag or the
             // cast throws.
-            if ((int)b.Tag == Tag_SegmentItem_Find)
+            if ((int)button.Tag == Tag_SegmentItem_Find)
             {
                 button_member.SetBackgroundResource(Resource.Drawable.segment_item_selected);
                 button_member.SetTextColor(ColourUtils.GetColor(this, Resource.Color.Background));
@@ -84,7 +84,7 @@ namespace QuareDor.Controllers.Shared.Start.Register
                 _creatingManagerAccount = false;
             }
 
-            else if ((int)b.Tag == Tag_SegmentItem_Manage)
+            else if ((int)button.Tag == Tag_SegmentItem_Manage)
             {
                 button_member.SetBackgroundColor(ColourUtils.GetColor(this, Resource.Color.White));
                 button_member.SetTextColor(ColourUtils.GetColor(this, Resource.Color.PrimaryText));
