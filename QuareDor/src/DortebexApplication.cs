@@ -36,7 +36,7 @@ namespace QuareDor
         private IPushNotificationService _pushNotificationService;
         private CustomerServices _customerService;
         private ManagerServices _managerService;
-        private StripeService _stripeSevice;
+        private StripeService _stripeService;
         /// <summary>
         /// Must match the channel created in CreateNotificationChannel; on API 26 and later,
         /// notifications posted to an uncreated channel are not shown.
@@ -163,7 +163,7 @@ namespace QuareDor
             _managerService = new ManagerServices(Storage, _pushNotificationService);
             // The Forms pages reach the customer services through this locator.
             TelraZo.Services.Default.Initialise(Storage, _pushNotificationService);
-            _stripeSevice = new StripeService();
+            _stripeService = new StripeService();
 
             // Crash reporting starts after the services are built, so a failure while building
             // them is not reported through App Center.
@@ -259,7 +259,7 @@ namespace QuareDor
         {
             get
             {
-                return _stripeSevice;
+                return _stripeService;
             }
         }
 
