@@ -348,17 +348,17 @@ namespace QuareDor.Controllers.Customer
         protected void SignOut()
         {
             ShowLoading();
-            DortebexApp.Customer.Accounts.Logout().ContinueWith (r =>
+            DortebexApp.Customer.Accounts.Logout().ContinueWith (task =>
             {
                 HideLoading();
-                if (r.Exception == null)
+                if (task.Exception == null)
                 {
-                    if (r.Result)
+                    if (task.Result)
                         LaunchActivity(typeof(SyncController), ActivityFlags.ClearTask | ActivityFlags.NewTask);
                 }
                 else
                 {
-                    HandleException(r.Exception, true);
+                    HandleException(task.Exception, true);
                 }
             },
             TaskScheduler.FromCurrentSynchronizationContext());
