@@ -33,19 +33,19 @@ namespace QuareDor.Controllers.Shared
             base.SetUI();
             SetTitle("Find Location");
 
-            var text = FindEditTextWithIcon(Resource.Id.find_location_text);
-            text.Hint = "Address or place";
-            text.SetImage(Resource.Drawable.pin);
+            var searchText = FindEditTextWithIcon(Resource.Id.find_location_text);
+            searchText.Hint = "Address or place";
+            searchText.SetImage(Resource.Drawable.pin);
 
             var results = FindListView(Resource.Id.find_location_results);
             FindButton(Resource.Id.find_location_search).Click += (sender, e) =>
             {
-                if (string.IsNullOrWhiteSpace(text.Text))
+                if (string.IsNullOrWhiteSpace(searchText.Text))
                     return;
                 HideKeyboard();
                 try
                 {
-                    results.Adapter = new LocationAdapter(this, new Geocoder(this).GetFromLocationName(text.Text.Trim(), 5).ToArray());
+                    results.Adapter = new LocationAdapter(this, new Geocoder(this).GetFromLocationName(searchText.Text.Trim(), 5).ToArray());
                 }
                 catch (Exception ex)
                 {
