@@ -53,11 +53,11 @@ namespace QuareDor.Customer.Widget.Adapters
             }
 
             TextView itemName = view.FindViewById<TextView>(Resource.Id.txtRowClientName);
-            TextView itemDescription = view.FindViewById<TextView>(Resource.Id.txtRowClientAdress);
+            TextView itemAddress = view.FindViewById<TextView>(Resource.Id.txtRowClientAdress);
             AsyncImageView itemImage = view.FindViewById<AsyncImageView>(Resource.Id.imgRowClient);
             var company = _items[position];
             itemName.Text = company.Name;
-            itemDescription.Text = company.Location?.Address;
+            itemAddress.Text = company.Location?.Address;
             itemImage.LoadImageFromURL(company.LogoUrl);
             return view;
         }
