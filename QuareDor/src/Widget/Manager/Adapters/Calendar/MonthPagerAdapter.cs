@@ -14,10 +14,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
     /// </summary>
     public class MonthPagerAdapter : PagerAdapter
     {
-        public delegate void WeekPagerEventHandler(object sender, DateEventArgs args);
+        public delegate void MonthPagerEventHandler(object sender, DateEventArgs args);
 
-        public event WeekPagerEventHandler OnMonthChanged;
-        public event WeekPagerEventHandler OnMonthSelected;
+        public event MonthPagerEventHandler OnMonthChanged;
+        public event MonthPagerEventHandler OnMonthSelected;
 
         int _currentPosition = 0;
 
@@ -25,15 +25,15 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
         ViewPager _pager;
 
         DateTime _currentDate;
-        DateTime _initalMonth;
+        DateTime _initialMonth;
 
-        public MonthPagerAdapter(Context context, DateTime startWeekDate, ViewPager pager)
+        public MonthPagerAdapter(Context context, DateTime startMonthDate, ViewPager pager)
         {
             _context = context;
             _pager = pager;
 
-            _currentDate = startWeekDate;
-            _initalMonth = startWeekDate;
+            _currentDate = startMonthDate;
+            _initialMonth = startMonthDate;
             Init();
         }
 
@@ -117,7 +117,7 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
             // Example: position int.MaxValue / 2 + 3 gives difference 3, i.e. three months after
             // the initial month.
             int difference = position - (int.MaxValue / 2);
-            DateTime monthDate = _initalMonth.AddMonths(difference);
+            DateTime monthDate = _initialMonth.AddMonths(difference);
 
             view = new MonthView(_context);
             view.SetMonth(monthDate);
