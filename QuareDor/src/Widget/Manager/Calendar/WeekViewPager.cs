@@ -131,7 +131,7 @@ namespace QuareDor.Widget.Manager.Calendar
             this.Adapter = _adapter;
             // Starts at the middle of the int range (int.MaxValue / 2) so the user can page far
             // both ways from the starting week.
-            SetCurrentItem(1073741823, false);
+            SetCurrentItem(int.MaxValue / 2, false);
         }
 
         public void SetAssociatedMonthPager(MonthPagerLayout pager)
