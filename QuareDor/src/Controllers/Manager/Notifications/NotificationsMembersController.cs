@@ -126,7 +126,7 @@ namespace QuareDor.Controllers.Manager.Notifications
         void MemberRequest_Approve(object sender, MemberRequestEventArgs e)
         {
             this.DortebexApplication.Manager.Accounts
-                .AcceptNewMemberRequest(e.Notification)
+                .AcceptNewMemberRequest(e.Connection)
                 .ContinueWith((accept) =>
                 {
 
@@ -151,7 +151,7 @@ namespace QuareDor.Controllers.Manager.Notifications
         void MemberRequest_Deny(object sender, MemberRequestEventArgs e)
         {
             this.DortebexApplication.Manager.Accounts
-                .DenyNewMemberRequest(e.Notification)
+                .DenyNewMemberRequest(e.Connection)
                 .ContinueWith((ignore) =>
                 {
 

@@ -18,14 +18,14 @@ namespace QuareDor.Widget.Manager.Adapters
     /// </summary>
     public class MemberRequestEventArgs : EventArgs
     {
-        public Connection _notification;
+        public Connection _connection;
 
-        public MemberRequestEventArgs(Connection notification)
+        public MemberRequestEventArgs(Connection connection)
         {
-            _notification = notification;
+            _connection = connection;
         }
 
-        public Connection Notification { get => _notification; }
+        public Connection Connection { get => _connection; }
     }
 
     /// <summary>
@@ -40,14 +40,14 @@ namespace QuareDor.Widget.Manager.Adapters
         private Activity _context;
         private IList<ListRowItem<Connection>> _items;
 
-        public MemberRequestsAdapter(Activity context, Connection[] accounts) : base()
+        public MemberRequestsAdapter(Activity context, Connection[] connections) : base()
         {
             _context = context;
 
             _items = new List<ListRowItem<Connection>>();
-            foreach (var acc in accounts)
+            foreach (var connection in connections)
             {
-                _items.Add(new ListRowItem<Connection>(acc));
+                _items.Add(new ListRowItem<Connection>(connection));
             }
         }
 
