@@ -30,14 +30,14 @@ namespace QuareDor.Widget.Manager.Adapters
 
         public AttendeeAdapter(
             Activity context,
-            MelveDor.Client.v1.Model.Booking[] accounts)
+            MelveDor.Client.v1.Model.Booking[] bookings)
             : base()
         {
             _context = context;
 
             _items = new List<ListRowItem<MelveDor.Client.v1.Model.Booking>>();
-            foreach (MelveDor.Client.v1.Model.Booking account in accounts)
-                _items.Add(new ListRowItem<MelveDor.Client.v1.Model.Booking>(account));
+            foreach (MelveDor.Client.v1.Model.Booking booking in bookings)
+                _items.Add(new ListRowItem<MelveDor.Client.v1.Model.Booking>(booking));
         }
 
         /// <summary>
@@ -115,10 +115,10 @@ namespace QuareDor.Widget.Manager.Adapters
         public MelveDor.Client.v1.Model.Booking Booking { get; private set; }
         public int Index { get; private set; }
 
-        public AttendeeEventArgs(MelveDor.Client.v1.Model.Booking bkn, int idx)
+        public AttendeeEventArgs(MelveDor.Client.v1.Model.Booking booking, int index)
         {
-            Booking = bkn;
-            Index = idx;
+            Booking = booking;
+            Index = index;
         }
     }
 }

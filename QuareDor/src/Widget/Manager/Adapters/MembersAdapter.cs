@@ -24,7 +24,7 @@ namespace QuareDor.Widget.Manager.Adapters
         private IList<string> _letters;
         private IList<ListRowItem<string, Connection>> _items;
 
-        public MembersAdapter(Activity context, Connection[] accounts) : base()
+        public MembersAdapter(Activity context, Connection[] connections) : base()
         {
             _context = context;
 
@@ -34,17 +34,17 @@ namespace QuareDor.Widget.Manager.Adapters
             // Input is not sorted here, so a letter appearing again later gets no second header
             // and its members sit under the earlier letter's group unless callers pass sorted
             // data.
-            foreach (var account in accounts)
+            foreach (var connection in connections)
             {
                 // Upper-casing merges "a" and "A" under one header; an empty last name throws.
-                string first = account.Account.LastName.Substring(0, 1).ToUpper();
+                string first = connection.Account.LastName.Substring(0, 1).ToUpper();
                 if (!_letters.Contains(first))
                 {
                     _letters.Add(first);
                     _items.Add(new ListRowItem<string, Connection>(first));
                 }
 
-                _items.Add(new ListRowItem<string, Connection>(account));
+                _items.Add(new ListRowItem<string, Connection>(connection));
             }
         }
 

@@ -22,15 +22,15 @@ namespace QuareDor.Widget.Manager.Adapters
 
         private IList<ListRowItem<Booking>> _items;
 
-        public MembersListAdapter(Activity context, Booking[] accounts) : base()
+        public MembersListAdapter(Activity context, Booking[] bookings) : base()
         {
             _context = context;
 
             _items = new List<ListRowItem<Booking>>();
             
-            foreach (var account in accounts)
+            foreach (var booking in bookings)
             {
-                _items.Add(new ListRowItem<Booking>(account));
+                _items.Add(new ListRowItem<Booking>(booking));
             }
         }
 

@@ -22,15 +22,15 @@ namespace QuareDor.Widget.Manager.Adapters
 
         private IList<ListRowItem<Notification>> _items;
 
-        public NoticesAdapter(Activity context, Notification[] accounts) : base()
+        public NoticesAdapter(Activity context, Notification[] notifications) : base()
         {
             _context = context;
 
             _items = new List<ListRowItem<Notification>>();
 
-            foreach (var acc in accounts)
+            foreach (var notification in notifications)
             {
-                _items.Add(new ListRowItem<Notification>(acc));
+                _items.Add(new ListRowItem<Notification>(notification));
             }
         }
 

@@ -25,9 +25,9 @@ namespace QuareDor.Widget.Manager.Adapters
 
             // Replaces whatever list the base may hold with the sessions passed in.
             _items = new List<ListRowItem<Session>>();
-            foreach (var account in items)
+            foreach (var session in items)
             {
-                _items.Add(new ListRowItem<Session>(account));
+                _items.Add(new ListRowItem<Session>(session));
             }
         }
 
