@@ -33,9 +33,9 @@ namespace QuareDor.Widget.Manager.Adapters
 
             // Sorting first, by ordinal so that case is never interleaved, makes each initial's rows
             // contiguous, so one header per letter lands directly above its group.
-            var array = items.OrderBy(x => x.Account.LastName, StringComparer.Ordinal).ToArray();
+            var sorted = items.OrderBy(x => x.Account.LastName, StringComparer.Ordinal).ToArray();
 
-            foreach (var item in array)
+            foreach (var item in sorted)
             {
                 // Every connection needs a non-empty last name; the initial is kept with its case
                 // as given, so "a" and "A" get separate headers.
