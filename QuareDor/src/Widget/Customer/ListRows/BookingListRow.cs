@@ -20,30 +20,30 @@ namespace QuareDor.Widget.Customer.ListRows
 
         public void SetContent(object content)
         {
-            MelveDor.Client.v1.Model.Booking bkn = (MelveDor.Client.v1.Model.Booking)content;
+            MelveDor.Client.v1.Model.Booking booking = (MelveDor.Client.v1.Model.Booking)content;
 
             TextView txtView;
             // class name
             txtView = FindViewById<TextView>(Resource.Id.class_name);
-            txtView.Text = bkn.Session.Name;
+            txtView.Text = booking.Session.Name;
 
             // session time
             txtView = FindViewById<TextView>(Resource.Id.class_time);
-            txtView.Text = TelraZo.UI.Strings.GetTimeString(bkn.Session.Start);
+            txtView.Text = TelraZo.UI.Strings.GetTimeString(booking.Session.Start);
 
             // session duration
             txtView = FindViewById<TextView>(Resource.Id.class_duration);
-            txtView.Text = TelraZo.UI.Strings.GetDurationString(bkn.Session.Duration, "h", "m");
+            txtView.Text = TelraZo.UI.Strings.GetDurationString(booking.Session.Duration, "h", "m");
 
             // fitness centre name
             txtView = FindViewById<TextView>(Resource.Id.class_club);
-            txtView.Text = bkn.Session.CompanyName;
+            txtView.Text = booking.Session.CompanyName;
 
             // session location
             txtView = FindViewById<TextView>(Resource.Id.class_instructor);
-            txtView.Text = TelraZo.UI.Strings.GetLocationAndInstructor(bkn.Session);
+            txtView.Text = TelraZo.UI.Strings.GetLocationAndInstructor(booking.Session);
 
-            SetBookedStatus(bkn);
+            SetBookedStatus(booking);
         }
 
         /// <summary>

@@ -19,10 +19,10 @@ public class AttendeeRowEventArgs : EventArgs
     public Booking Booking { get; private set; }
     public int RowIndex { get; private set; }
 
-    public AttendeeRowEventArgs(Booking bkn, int idx)
+    public AttendeeRowEventArgs(Booking booking, int rowIndex)
     {
-        Booking = bkn;
-        RowIndex = idx;
+        Booking = booking;
+        RowIndex = rowIndex;
     }
 }
 
