@@ -13,16 +13,16 @@ namespace QuareDor.Widget.Manager
         /// Returns a snapshot of the direct children only; later changes to the group are not
         /// reflected, and an empty group gives an empty list.
         /// </summary>
-        public static IList<View> GetViewChildren(this ViewGroup v)
+        public static IList<View> GetViewChildren(this ViewGroup group)
         {
-            IList<View> storage = new List<View>();
+            IList<View> children = new List<View>();
 
-            for (int i = 0; i < v.ChildCount; i++)
+            for (int i = 0; i < group.ChildCount; i++)
             {
-                storage.Add(v.GetChildAt(i));
+                children.Add(group.GetChildAt(i));
             }
 
-            return storage;
+            return children;
         }
     }
 }

@@ -25,14 +25,14 @@ namespace QuareDor.Widget.Customer.ListRows
 
         public void SetContent(object content)
         {
-            DateTime dtm = (DateTime)content;
+            DateTime date = (DateTime)content;
 
             TextView txtView;
             // day name
             txtView = FindViewById<TextView>(Resource.Id.header_date);
             // The day name uses the current culture, e.g. "Monday, " followed by the date string
             // without the year flag.
-            txtView.Text = string.Format("{0}, {1}", dtm.ToString("dddd"), TelraZo.UI.Strings.GetDateString(dtm, false));
+            txtView.Text = string.Format("{0}, {1}", date.ToString("dddd"), TelraZo.UI.Strings.GetDateString(date, false));
         }
     }
 }

@@ -87,8 +87,8 @@ public class DurationPickerDialog : DialogFragment
         if (!_weeksEnabled)
         {
             _pickerWeeks.Enabled = false;
-            var lw = view.FindViewById<LinearLayout>(Resource.Id.WeeksLabel);
-            lw.Visibility = ViewStates.Gone;
+            var label = view.FindViewById<LinearLayout>(Resource.Id.WeeksLabel);
+            label.Visibility = ViewStates.Gone;
         }
         _pickerDays = view.FindViewById<NumberPicker>(Resource.Id.PickerDays);
         _pickerDays.MaxValue = 7;
@@ -96,8 +96,8 @@ public class DurationPickerDialog : DialogFragment
         if (!_daysEnabled)
         {
             _pickerDays.Enabled = false;
-            var lw = view.FindViewById<LinearLayout>(Resource.Id.DaysLabel);
-            lw.Visibility = ViewStates.Gone;
+            var label = view.FindViewById<LinearLayout>(Resource.Id.DaysLabel);
+            label.Visibility = ViewStates.Gone;
         }
         _pickerHours = view.FindViewById<NumberPicker>(Resource.Id.PickerHours);
         _pickerHours.MaxValue = 23;

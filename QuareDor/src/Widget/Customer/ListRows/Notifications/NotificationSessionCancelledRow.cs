@@ -33,12 +33,12 @@ namespace QuareDor.Widget.Customer.ListRows.Notifications
             txtView.SetText(noti.SessionName, TextView.BufferType.Normal);
 
             // SessionStart is nullable; Value throws if the notification carries no start.
-            string sndInfo = noti.SessionStart.Value.ToString("dddd")
+            string startDay = noti.SessionStart.Value.ToString("dddd")
                  + ", " + Strings.GetDateString(noti.SessionStart.Value, false);
 
             // notification subtitle
             txtView = FindViewById<TextView>(Resource.Id.notification_subtitle);
-            txtView.SetText(sndInfo, TextView.BufferType.Normal);
+            txtView.SetText(startDay, TextView.BufferType.Normal);
         }
     }
 }
