@@ -29,11 +29,11 @@ namespace QuareDor.Widget.Manager.ListRows
             // access throws.
             var connection = (MelveDor.Client.v1.Model.Connection)content;
 
-            var txtFullName = FindViewById<TextView>(Resource.Id.txtFullName);
+            var txtView = FindViewById<TextView>(Resource.Id.txtFullName);
             // Names go into HTML unescaped, so markup characters in a name are rendered as markup.
-            txtFullName.SetHtml(string.Format("{0} <b>{1}</b>", connection.Account.FirstName, connection.Account.LastName));
-            txtFullName = FindViewById<TextView>(Resource.Id.txtEmail);
-            txtFullName.Text = connection.Account.Email;
+            txtView.SetHtml(string.Format("{0} <b>{1}</b>", connection.Account.FirstName, connection.Account.LastName));
+            txtView = FindViewById<TextView>(Resource.Id.txtEmail);
+            txtView.Text = connection.Account.Email;
         }
     }
 }

@@ -32,10 +32,10 @@ namespace QuareDor.Widget.Manager.ListRows
             // Index is shown as given, followed by a dot, for example 3 becomes "3.".
             txtIndex.Text = string.Format("{0}.", item.Index);
 
-            var txtNombre = FindViewById<TextView>(Resource.Id.txtRowManagerMemberEmailFullName);
+            var txtFullName = FindViewById<TextView>(Resource.Id.txtRowManagerMemberEmailFullName);
             // String.Join treats a null name part as empty, so a missing first name leaves a
             // leading space.
-            txtNombre.Text = string.Join(" ", new string[] { item.Account.FirstName, item.Account.LastName });
+            txtFullName.Text = string.Join(" ", new string[] { item.Account.FirstName, item.Account.LastName });
 
             var btnShowDetail = FindViewById<ImageView>(Resource.Id.btnShowDetail);
             btnShowDetail.SetImageResource(Resource.Drawable.ic_edit);

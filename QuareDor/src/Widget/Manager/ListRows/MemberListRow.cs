@@ -27,12 +27,12 @@ namespace QuareDor.Widget.Manager.ListRows
             // Content must be a Connection with a non-null Account.
             var connection = (MelveDor.Client.v1.Model.Connection)content;
 
-            var txtNombre = FindViewById<TextView>(Resource.Id.txtFirstName);
-            txtNombre.Text = connection.Account.FirstName;
-            txtNombre = FindViewById<TextView>(Resource.Id.txtLastName);
-            txtNombre.Text = connection.Account.LastName;
-            txtNombre = FindViewById<TextView>(Resource.Id.txtEmail);
-            txtNombre.Text = connection.Account.Email;
+            var txtView = FindViewById<TextView>(Resource.Id.txtFirstName);
+            txtView.Text = connection.Account.FirstName;
+            txtView = FindViewById<TextView>(Resource.Id.txtLastName);
+            txtView.Text = connection.Account.LastName;
+            txtView = FindViewById<TextView>(Resource.Id.txtEmail);
+            txtView.Text = connection.Account.Email;
         }
     }
 }

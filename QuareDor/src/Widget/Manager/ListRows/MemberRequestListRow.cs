@@ -35,10 +35,10 @@ namespace QuareDor.Widget.Manager.ListRows
         {
             var connection = (MelveDor.Client.v1.Model.Connection)content;
 
-            var txtTop = FindViewById<TextView>(Resource.Id.txtFullName);
-            txtTop.Text = connection.Account.FirstName + " " + connection.Account.LastName;
-            txtTop = FindViewById<TextView>(Resource.Id.txtEmail);
-            txtTop.Text = connection.Account.Email;
+            var txtView = FindViewById<TextView>(Resource.Id.txtFullName);
+            txtView.Text = connection.Account.FirstName + " " + connection.Account.LastName;
+            txtView = FindViewById<TextView>(Resource.Id.txtEmail);
+            txtView.Text = connection.Account.Email;
 
 
             _layoutConfirmation = FindViewById<LinearLayout>(Resource.Id.layoutConfirmations);

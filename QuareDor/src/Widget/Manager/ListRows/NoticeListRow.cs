@@ -34,11 +34,11 @@ public class NoticeListRow : RelativeLayout, IListRow
 
         if (notice != null)
         {
-            var time = FindViewById<TextView>(Resource.Id.NoticeTimeText);
+            var lbl = FindViewById<TextView>(Resource.Id.NoticeTimeText);
             // The time line is the short date and the time of SentOn, joined by a comma.
-            time.Text = Strings.GetDateString(notice.SentOn, false) + ", " + Strings.GetTimeString(notice.SentOn);
-            time = FindViewById<TextView>(Resource.Id.NoticeMessageText);
-            time.Text = notice.Message;
+            lbl.Text = Strings.GetDateString(notice.SentOn, false) + ", " + Strings.GetTimeString(notice.SentOn);
+            lbl = FindViewById<TextView>(Resource.Id.NoticeMessageText);
+            lbl.Text = notice.Message;
 
 
         }

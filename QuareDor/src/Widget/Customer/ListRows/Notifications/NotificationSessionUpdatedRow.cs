@@ -32,13 +32,13 @@ namespace QuareDor.Widget.Customer.ListRows.Notifications
             var ivLogo = FindViewById<AsyncImageView>(Resource.Id.ivLogo);
             ivLogo.LoadImageFromURL(notification.Company.LogoUrl);
 
-            var tvName = FindViewById<TextView>(Resource.Id.tvSessionName);
-            tvName.SetText(notification.SessionName, TextView.BufferType.Normal);
+            var tvText = FindViewById<TextView>(Resource.Id.tvSessionName);
+            tvText.SetText(notification.SessionName, TextView.BufferType.Normal);
 
             // The same variable is reused for the message field; the server-supplied message is
             // shown as it is.
-            tvName = FindViewById<TextView>(Resource.Id.tvMessage);
-            tvName.SetText(notification.Message);
+            tvText = FindViewById<TextView>(Resource.Id.tvMessage);
+            tvText.SetText(notification.Message);
         }
     }
 }

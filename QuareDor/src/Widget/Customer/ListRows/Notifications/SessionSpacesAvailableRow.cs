@@ -32,14 +32,14 @@ namespace QuareDor.Widget.Customer.ListRows.Notifications
             var ivLogo = FindViewById<AsyncImageView>(Resource.Id.ivLogo);
             ivLogo.LoadImageFromURL(notification.Company.LogoUrl);
 
-            var tvName = FindViewById<TextView>(Resource.Id.tvSessionName);
-            tvName.SetText(notification.SessionName, TextView.BufferType.Normal);
+            var tvText = FindViewById<TextView>(Resource.Id.tvSessionName);
+            tvText.SetText(notification.SessionName, TextView.BufferType.Normal);
 
-            tvName = FindViewById<TextView>(Resource.Id.tvMessage);
+            tvText = FindViewById<TextView>(Resource.Id.tvMessage);
             // The message is built locally rather than taken from the notification, e.g. "Spin on
             // Monday 3 June has spaces available", using the current culture's day and month
             // names.
-            tvName.SetText($"{notification.SessionName} on {notification.SessionStart:dddd d MMMM} has spaces available", TextView.BufferType.Normal);
+            tvText.SetText($"{notification.SessionName} on {notification.SessionStart:dddd d MMMM} has spaces available", TextView.BufferType.Normal);
         }
     }
 }
