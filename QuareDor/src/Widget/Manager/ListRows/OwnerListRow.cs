@@ -21,11 +21,11 @@ public class OwnerListRow : RelativeLayout, IListRow
     public void SetContent(Object content)
     {
         // The hard cast throws if the content is not an IndividualEntity.
-        var itm = (IndividualEntity)content;
+        var owner = (IndividualEntity)content;
 
         // The row_owner layout reuses the SessionNameText id for the name label.
         var lbl = FindViewById<TextView>(Resource.Id.SessionNameText);
-        lbl.Text = itm.Firstname + " " + itm.Lastname;
+        lbl.Text = owner.Firstname + " " + owner.Lastname;
     }
 }
 } //namespace

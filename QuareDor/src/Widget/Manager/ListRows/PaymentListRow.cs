@@ -23,24 +23,24 @@ public class PaymentListRow : RelativeLayout, IListRow
     public void SetContent(Object content)
     {
         // Content that is not a PaymentCharge leaves the row unchanged.
-        var itm = content as PaymentCharge;
+        var charge = content as PaymentCharge;
 
-        if (itm != null)
+        if (charge != null)
         {
             var lbl = FindViewById(Resource.Id.PaymentDescText) as TextView;
-            lbl.Text = itm.Description;
+            lbl.Text = charge.Description;
             lbl = FindViewById(Resource.Id.SessionNameText) as TextView;
-            lbl.Text = itm.Payee;
+            lbl.Text = charge.Payee;
             lbl = FindViewById(Resource.Id.NoticeTimeText) as TextView;
             // The line reads day name, short date, four-digit year, then "at" and the time.
-            lbl.Text = string.Format("{0}, {1} {2} at {3}", itm.ChargedOn.ToString("dddd"), Strings.GetDateString(itm.ChargedOn, false),
-                    itm.ChargedOn.ToString("yyyy"), Strings.GetTimeString(itm.ChargedOn));
+            lbl.Text = string.Format("{0}, {1} {2} at {3}", charge.ChargedOn.ToString("dddd"), Strings.GetDateString(charge.ChargedOn, false),
+                    charge.ChargedOn.ToString("yyyy"), Strings.GetTimeString(charge.ChargedOn));
             lbl = FindViewById(Resource.Id.PaymentAmountText) as TextView;
-            lbl.Text = Strings.GetPriceString(itm.Amount, itm.Currency);
+            lbl.Text = Strings.GetPriceString(charge.Amount, charge.Currency);
             // The background is set back to white on every bind, so a row that last showed a
             // refund loses the purple.
             SetBackgroundColor(Resources.GetColor(Resource.Color.white));
-            if (itm.Refunded)
+            if (charge.Refunded)
             {
                 lbl.Text += " (refunded)";
                 SetBackgroundColor(Resources.GetColor(Resource.Color.material_deep_purple_500));

@@ -31,30 +31,30 @@ public class SessionListRow : RelativeLayout, IListRow
     public void SetContent(Object content)
     {
         // The hard cast throws if the content is not a Session.
-        var itm = (Session)content;
+        var session = (Session)content;
 
         var lbl = FindViewById<TextView>(Resource.Id.SessionNameText);
-        lbl.Text = itm.Name;
+        lbl.Text = session.Name;
         lbl = FindViewById<TextView>(Resource.Id.SessionTimeText);
-        lbl.Text = Strings.GetTimeString(itm.Start);
+        lbl.Text = Strings.GetTimeString(session.Start);
         lbl = FindViewById<TextView>(Resource.Id.SessionDurationText);
-        lbl.Text = Strings.GetDurationString(itm.Duration);
+        lbl.Text = Strings.GetDurationString(session.Duration);
 
         lbl = FindViewById<TextView>(Resource.Id.SessionLocationText);
-        lbl.Text = itm.LocationName;
+        lbl.Text = session.LocationName;
         lbl = FindViewById<TextView>(Resource.Id.SessionAttendeesText);
         // For example, 8 attendees, 12 spaces and 2 reserves read "8/12 spaces booked (2 on
         // waiting list)".
-        lbl.Text = string.Format("{0}/{1} spaces booked ({2} on waiting list)", itm.AttendeeCount, itm.TotalSpacesAvailable, itm.ReserveCount);
+        lbl.Text = string.Format("{0}/{1} spaces booked ({2} on waiting list)", session.AttendeeCount, session.TotalSpacesAvailable, session.ReserveCount);
         // A cancelled session hides the booking numbers and its arrow, and shows the cancelled
         // label instead.
-        lbl.Visibility = itm.IsCancelled ? ViewStates.Gone : ViewStates.Visible;
+        lbl.Visibility = session.IsCancelled ? ViewStates.Gone : ViewStates.Visible;
         lbl = FindViewById<TextView>(Resource.Id.SessionCancelledText);
         lbl.Text = "CLASS CANCELLED";
-        lbl.Visibility = itm.IsCancelled ? ViewStates.Visible : ViewStates.Gone;
+        lbl.Visibility = session.IsCancelled ? ViewStates.Visible : ViewStates.Gone;
 
         ArrowImage arrow = FindViewById<ArrowImage>(Resource.Id.RowArrow);
-        arrow.Visibility = itm.IsCancelled ? ViewStates.Gone : ViewStates.Visible;
+        arrow.Visibility = session.IsCancelled ? ViewStates.Gone : ViewStates.Visible;
     }
 }
 
