@@ -62,10 +62,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
                     _pager.Enabled = false;
                     _currentPosition = _pager.CurrentItem;
                     // Pages are found by their Tag, which CreateView sets to the adapter position.
-                    MonthView v = _pager.FindViewWithTag(_currentPosition) as MonthView;
-                    if (v != null && OnMonthChanged != null)
+                    MonthView monthView = _pager.FindViewWithTag(_currentPosition) as MonthView;
+                    if (monthView != null && OnMonthChanged != null)
                     {
-                        OnMonthChanged(this, new DateEventArgs(v.MonthDate));
+                        OnMonthChanged(this, new DateEventArgs(monthView.MonthDate));
                     }
 
                     RenderSelected();
@@ -75,17 +75,17 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
 
         void RenderSelected()
         {
-            foreach (View v in _pager.GetViewChildren())
+            foreach (View child in _pager.GetViewChildren())
             {
                 // Assumes every child carries an int Tag; any other child view would make this
                 // cast throw.
-                if (((int)v.Tag) == _currentPosition)
+                if (((int)child.Tag) == _currentPosition)
                 {
-                    (v as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel_light));
+                    (child as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel_light));
                     continue;
                 }
                 else
-                    (v as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel));
+                    (child as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel));
             }
         }
 
@@ -139,10 +139,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
         {
             // Looks the view up by Tag rather than using objectValue, so only views added by
             // InstantiateItem are removed.
-            MonthView v = _pager.FindViewWithTag(position) as MonthView;
-            if (v != null)
+            MonthView monthView = _pager.FindViewWithTag(position) as MonthView;
+            if (monthView != null)
             {
-                _pager.RemoveView(v);
+                _pager.RemoveView(monthView);
             }
         }
     }

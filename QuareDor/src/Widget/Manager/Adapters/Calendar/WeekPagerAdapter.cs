@@ -66,8 +66,8 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
                     _currentPosition = _pager.CurrentItem;
 
                     // OnWeekChanged fires only when the settled page's view is found by its Tag.
-                    WeekView v = _pager.FindViewWithTag(_currentPosition) as WeekView;
-                    if (v != null && OnWeekChanged != null)
+                    WeekView weekView = _pager.FindViewWithTag(_currentPosition) as WeekView;
+                    if (weekView != null && OnWeekChanged != null)
                     {
                         OnWeekChanged(this, new DateEventArgs(_currentDate));
                     }
@@ -83,15 +83,15 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
         /// </summary>
         void RenderSelected()
         {
-            foreach (View v in _pager.GetViewChildren())
+            foreach (View child in _pager.GetViewChildren())
             {
-                if (((int)v.Tag) == _currentPosition)
+                if (((int)child.Tag) == _currentPosition)
                 {
-                    (v as WeekView).SetSelectedDateForWeek(_currentDate);
+                    (child as WeekView).SetSelectedDateForWeek(_currentDate);
                     continue;
                 }
                 else
-                    (v as WeekView).SetSelectedDateForWeek(null);
+                    (child as WeekView).SetSelectedDateForWeek(null);
             }
         }
 
@@ -156,10 +156,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
 
         public override void DestroyItem(View container, int position, Java.Lang.Object objectValue)
         {
-            var v = _pager.FindViewWithTag(position) as WeekView;
-            if (v != null)
+            var weekView = _pager.FindViewWithTag(position) as WeekView;
+            if (weekView != null)
             {
-                _pager.RemoveView(v);
+                _pager.RemoveView(weekView);
             }
         }
     }
