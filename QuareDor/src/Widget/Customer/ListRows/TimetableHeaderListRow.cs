@@ -29,8 +29,7 @@ namespace QuareDor.Widget.Customer.ListRows
 
 		internal void Init()
 		{
-			var inflater = LayoutInflater.From(Context);
-			inflater.Inflate(Resource.Layout.TimetableHeaderListRow, this);
+			LayoutInflater.From(Context).Inflate(Resource.Layout.TimetableHeaderListRow, this);
 		}
 
 		public void SetContent(object content)

@@ -44,15 +44,13 @@ namespace QuareDor.Widget.Manager.Adapters
             var imageView = new AsyncImageView(_context);
             imageView.LoadImageFromURL(_imageUrls[position]);
 
-            var viewPager = container.JavaCast<ViewPager>();
-            viewPager.AddView(imageView);
+            container.JavaCast<ViewPager>().AddView(imageView);
             return imageView;
         }
 
         public override void DestroyItem(global::Android.Views.View container, int position, Java.Lang.Object view)
         {
-            var viewPager = container.JavaCast<ViewPager>();
-            viewPager.RemoveView(view as global::Android.Views.View);
+            container.JavaCast<ViewPager>().RemoveView(view as global::Android.Views.View);
         }
 
         public override ICharSequence GetPageTitleFormatted(int position)

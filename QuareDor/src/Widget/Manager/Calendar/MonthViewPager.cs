@@ -78,8 +78,7 @@ public class MonthViewPager : ViewPager
     protected override void OnDraw(Android.Graphics.Canvas canvas)
     {
         base.OnDraw(canvas);
-        int width = MeasuredWidth;
-        int left = width / 3;
+        int left = MeasuredWidth / 3;
         SetPadding(left, 0, left, 0);
     }
 
