@@ -14,10 +14,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
     /// </summary>
     public class MonthPagerAdapter : PagerAdapter
     {
-        public delegate void WeekPagerEventHandler(object sender, DateEventArgs args);
+        public delegate void MonthPagerEventHandler(object sender, DateEventArgs args);
 
-        public event WeekPagerEventHandler OnMonthChanged;
-        public event WeekPagerEventHandler OnMonthSelected;
+        public event MonthPagerEventHandler OnMonthChanged;
+        public event MonthPagerEventHandler OnMonthSelected;
 
         int _currentPosition = 0;
 
@@ -25,15 +25,15 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
         ViewPager _pager;
 
         DateTime _currentDate;
-        DateTime _initalMonth;
+        DateTime _initialMonth;
 
-        public MonthPagerAdapter(Context context, DateTime startWeekDate, ViewPager pager)
+        public MonthPagerAdapter(Context context, DateTime startMonthDate, ViewPager pager)
         {
             _context = context;
             _pager = pager;
 
-            _currentDate = startWeekDate;
-            _initalMonth = startWeekDate;
+            _currentDate = startMonthDate;
+            _initialMonth = startMonthDate;
             Init();
         }
 
@@ -62,10 +62,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
                     _pager.Enabled = false;
                     _currentPosition = _pager.CurrentItem;
                     // Pages are found by their Tag, which CreateView sets to the adapter position.
-                    MonthView v = _pager.FindViewWithTag(_currentPosition) as MonthView;
-                    if (v != null && OnMonthChanged != null)
+                    MonthView monthView = _pager.FindViewWithTag(_currentPosition) as MonthView;
+                    if (monthView != null && OnMonthChanged != null)
                     {
-                        OnMonthChanged(this, new DateEventArgs(v.MonthDate));
+                        OnMonthChanged(this, new DateEventArgs(monthView.MonthDate));
                     }
 
                     RenderSelected();
@@ -75,17 +75,17 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
 
         void RenderSelected()
         {
-            foreach (View v in _pager.GetViewChildren())
+            foreach (View child in _pager.GetViewChildren())
             {
                 // Assumes every child carries an int Tag; any other child view would make this
                 // cast throw.
-                if (((int)v.Tag) == _currentPosition)
+                if (((int)child.Tag) == _currentPosition)
                 {
-                    (v as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel_light));
+                    (child as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel_light));
                     continue;
                 }
                 else
-                    (v as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel));
+                    (child as MonthView).SetTextColor(_context.Resources.GetColor(Resource.Color.dark_steel));
             }
         }
 
@@ -117,7 +117,7 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
             // Example: position int.MaxValue / 2 + 3 gives difference 3, i.e. three months after
             // the initial month.
             int difference = position - (int.MaxValue / 2);
-            DateTime monthDate = _initalMonth.AddMonths(difference);
+            DateTime monthDate = _initialMonth.AddMonths(difference);
 
             view = new MonthView(_context);
             view.SetMonth(monthDate);
@@ -139,10 +139,10 @@ namespace QuareDor.Widget.Manager.Adapters.Calendar
         {
             // Looks the view up by Tag rather than using objectValue, so only views added by
             // InstantiateItem are removed.
-            MonthView v = _pager.FindViewWithTag(position) as MonthView;
-            if (v != null)
+            MonthView monthView = _pager.FindViewWithTag(position) as MonthView;
+            if (monthView != null)
             {
-                _pager.RemoveView(v);
+                _pager.RemoveView(monthView);
             }
         }
     }
