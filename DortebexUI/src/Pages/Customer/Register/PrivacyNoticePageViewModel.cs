@@ -44,7 +44,7 @@ namespace Dortebex.UI.Pages.Customer.Register
 
 			try
 			{
-				var statement = await ((IAccountService)TelraZo.Services.Default.Customer.Account).GetPrivacyStatementAsync(_tag);
+				var statement = await TelraZo.Services.Default.Customer.Account.GetPrivacyStatementAsync(_tag);
 
 				_policyUrl = statement.PolicyUrl;
 				OnPropertyChanged("HasPolicy");

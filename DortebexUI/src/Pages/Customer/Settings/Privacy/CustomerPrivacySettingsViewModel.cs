@@ -78,7 +78,7 @@ namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 				{
 					// Deletes run one at a time; if one throws, later ones are skipped and the error
 					// is shown.
-					await ((IAccountService)TelraZo.Services.Default.Customer.Account).DeleteConnectionAsync(company.Id);
+					await TelraZo.Services.Default.Customer.Account.DeleteConnectionAsync(company.Id);
 					// The removed connection leaves the list, so a later update does not delete it again.
 					this.Companies = this.Companies.Where(x => x != company).ToList();
 				}
