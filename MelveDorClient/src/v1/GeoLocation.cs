@@ -25,7 +25,7 @@ namespace MelveDor.Client.v1
         /// Blank or whitespace parts are left out of the query entirely. With every part blank, the
         /// request carries no address filters at all.
         /// </summary>
-        public async Task<IList<Location>> LookupAddressAync(string address1 = null, string address2 = null, string address3 = null, string address4 = null, string postcode = null, string country = null)
+        public async Task<IList<Location>> LookupAddressAsync(string address1 = null, string address2 = null, string address3 = null, string address4 = null, string postcode = null, string country = null)
         {
             // Keys take an "address." prefix; for example, postcode becomes address.postcode.
             var parameters = new Dictionary<string, object>();

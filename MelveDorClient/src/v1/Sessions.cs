@@ -113,7 +113,7 @@ namespace MelveDor.Client.v1
             return await PutAsync<bool>("v1/sessions/{session_id}/cancel", new { cancelAllFuture = cancelAllFuture, cancelReason = reason }, s);
         }
 
-        public async Task ConfrimAttendanceAsync(string sessionId)
+        public async Task ConfirmAttendanceAsync(string sessionId)
         {
             var s = new Dictionary<string, string> { {"session_id", sessionId } };
             // A PUT with no body. The route alone confirms attendance.

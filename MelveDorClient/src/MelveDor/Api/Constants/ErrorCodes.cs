@@ -62,7 +62,7 @@ namespace MelveDor.Api.Constants
             /// <summary>
             /// Account device registration failed
             /// </summary>
-            public const int DEVICE_REGISRATION_FAILED = 2002;
+            public const int DEVICE_REGISTRATION_FAILED = 2002;
         }
 
         /// <summary>
