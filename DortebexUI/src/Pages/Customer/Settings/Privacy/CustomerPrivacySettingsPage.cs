@@ -8,8 +8,6 @@ using Dortebex.UI.Resources;
 using Dortebex.UI.Styles;
 using Dortebex.UI.Views;
 
-using TelraZo.Services;
-
 namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 {
 	/// <summary>

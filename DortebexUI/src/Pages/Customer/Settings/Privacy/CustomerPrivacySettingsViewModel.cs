@@ -11,8 +11,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using MelveDor.Client.v1.Model;
 
-using TelraZo.Services;
-
 namespace Dortebex.UI.Pages.Customer.Settings.Privacy
 {
 	public class CustomerPrivacySettingsViewModel : DortebexViewModel
